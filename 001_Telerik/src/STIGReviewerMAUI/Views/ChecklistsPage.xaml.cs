@@ -1,0 +1,382 @@
+using Microsoft.Extensions.Logging;
+using Telerik.Maui.Controls;
+using Telerik.Maui.Controls.Data;
+using STIGreviewerMAUI.Services;
+using STIGreviewerMAUI.ViewModels;
+using VelriLio.Core.Models;
+
+namespace STIGreviewerMAUI.Views;
+
+public partial class ChecklistsPage : ContentPage
+{
+    /// <summary>
+    /// Shows a context-appropriate RadPopup with a heading and description.
+    /// The popup appears above the anchor button by default.
+    /// </summary>
+    private static void ShowInfoPopup(VisualElement anchor, string title, string description,
+        double width = 320, double? horizontalOffset = null)
+    {
+        var titleLabel = new Label
+        {
+            Text = title,
+            FontAttributes = FontAttributes.Bold,
+            FontSize = 14
+        };
+        // Colors are dynamic resources, so the popup follows theme changes while it is open.
+        titleLabel.SetDynamicResource(Label.TextColorProperty, "RadOnSurfaceColor");
+
+        var descLabel = new Label
+        {
+            Text = description,
+            FontSize = 12,
+            LineBreakMode = LineBreakMode.WordWrap
+        };
+        descLabel.SetDynamicResource(Label.TextColorProperty, "RadOnSurfaceLowColor");
+
+        var contentLayout = new VerticalStackLayout
+        {
+            Spacing = 8,
+            Children = { titleLabel, descLabel }
+        };
+
+        var border = new RadBorder
+        {
+            Padding = new Thickness(14),
+            WidthRequest = width,
+            CornerRadius = 8,
+            BorderThickness = 3,
+            Content = contentLayout
+        };
+        border.SetDynamicResource(VisualElement.BackgroundColorProperty, "RadAppSurfaceColor");
+        border.SetDynamicResource(RadBorder.BorderColorProperty, "RadBorderColor");
+
+        // The popup is opened at once and is not kept in any field. It is non-modal with a clear
+        // backdrop, so the page behind it stays usable.
+        var popup = new RadPopup
+        {
+            PlacementTarget = anchor,
+            Placement = PlacementMode.Top,
+            HorizontalOffset = horizontalOffset ?? -(width - 20),
+            IsModal = false,
+            AnimationType = PopupAnimationType.Fade,
+            OutsideBackgroundColor = Colors.Transparent,
+            Content = border,
+            IsOpen = true
+        };
+    }
+
+    private async void OnCreateSCAPClicked(object? sender, EventArgs e)
+    {
+        try
+        {
+            // The view model is assumed to be set by now. A null here throws and is caught below,
+            // so it is shown as an import error.
+            await _viewModel!.ImportScapAndCreateChecklistAsync();
+        }
+        catch (Exception ex)
+        {
+            await DisplayAlertAsync("Error", $"Failed to create checklist from SCAP: {ex.Message}", "OK");
+        }
+    }
+
+    private async void OnSTIGLibraryClicked(object? sender, EventArgs e)
+    {
+        if (_viewModel != null)
+        {
+            var message = $"STIGreviewer compared the loaded CKLs/CKLBs to the STIGs loaded " +
+                $"in the STIG Library and found the following issues:\n\n" +
+                $"STIGs missing from STIG Library\n\n" +
+                $"{_viewModel.STIGLibraryMessage} " +
+                $"If STIGs for the CKLs/CKLBs are loaded, this could indicate that DISA has changed the STIGID of the STIG, " +
+                $"which will prevent STIGreviewer from checking for newer versions.\n\n" +
+                $"If the STIG IDs do appear to be changed, manually compare the versions to ensure they are up to date.";
+            await ShowModernPopup("STIG Library", message, "⚠", PopupSeverity.Error);
+        }
+    }
+
+    private async void OnHostInformationClicked(object? sender, EventArgs e)
+    {
+        // This shares the host-mismatch popup. The call is not awaited, so any error it raises is
+        // not seen here.
+        OnFixMissingHostInfoClicked(sender, e);
+    }
+
+    private async void OnTestPlanClicked(object? sender, EventArgs e)
+    {
+        await ShowModernPopup("Test Plan", "No test plan is loaded.", "📋", PopupSeverity.Info);
+    }
+
+    private async void OnWebDBInfoClicked(object? sender, EventArgs e)
+    {
+        await ShowModernPopup("Web or DB Information", "STIGreviewer examined the Web or DB, Site, and Instance fields and found that all fields are filled out correctly.", "✓", PopupSeverity.Success);
+    }
+
+    private async void OnViewOutdatedSTIGsClicked(object? sender, EventArgs e)
+    {
+        if (_viewModel != null)
+        {
+            var message = $"STIGreviewer compared the loaded CKLs/CKLBs to the STIGs loaded " +
+                $"in the STIG Library and found the following issues:\n\n" +
+                $"Updated STIG Version Available\n\n" +
+                $"{_viewModel.OutdatedSTIGMessage}\n\n" +
+                $"These CKLs/CKLBs are annotated in the Updated STIG Version Available column.";
+            await ShowModernPopup("STIG Version Information", message, "⚠", PopupSeverity.Error);
+        }
+    }
+
+    private async void OnFixMissingHostInfoClicked(object? sender, EventArgs e)
+    {
+        if (_viewModel != null)
+        {
+            var message = $"STIGreviewer reviewed the host information in the loaded CKLs/CKLBs and found the following issues:\n\n" +
+                $"Host Information Not Matching\n\n" +
+                $"{_viewModel.MissingHostInfoMessage}\n\n" +
+                $"Use the Edit Host Info tab to edit these fields.\n\n" +
+                $"These items are highlighted.";
+            await ShowModernPopup("Host Information", message, "▲", PopupSeverity.Warning);
+        }
+    }
+
+    private async void OnReviewItemsClicked(object? sender, EventArgs e)
+    {
+        // Library issues take priority. The unreviewed-items list is shown only when there are no
+        // library issues.
+        if (_viewModel != null && _viewModel.HasSTIGLibraryIssues)
+        {
+            // Show STIG Library issues popup
+            var message = $"STIGreviewer compared the loaded CKLs/CKLBs to the STIGs loaded " +
+                $"in the STIG Library and found the following issues:\n\n" +
+                $"STIGs missing from STIG Library\n\n" +
+                $"{_viewModel.STIGLibraryMessage} " +
+                $"If STIGs for the CKLs/CKLBs are loaded, this could indicate that DISA has changed the STIGID of the STIG, " +
+                $"which will prevent STIGreviewer from checking for newer versions.\n\n" +
+                $"If the STIG IDs do appear to be changed, manually compare the versions to ensure they are up to date. " +
+                $"Use the Override option on the Update CKL/CKLB tab to manually upgrade these CKLs/CKLBs if needed.";
+            await ShowModernPopup("STIG Library", message, "⚠", PopupSeverity.Error);
+        }
+        else if (_viewModel != null)
+        {
+            // Show unreviewed items popup
+            var unreviewedItems = _viewModel.GridFiles
+                .Where(f => f.PercentComplete < 100)
+                .OrderBy(f => f.PercentComplete)
+                .ToList();
+            
+            // When every file is at 100%, no popup is shown.
+            if (unreviewedItems.Any())
+            {
+                string message = "Unreviewed Items Found:\n\n";
+                // At most five files are listed, lowest percent complete first. For example, with
+                // 8 unreviewed files the message ends with "...and 3 more files".
+                foreach (var item in unreviewedItems.Take(5))
+                {
+                    message += $"• {item.FileName} ({item.PercentComplete:F1}% complete)\n";
+                }
+                if (unreviewedItems.Count > 5)
+                {
+                    message += $"\n...and {unreviewedItems.Count - 5} more files";
+                }
+                await ShowModernPopup("Unreviewed Items", message, "ℹ", PopupSeverity.Info);
+            }
+        }
+    }
+
+    private async void OnSeverityOverrideIssuesClicked(object? sender, EventArgs e)
+    {
+        if (_viewModel != null)
+        {
+            var message = $"STIGreviewer examined the loaded CKLs/CKLBs and found that " +
+                $"one or more items have Severity Override set.\n\n" +
+                $"{_viewModel.SeverityOverrideIssueMessage}\n\n" +
+                $"The Business Rule 'Allow Severity Override in checklists' is currently disabled. " +
+                $"Open each affected checklist to review or clear the Severity Override values, or enable the rule on the Business Rules page.";
+            await ShowModernPopup("Severity Override Issues", message, "⚠", PopupSeverity.Warning);
+        }
+    }
+
+    private static (string accentKey, string subtleKey, string onKey) GetSeverityResourceKeys(PopupSeverity severity)
+    {
+        // Any severity not listed falls back to the info colors.
+        return severity switch
+        {
+            PopupSeverity.Success => ("RadSuccessColor", "RadSuccessSubtleColor", "RadOnSuccessColor"),
+            PopupSeverity.Warning => ("RadWarningColor", "RadWarningSubtleColor", "RadOnWarningColor"),
+            PopupSeverity.Error => ("RadErrorColor", "RadErrorSubtleColor", "RadOnErrorColor"),
+            _ => ("RadInfoColor", "RadInfoSubtleColor", "RadOnInfoColor"),
+        };
+    }
+    
+    private void UpdateHeaderCheckboxState()
+    {
+        if (_viewModel == null) return;
+        
+        // Find the header RadCheckBox in the grid
+        var headerCheckbox = FindHeaderCheckbox();
+        // The flag stops re-entry, because setting IsChecked can raise the checkbox's change
+        // handler, which could otherwise call back into this method.
+        if (headerCheckbox != null && !_isUpdatingCheckboxes)
+        {
+            _isUpdatingCheckboxes = true;
+            
+            // For example, with 3 of 5 files selected the header stays unchecked; it is checked
+            // only when all 5 are.
+            var selectedCount = _viewModel.GridFiles.Count(f => f.IsSelected);
+            var totalCount = _viewModel.GridFiles.Count;
+            
+            // Checked only when all files are selected
+            if (selectedCount == 0)
+            {
+                headerCheckbox.IsChecked = false;
+            }
+            else if (selectedCount == totalCount && totalCount > 0)
+            {
+                headerCheckbox.IsChecked = true;
+            }
+            else
+            {
+                headerCheckbox.IsChecked = false;
+            }
+            
+            _isUpdatingCheckboxes = false;
+        }
+    }
+    
+    private RadCheckBox? FindHeaderCheckbox()
+    {
+        return _headerCheckBox;
+    }
+
+    private async void OnOpenZIPsClicked(object? sender, EventArgs e)
+    {
+        try
+        {
+            await _viewModel!.OpenZIPFilesAsync();
+        }
+        catch (Exception ex)
+        {
+            await DisplayAlertAsync("Error", $"Failed to open ZIP files: {ex.Message}", "OK");
+        }
+    }
+
+    private async void OnRemoveSelectedClicked(object? sender, EventArgs e)
+    {
+        // The view model is dereferenced here before the try, so a null view model throws in an
+        // async void handler.
+        var selectedCount = _viewModel!.GridFiles.Count(f => f.IsSelected);
+        if (selectedCount == 0)
+        {
+            await DisplayAlertAsync("No Selection", "Please select files to remove.", "OK");
+            return;
+        }
+
+        var confirm = await DisplayAlertAsync("Confirm", $"Remove {selectedCount} selected {(selectedCount == 1 ? "file" : "files")} from the list?", "Yes", "No");
+        
+        if (confirm)
+        {
+            // Preserve grouping state before remove (Telerik clears it after selected-file removal)
+            var currentGroupDescriptors = dataGrid.GroupDescriptors.ToList();
+            
+            await _viewModel.RemoveSelectedFilesAsync();
+            
+            // Update header checkbox state after removal
+            UpdateHeaderCheckboxState();
+            UpdateGridAggregates();
+            
+            // Re-add group descriptors if they were cleared
+            if (currentGroupDescriptors.Any() && !dataGrid.GroupDescriptors.Any())
+            {
+                foreach (var descriptor in currentGroupDescriptors)
+                {
+                    dataGrid.GroupDescriptors.Add(descriptor);
+                }
+            }
+        }
+    }
+
+    private async void OnRemoveAllClicked(object? sender, EventArgs e)
+    {
+        // Like the handler above, the view model is assumed to be non-null here.
+        var totalCount = _viewModel!.GridFiles.Count;
+        if (totalCount == 0)
+        {
+            await DisplayAlertAsync("No Files", "There are no files to remove.", "OK");
+            return;
+        }
+
+        var confirm = await DisplayAlertAsync("Confirm", $"Remove all {totalCount} {(totalCount == 1 ? "file" : "files")} from the list?", "Yes", "No");
+        
+        if (confirm)
+        {
+            // Preserve grouping state before remove (Telerik clears it after removing all files)
+            var currentGroupDescriptors = dataGrid.GroupDescriptors.ToList();
+            
+            await _viewModel.RemoveAllFilesAsync();
+            
+            // Update header checkbox state after removal
+            UpdateHeaderCheckboxState();
+            UpdateGridAggregates();
+            
+            // Re-add group descriptors if they were cleared
+            if (currentGroupDescriptors.Any() && !dataGrid.GroupDescriptors.Any())
+            {
+                foreach (var descriptor in currentGroupDescriptors)
+                {
+                    dataGrid.GroupDescriptors.Add(descriptor);
+                }
+            }
+        }
+    }
+
+    /// <summary>Full paths of the files in a folder (used to find new checklist output).</summary>
+    private static HashSet<string> SnapshotDirectory(string folder)
+    {
+        try
+        {
+            // Returns an empty set when the folder is missing or cannot be read, so every file
+            // found later counts as new. The set ignores case to match how FindNewChecklistFiles
+            // looks up paths.
+            return Directory.Exists(folder)
+                ? new HashSet<string>(Directory.EnumerateFiles(folder), StringComparer.OrdinalIgnoreCase)
+                : new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+        }
+        catch
+        {
+            return new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+        }
+    }
+
+    private static IReadOnlyList<string> FindNewChecklistFiles(string folder, HashSet<string> before)
+    {
+        try
+        {
+            if (!Directory.Exists(folder))
+                return Array.Empty<string>();
+            // Only files whose paths were absent from the earlier snapshot and whose extension is
+            // .ckl or .cklb, in any case, are returned. Any I/O error gives an empty list instead
+            // of throwing.
+            return Directory.EnumerateFiles(folder)
+                .Where(f => !before.Contains(f))
+                .Where(f =>
+                    string.Equals(Path.GetExtension(f), ".ckl", StringComparison.OrdinalIgnoreCase)
+                    || string.Equals(Path.GetExtension(f), ".cklb", StringComparison.OrdinalIgnoreCase))
+                .ToList();
+        }
+        catch
+        {
+            return Array.Empty<string>();
+        }
+    }
+
+    private async Task RemoveSpecificFilesFromGridAsync(IReadOnlyList<string> paths)
+    {
+        // Empty input or no grid list does nothing, so no file is selected or removed.
+        if (paths.Count == 0 || _viewModel?.GridFiles == null) return;
+        var set = new HashSet<string>(paths, StringComparer.OrdinalIgnoreCase);
+        // Selection is overwritten on every row, so files the user had checked but that are not in
+        // the list get unchecked and stay in the grid. Paths match without regard to case.
+        foreach (var item in _viewModel.GridFiles)
+            item.IsSelected = set.Contains(item.FilenamePath);
+        await _viewModel.RemoveSelectedFilesAsync();
+        UpdateHeaderCheckboxState();
+    }
+}

@@ -1,0 +1,22 @@
+using Microsoft.Maui.Controls.Internals;
+using Microsoft.Maui.Controls.Xaml;
+using Microsoft.Maui.Controls;
+namespace Telerik.Theming.Platform.Swatches
+{
+        [XamlFilePath("TelerikTheming/Colors/Platform/Swatches/Dark.xaml")]
+        [XamlCompilation(XamlCompilationOptions.Skip)]
+		[global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Maui.Controls.SourceGen", "10.0.0.0")]
+		public partial class Dark : Microsoft.Maui.Controls.ResourceDictionary
+	{
+		/// <summary>
+		/// Derives from ResourceDictionary, so this palette can be merged into application
+		/// resources and its keys resolved by theme lookups.
+		/// </summary>
+		public Dark()
+		{
+// RadPrimaryColor is added before InitializeComponent, so the entries loaded afterwards can
+// already see the accent colour.
+this.Add("RadPrimaryColor", global::Microsoft.Maui.Graphics.Color.FromArgb ("#0A84FF"));			InitializeComponent();
+		}
+	}
+}

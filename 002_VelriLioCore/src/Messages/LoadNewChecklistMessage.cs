@@ -1,0 +1,6 @@
+namespace VelriLio.Core.Messages;
+
+/// <summary>
+/// Carries just the path of the checklist to load.
+/// </summary>
+public record LoadNewChecklistMessage(string FilePath);

@@ -1,0 +1,3 @@
+using VelriLio.Core.Models;
+
+namespace VelriLio.Core.Models;
