@@ -95,9 +95,8 @@ namespace VelriLio.Core.Helpers
         {
             var xmlDoc = SafeXml.LoadXmlDocumentFromString(xmlString);
             var nsmgr = new XmlNamespaceManager(xmlDoc.NameTable);
-            // Every XPath below uses the "x" prefix, so only XCCDF 1.1 documents match. Other
-            // namespaces yield zero groups.
-            nsmgr.AddNamespace("x", "http://checklists.nist.gov/xccdf/1.1");
+            // Every XPath below uses the "x" prefix: the benchmark's own XCCDF namespace (1.1 or 1.2).
+            nsmgr.AddNamespace("x", xmlDoc.DocumentElement?.NamespaceURI ?? "http://checklists.nist.gov/xccdf/1.1");
             nsmgr.AddNamespace("dc", "http://purl.org/dc/elements/1.1/");
 
             var vulnerabilities = xmlDoc.SelectNodes("//x:Group", nsmgr);

@@ -1,24 +1,6 @@
 namespace VelriLio.Core.Models;
 
 /// <summary>
-/// Describes supported modes for mapping Vuln IDs from an external findings workbook.
-/// </summary>
-public enum ExcelVulnIdType
-{
-    /// <summary>
-    /// Says which kind of identifier the mapped Vuln ID column holds, which decides how rows are
-    /// matched to checklist items.
-    /// </summary>
-    VID,
-    GroupId,
-    StigRuleId,
-    GroupTitle,
-    StigRuleTitle,
-    CciRef,
-    Rev4AP
-}
-
-/// <summary>
 /// Contains metadata about a selected findings workbook.
 /// </summary>
 public sealed class ExcelWorkbookInfo

@@ -12,5 +12,5 @@ public enum ExcelVulnIdType
     RuleId,
 
     /// <summary>Identifies the rule by its STIG ID.</summary>
-    StigId,
+    StigBenchmarkId,
 }

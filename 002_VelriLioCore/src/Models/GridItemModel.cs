@@ -2,7 +2,13 @@ using CommunityToolkit.Mvvm.ComponentModel;
 
 namespace VelriLio.Core.Models;
 
-public partial class GridItemModel : ObservableObject, ICloneable {
+public partial class GridItemModel : ObservableObject, ICloneable, ISelectableItem {
+    /// <summary>
+    /// Starts true so that filling the row raises no edit callbacks. The loader must set it to
+    /// false afterward, or no user edits are ever reported.
+    /// </summary>
+    public bool IsInitializing { get; set; } = true;
+
     #region Grid-Specific Properties
 
     /// <summary>
@@ -18,7 +24,7 @@ public partial class GridItemModel : ObservableObject, ICloneable {
     [ObservableProperty]
     public partial int AnswersCount { get; set; } = 0;
     [ObservableProperty]
-    public partial int PercentComplete { get; set; } = 0;
+    public partial decimal PercentComplete { get; set; } = 0;
     [ObservableProperty]
     public partial bool UpdatedSTIGVersionAvailable { get; set; } = false;
     #endregion
@@ -38,7 +44,7 @@ public partial class GridItemModel : ObservableObject, ICloneable {
     public partial string? HostFQDN { get; set; }
 
     [ObservableProperty]
-    public partial bool WebSiteOrDBInstance { get; set; } = false;
+    public partial string? WebSiteOrDBInstance { get; set; }
 
     [ObservableProperty]
     public partial string? TargetComment { get; set; }
@@ -169,22 +175,35 @@ public partial class GridItemModel : ObservableObject, ICloneable {
     [ObservableProperty]
     public partial bool IsTreeExpanded { get; set; } = false;
 
+    public string TreeChevron => IsTreeExpanded ? "▼" : "▶";
+
     #endregion
 
     #region Records Expander State
 
     [ObservableProperty]
     public partial bool IsDetailsExpanded { get; set; } = false;
+    public string DetailsChevron => IsDetailsExpanded ? "▼" : "▶";
+
+    /// <summary>
+    /// Status, notes and answers panels start expanded. Tree and details panels start
+    /// collapsed.
+    /// </summary>
     [ObservableProperty]
-    public partial bool IsStatusExpanded { get; set; } = false;
+    public partial bool IsStatusExpanded { get; set; } = true;
+    public string StatusChevron => IsStatusExpanded ? "▼" : "▶";
     [ObservableProperty]
-    public partial bool IsNotesExpanded { get; set; } = false;
+    public partial bool IsNotesExpanded { get; set; } = true;
+    public string NotesChevron => IsNotesExpanded ? "▼" : "▶";
     [ObservableProperty]
-    public partial bool IsAnswersExpanded { get; set; } = false;
+    public partial bool IsAnswersExpanded { get; set; } = true;
+    public string AnswersChevron => IsAnswersExpanded ? "▼" : "▶";
     [ObservableProperty]
     public partial bool IsAnswersActive { get; set; } = false;
+    public bool IsAnswersInactive => !IsAnswersActive;
     [ObservableProperty]
     public partial bool IsNotesActive { get; set; } = false;
+    public bool IsNotesInactive => !IsNotesActive;
 
     #endregion
 
@@ -201,6 +220,54 @@ public partial class GridItemModel : ObservableObject, ICloneable {
 
     [ObservableProperty]
     public partial int RecordCount { get; set; } = 0;
+
+    #endregion
+
+    #region Edit Callbacks
+
+    /// <summary>
+    /// Each callback gets VulnID as it is at the moment of the change, then the new value.
+    /// Setting VulnID after edits begin changes which key later reports carry.
+    /// </summary>
+    public System.Action<string, string>? StatusChangeRequested { get; set; }
+    public System.Action<string, string>? FindingDetailsChangeRequested { get; set; }
+    public System.Action<string, string>? FindingCommentsChangeRequested { get; set; }
+
+    partial void OnStatusChanged(string? oldValue, string? newValue) {
+        if (IsInitializing)
+            return;
+        // Status is reported only when it moves from one non-empty value to another. A first
+        // assignment from null or empty, or a clear to empty, never reaches
+        // StatusChangeRequested even after initialization.
+        if (string.IsNullOrEmpty(oldValue) || string.IsNullOrEmpty(newValue))
+            return;
+        StatusChangeRequested?.Invoke(VulnID, newValue);
+    }
+
+    partial void OnFindingDetailsChanged(string? value) {
+        // Unlike Status, any value is reported here, including null or empty, once
+        // initialization is over.
+        if (!IsInitializing)
+            FindingDetailsChangeRequested?.Invoke(VulnID, value);
+    }
+
+    partial void OnFindingCommentsChanged(string? value) {
+        if (!IsInitializing)
+            FindingCommentsChangeRequested?.Invoke(VulnID, value);
+    }
+
+    /// <summary>
+    /// Chevrons and the Inactive flags are computed, not generated, so they are notified by
+    /// hand here. A new derived property needs the same line.
+    /// </summary>
+    partial void OnIsTreeExpandedChanged(bool value) => OnPropertyChanged(nameof(TreeChevron));
+    partial void OnIsDetailsExpandedChanged(bool value) => OnPropertyChanged(nameof(DetailsChevron));
+    partial void OnIsStatusExpandedChanged(bool value) => OnPropertyChanged(nameof(StatusChevron));
+    partial void OnIsNotesExpandedChanged(bool value) => OnPropertyChanged(nameof(NotesChevron));
+    partial void OnIsAnswersExpandedChanged(bool value) => OnPropertyChanged(nameof(AnswersChevron));
+
+    partial void OnIsAnswersActiveChanged(bool value) => OnPropertyChanged(nameof(IsAnswersInactive));
+    partial void OnIsNotesActiveChanged(bool value) => OnPropertyChanged(nameof(IsNotesInactive));
 
     #endregion
 

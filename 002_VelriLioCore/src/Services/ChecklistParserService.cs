@@ -951,8 +951,10 @@ namespace VelriLio.Core.Services
             }
 
             var results = new List<ChecklistStigInfo>();
-            // Every STIG block in the file shares the root-level classification.
-            var classification = root.TryGetProperty("classification", out var _cl) ? _cl.GetString() : "";
+            // Every STIG block in the file shares the classification kept under target_data (where
+            // CreateCKLB and the save write it), or on the root for files without target_data.
+            var classificationSource = root.TryGetProperty("target_data", out var _td) ? _td : root;
+            var classification = classificationSource.TryGetProperty("classification", out var _cl) ? _cl.GetString() : "";
 
             foreach (var stigsBlock in stigsBlocks.EnumerateArray())
             {

@@ -18,9 +18,9 @@ public class ChecklistSaveService : IChecklistSaveService
     }
 
     public async Task<int> UpdateFindingsAsync(string filePath, IEnumerable<FindingUpdate> updates, CancellationToken cancellationToken = default)
-        => (await TryUpdateFindingsAsync(filePath, updates, cancellationToken)).Updated;
+        => (await TryUpdateFindingsAsync(filePath, updates, cancellationToken)).UpdatedCount;
 
-    public async Task<(bool Success, int Updated)> TryUpdateFindingsAsync(string filePath, IEnumerable<FindingUpdate> updates, CancellationToken cancellationToken = default)
+    public async Task<(bool Success, int UpdatedCount)> TryUpdateFindingsAsync(string filePath, IEnumerable<FindingUpdate> updates, CancellationToken cancellationToken = default)
     {
         if (string.IsNullOrWhiteSpace(filePath) || updates == null)
         {
@@ -238,6 +238,9 @@ public class ChecklistSaveService : IChecklistSaveService
             if (idx <= 0 || idx >= remainder.Length - 1) continue;
             string id = remainder[..idx].ToString();
             string field = remainder[(idx + 1)..].ToString();
+            // A plain "status" key (UpdateFindingAsync) is the same field as "findingstatus", as on
+            // the CKL path.
+            if (field == "status") field = "findingstatus";
             if (!stigFindingUpdates.TryGetValue(id, out var inner))
             {
                 inner = new Dictionary<string, object>(StringComparer.Ordinal);

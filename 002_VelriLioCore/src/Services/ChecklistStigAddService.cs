@@ -218,7 +218,7 @@ public sealed class ChecklistStigAddService : IChecklistStigAddService
 
         var convertedDoc = new CreateCKL().TransformMultipleCKLXDOC(stigsPathList, xslt);
 
-        var convertedStigs = convertedDoc.Root?
+        var convertedStigs = convertedDoc?.Root?
             .Element("STIGS")?
             .Elements("iSTIG")
             .Select(e => new XElement(e))

@@ -49,11 +49,11 @@ public class CombineChecklistsService : ICombineChecklistsService
 
         // Web/database rows are only excluded at this point, so they do not block the combine.
         // Excluded files are still checked for hostname and integrity above.
-        var remaining = files.Where(f => !f.IsWebOrDatabaseChecklist).ToList();
+        var remaining = files.Where(f => !f.IsWebOrDatabase).ToList();
 
         if (remaining.Count < 2)
         {
-            var excludedNames = files.Where(f => f.IsWebOrDatabaseChecklist).Select(f => f.FileName);
+            var excludedNames = files.Where(f => f.IsWebOrDatabase).Select(f => f.FileName);
             return "Fewer than two checklists remain after excluding web/database checklists (" +
                    string.Join(", ", excludedNames) + "). Web/database checklists cannot be combined.";
         }
@@ -84,10 +84,10 @@ public class CombineChecklistsService : ICombineChecklistsService
             throw new InvalidOperationException(refusal);
         }
 
-        var excluded = files.Where(f => f.IsWebOrDatabaseChecklist).ToList();
+        var excluded = files.Where(f => f.IsWebOrDatabase).ToList();
         // The eligibility check guarantees that at least two files remain here, so files[0] below
         // is safe to read.
-        files = files.Where(f => !f.IsWebOrDatabaseChecklist).ToList();
+        files = files.Where(f => !f.IsWebOrDatabase).ToList();
 
         var excludedNote = excluded.Count > 0
             ? "\n\nExcluded (web/database checklists are never combined): " +

@@ -10,7 +10,7 @@ namespace VelriLio.Core.Services
     public class SplitChecklistsService : ISplitChecklistsService
     {
         /// <inheritdoc />
-        public async Task<string?> SplitFileAsync(Models.GridFileItem file, string outputDirectory)
+        public async Task<string> SplitFileAsync(Models.GridFileItem file, string outputDirectory)
         {
             // A null, blank or missing path is rejected before the extension is inspected.
             if (file == null) throw new ArgumentNullException(nameof(file));
@@ -19,15 +19,15 @@ namespace VelriLio.Core.Services
 
             // Lower-casing makes ".CKL" and ".Ckl" route the same way as ".ckl".
             var extension = Path.GetExtension(file.FilenamePath)?.ToLowerInvariant();
-            string? error;
+            string firstFile;
 
             switch (extension)
             {
                 case ".ckl":
-                    error = await Helpers.SplitCKL.SplitAsync(file.FilenamePath, outputDirectory);
+                    firstFile = await Helpers.SplitCKL.SplitAsync(file.FilenamePath, outputDirectory);
                     break;
                 case ".cklb":
-                    error = await Helpers.SplitCKLB.SplitAsync(file.FilenamePath, outputDirectory);
+                    firstFile = await Helpers.SplitCKLB.SplitAsync(file.FilenamePath, outputDirectory);
                     break;
                 default:
                     // Any other extension, including a file with none, throws instead of returning
@@ -35,9 +35,9 @@ namespace VelriLio.Core.Services
                     throw new InvalidOperationException($"Unsupported file type: {extension}");
             }
 
-            // Null or an error message from the split helper is passed straight back to the
-            // caller.
-            return error;
+            // The split helpers throw when a file cannot be split, so only a written file's path
+            // comes back here.
+            return firstFile;
         }
     }
 }

@@ -87,9 +87,15 @@ namespace VelriLio.Core.Services
 
             var provider = new PdfFormatProvider();
             using var ms = new MemoryStream();
-            provider.Export(document, ms);
+            provider.Export(document, ms, null);
             return Task.FromResult(ms.ToArray());
         }
+
+        /// <summary>
+        /// Findings carry the status as stored in the file (NotAFinding, not_a_finding, …); the
+        /// report counts and prints the display wording.
+        /// </summary>
+        private static string? DisplayStatus(ChecklistFinding finding) => TranslationService.NormalizeStatusToDisplay(finding.Status);
 
         private static void WriteExecutiveSummaryPage(RadFixedDocument document, ChecklistReportModel model)
         {
@@ -118,10 +124,10 @@ namespace VelriLio.Core.Services
             // Status matching is exact and case-insensitive. A finding with any other status
             // counts toward total but falls in none of the four buckets, so the slice percentages
             // can sum to less than 100.
-            var open = model.Findings.Count(f => string.Equals(f.Status, "Open", StringComparison.OrdinalIgnoreCase));
-            var notAFinding = model.Findings.Count(f => string.Equals(f.Status, "Not A Finding", StringComparison.OrdinalIgnoreCase));
-            var notReviewed = model.Findings.Count(f => string.Equals(f.Status, "Not Reviewed", StringComparison.OrdinalIgnoreCase));
-            var notApplicable = model.Findings.Count(f => string.Equals(f.Status, "Not Applicable", StringComparison.OrdinalIgnoreCase));
+            var open = model.Findings.Count(f => string.Equals(DisplayStatus(f), "Open", StringComparison.OrdinalIgnoreCase));
+            var notAFinding = model.Findings.Count(f => string.Equals(DisplayStatus(f), "Not A Finding", StringComparison.OrdinalIgnoreCase));
+            var notReviewed = model.Findings.Count(f => string.Equals(DisplayStatus(f), "Not Reviewed", StringComparison.OrdinalIgnoreCase));
+            var notApplicable = model.Findings.Count(f => string.Equals(DisplayStatus(f), "Not Applicable", StringComparison.OrdinalIgnoreCase));
 
             var byStatus = new (string Label, int Count, RgbColor Color)[]
             {
@@ -133,7 +139,7 @@ namespace VelriLio.Core.Services
 
             // Severity counts cover open findings only, and each bucket accepts either spelling,
             // "high" or "CAT I" and so on. Any other severity value is left out of every bucket.
-            var openFindings = model.Findings.Where(f => string.Equals(f.Status, "Open", StringComparison.OrdinalIgnoreCase)).ToList();
+            var openFindings = model.Findings.Where(f => string.Equals(DisplayStatus(f), "Open", StringComparison.OrdinalIgnoreCase)).ToList();
             var bySeverity = new (string Label, int Count, RgbColor Color)[]
             {
                 ("CAT I (high)", openFindings.Count(f => string.Equals(f.Severity, "high", StringComparison.OrdinalIgnoreCase) || string.Equals(f.Severity, "CAT I", StringComparison.OrdinalIgnoreCase)), ColorCatI),
@@ -177,9 +183,9 @@ namespace VelriLio.Core.Services
         {
             // These counts repeat the caller's matching rules. A change to status strings must be
             // made in both places or the cards and the pie will disagree.
-            var notAFinding = model.Findings.Count(f => string.Equals(f.Status, "Not A Finding", StringComparison.OrdinalIgnoreCase));
-            var notReviewed = model.Findings.Count(f => string.Equals(f.Status, "Not Reviewed", StringComparison.OrdinalIgnoreCase));
-            var notApplicable = model.Findings.Count(f => string.Equals(f.Status, "Not Applicable", StringComparison.OrdinalIgnoreCase));
+            var notAFinding = model.Findings.Count(f => string.Equals(DisplayStatus(f), "Not A Finding", StringComparison.OrdinalIgnoreCase));
+            var notReviewed = model.Findings.Count(f => string.Equals(DisplayStatus(f), "Not Reviewed", StringComparison.OrdinalIgnoreCase));
+            var notApplicable = model.Findings.Count(f => string.Equals(DisplayStatus(f), "Not Applicable", StringComparison.OrdinalIgnoreCase));
 
             var cards = new (string Value, string Label, RgbColor Color)[]
             {
@@ -516,7 +522,7 @@ namespace VelriLio.Core.Services
                 var headerText = finding.VulnId + " - " + finding.Title;
                 cursorY = WriteWrappedLine(document, ref page, ref editor, headerText, cursorY, 12, isBold: true);
 
-                var metaLine = $"Severity: {finding.Severity}  |  Status: {finding.Status}  |  Rule: {finding.RuleId}  |  CCI: {string.Join(", ", finding.Ccis)}  |  AP: {string.Join(", ", finding.APs)}";
+                var metaLine = $"Severity: {finding.Severity}  |  Status: {DisplayStatus(finding)}  |  Rule: {finding.RuleId}  |  CCI: {string.Join(", ", finding.Ccis)}  |  AP: {string.Join(", ", finding.APs)}";
                 // The metadata line is not wrapped. Long CCI or AP lists extend past the right
                 // margin.
                 cursorY = WriteLine(editor, metaLine, cursorY, 9, isBold: false);

@@ -40,6 +40,7 @@ public sealed class TelerikChecklistWordExportService : IChecklistWordExportServ
         cancellationToken.ThrowIfCancellationRequested();
 
         var document = new RadFlowDocument();
+        document.StyleRepository.AddBuiltInStyle(BuiltInStyleNames.StrongStyleId);
         document.DefaultStyle.CharacterProperties.FontFamily.LocalValue = new ThemableFontFamily(DefaultFont);
         document.DefaultStyle.CharacterProperties.FontSize.LocalValue = 10;
         document.DefaultStyle.CharacterProperties.ForegroundColor.LocalValue = ColorTextDark;
@@ -55,7 +56,7 @@ public sealed class TelerikChecklistWordExportService : IChecklistWordExportServ
         // The document is built and exported in memory. The Task is already complete when
         // returned, and cancellation is checked only once, before any work starts.
         using var ms = new MemoryStream();
-        new DocxFormatProvider().Export(document, ms);
+        new DocxFormatProvider().Export(document, ms, null);
         return Task.FromResult(ms.ToArray());
     }
 
@@ -71,14 +72,14 @@ public sealed class TelerikChecklistWordExportService : IChecklistWordExportServ
 
         var findings     = model.Findings;
         var total        = findings.Count;
-        // Status matching ignores case but needs an exact phrase, so statuses spelled differently
-        // (for example with underscores) count toward Total Checks only. The four status cards can
-        // then add up to less than the total.
-        var openCnt      = findings.Count(f => Is(f.Status, "Open"));
-        var nafCnt       = findings.Count(f => Is(f.Status, "Not A Finding"));
-        var nrCnt        = findings.Count(f => Is(f.Status, "Not Reviewed"));
-        var naCnt        = findings.Count(f => Is(f.Status, "Not Applicable"));
-        var openFindings = findings.Where(f => Is(f.Status, "Open")).ToList();
+        // Statuses are matched in their display wording, ignoring case. A status that is not one of
+        // the four counts toward Total Checks only, so the four status cards can then add up to
+        // less than the total.
+        var openCnt      = findings.Count(f => Is(DisplayStatus(f), "Open"));
+        var nafCnt       = findings.Count(f => Is(DisplayStatus(f), "Not A Finding"));
+        var nrCnt        = findings.Count(f => Is(DisplayStatus(f), "Not Reviewed"));
+        var naCnt        = findings.Count(f => Is(DisplayStatus(f), "Not Applicable"));
+        var openFindings = findings.Where(f => Is(DisplayStatus(f), "Open")).ToList();
 
         WriteScoreCardTable(section, new[]
         {
@@ -261,7 +262,7 @@ public sealed class TelerikChecklistWordExportService : IChecklistWordExportServ
             // the summary chart but shown here in the plain text colour.
             AddRun(metaPara, finding.Severity ?? "(none)", SeverityColor(finding.Severity), 10, bold: true);
             AddRun(metaPara, "   |   Status: ", ColorTextDark, 10);
-            AddRun(metaPara, finding.Status ?? "(none)", StatusColor(finding.Status), 10, bold: true);
+            AddRun(metaPara, DisplayStatus(finding) ?? "(none)", StatusColor(DisplayStatus(finding)), 10, bold: true);
             AddRun(metaPara, "   |   Rule: " + (finding.RuleId ?? "(none)"), ColorTextDark, 10);
             AddRun(metaPara,
                 "   |   CCI: " + (finding.Ccis.Count > 0 ? string.Join(", ", finding.Ccis) : "(none)"),
@@ -445,6 +446,12 @@ public sealed class TelerikChecklistWordExportService : IChecklistWordExportServ
         "LOW"    => ColorCatIII,
         _        => ColorTextDark,
     };
+
+    /// <summary>
+    /// Findings carry the status as stored in the file (NotAFinding, not_a_finding, …); the
+    /// report counts and prints the display wording.
+    /// </summary>
+    private static string? DisplayStatus(ChecklistFinding finding) => TranslationService.NormalizeStatusToDisplay(finding.Status);
 
     /// <summary>
     /// A null value never matches, so findings without a status or severity are counted in no

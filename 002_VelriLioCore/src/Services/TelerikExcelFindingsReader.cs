@@ -111,15 +111,15 @@ namespace VelriLio.Core.Services
 
             var used = worksheet.UsedCellRange;
             // This gives the 1-based last used row. For example, a used range starting at 0-based
-            // row 0 with 50 rows gives 50. On an empty sheet it becomes headerRowIndex - 1, so the
+            // row 0 with 50 rows gives 50. On an empty sheet it becomes headerRowIndex, so the
             // loop below reads no rows.
             int lastRow1 = used == null
-                ? headerRowIndex - 1
-                : used.FromIndex.RowIndex + used.RowCount - 1;
+                ? headerRowIndex
+                : used.FromIndex.RowIndex + used.RowCount;
 
             var results = new List<ExcelFindingResult>();
 
-            for (int r1 = headerRowIndex + 1; r1 <= lastRow1 + 1; r1++)
+            for (int r1 = headerRowIndex + 1; r1 <= lastRow1; r1++)
             {
                 cancellationToken.ThrowIfCancellationRequested();
 
@@ -171,7 +171,8 @@ namespace VelriLio.Core.Services
                 var provider = new XlsxFormatProvider();
                 using var stream = File.OpenRead(excelFilePath);
                 // The file stream is disposed when the import returns or throws.
-                return provider.Import(stream, default(TimeSpan));
+                // A null timeout lets the import run to the end.
+                return provider.Import(stream, null);
             }, cancellationToken);
         }
 
@@ -230,6 +231,12 @@ namespace VelriLio.Core.Services
             if (rowIndex1 < 1 || colIndex1 < 1)
                 return string.Empty;
             return ReadCellText0(worksheet, rowIndex1 - 1, colIndex1 - 1);
+        }
+
+        private static string ReadCellText0(Worksheet worksheet, int rowIndex0, int colIndex0)
+        {
+            // The cell's text as stored, trimmed; an empty cell gives an empty string.
+            return worksheet.Cells[rowIndex0, colIndex0].GetValue().Value.RawValue?.Trim() ?? string.Empty;
         }
     }
 }

@@ -1,6 +1,6 @@
 using System.Xml;
 using System.Text;
-using VelriLio.Core;
+using VelriLio.Core.Xccdf.Models;
 using System.Collections.Concurrent;
 
 namespace VelriLio.Core.Xccdf;
