@@ -1,3 +1,4 @@
+#if IOS || MACCATALYST
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -271,3 +272,55 @@ public sealed class DragDropFileHelper : IDragDropHelper
         return e.PlatformArgs?.DropSession;
     }
 }
+#else
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Microsoft.Maui.Controls;
+
+namespace VelriLio.Maui.DragDrop;
+
+/// <summary>
+/// Portable implementation: the drop hands over the file paths of its DataPackage, either as
+/// the "FilePaths" property (a list of paths) or as its text, one path or file URL a line. The
+/// files are used where they are, so no working copy and no bookmark is made.
+/// </summary>
+public sealed class DragDropFileHelper : IDragDropHelper
+{
+    private const string FilePathsProperty = "FilePaths";
+
+    /// <inheritdoc />
+    public bool IsFileDrag(DragEventArgs e)
+        => e.Data.Properties.ContainsKey(FilePathsProperty) || ParsePaths(e.Data.Text).Any();
+
+    /// <inheritdoc />
+    public async Task<IReadOnlyList<string>> GetDroppedPathsAsync(
+        DropEventArgs e,
+        IReadOnlySet<string> allowedExtensions)
+    {
+        try
+        {
+            var paths = e.Data.Properties.TryGetValue(FilePathsProperty, out var listed) && listed is IEnumerable<string> list
+                ? list
+                : ParsePaths(await e.Data.GetTextAsync().ConfigureAwait(false));
+            // Only existing files pass, and an empty set means every extension is allowed.
+            return paths
+                .Where(File.Exists)
+                .Where(p => allowedExtensions.Count == 0 || allowedExtensions.Contains(Path.GetExtension(p)))
+                .ToList();
+        }
+        catch
+        {
+            return Array.Empty<string>();
+        }
+    }
+
+    private static IEnumerable<string> ParsePaths(string? text)
+        => (text ?? string.Empty)
+            .Split('\n', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)
+            .Select(l => Uri.TryCreate(l, UriKind.Absolute, out var u) && u.IsFile ? u.LocalPath : l)
+            .Where(Path.IsPathRooted);
+}
+#endif

@@ -2,7 +2,9 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
+#if IOS || MACCATALYST
 using Foundation;
+#endif
 
 namespace VelriLio.Maui.DragDrop;
 
@@ -132,6 +134,7 @@ public static class SecurityScopedFileAccess
         if (string.IsNullOrWhiteSpace(path))
             return false;
 
+#if IOS || MACCATALYST
         try
         {
             // The path is bookmarked as given. This only works while the process already has
@@ -154,6 +157,10 @@ public static class SecurityScopedFileAccess
         {
             return false;
         }
+#else
+        // Security-scoped bookmarks exist only on Apple platforms.
+        return false;
+#endif
     }
 
     /// <summary>Opens folder access scope for a registered write-back folder, or no-op scope.</summary>
@@ -170,6 +177,7 @@ public static class SecurityScopedFileAccess
 
     private static IDisposable BeginAccess(string? path, bool isFolder)
     {
+#if IOS || MACCATALYST
         // Without a registered bookmark, or when access is refused, the caller gets a scope whose
         // Dispose does nothing. Callers can always use a using block.
         if (!string.IsNullOrEmpty(path)
@@ -179,10 +187,12 @@ public static class SecurityScopedFileAccess
             if (url is not null && url.StartAccessingSecurityScopedResource())
                 return new ScopedUrlReleaser(url);
         }
+#endif
 
         return NullScope.Instance;
     }
 
+#if IOS || MACCATALYST
     private static NSUrl? Resolve(byte[] bytes, string path, bool isFolder)
     {
         try
@@ -240,6 +250,7 @@ public static class SecurityScopedFileAccess
                 url.StopAccessingSecurityScopedResource();
         }
     }
+#endif
 
     /// <summary>
     /// Copies a dropped file's working copy back over its original source
@@ -257,6 +268,7 @@ public static class SecurityScopedFileAccess
             return true;
         }
 
+#if IOS || MACCATALYST
         var url = Resolve(bytes, workingPath, isFolder: false);
         if (url is null)
             return false;
@@ -287,8 +299,13 @@ public static class SecurityScopedFileAccess
             if (accessing)
                 url.StopAccessingSecurityScopedResource();
         }
+#else
+        // Off Apple a bookmark cannot be resolved to its original.
+        return false;
+#endif
     }
 
+#if IOS || MACCATALYST
     private sealed class ScopedUrlReleaser : IDisposable
     {
         private NSUrl? _url;
@@ -305,6 +322,7 @@ public static class SecurityScopedFileAccess
             url?.StopAccessingSecurityScopedResource();
         }
     }
+#endif
 
     private sealed class NullScope : IDisposable
     {

@@ -1,4 +1,3 @@
-using CommunityToolkit.Maui.Storage;
 using Microsoft.Maui.ApplicationModel;
 using Telerik.Maui.Controls;
 using Telerik.Maui.Controls.DataGrid;

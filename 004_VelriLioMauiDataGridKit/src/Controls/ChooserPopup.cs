@@ -26,6 +26,50 @@ namespace VelriLio.Maui.DataGridKit.Controls;
 internal static class ChooserPopup
 {
     /// <summary>
+    /// Shows <paramref name="body"/> in the overlay over the page that hosts
+    /// <paramref name="anchor"/>; the task completes when the popup is dismissed.
+    /// </summary>
+    public static Task ShowAsync(ContentView body, RadDataGrid anchor, string title, ChooserPopupAction? secondary)
+    {
+        var page = FindAncestorContentPage(anchor)
+            ?? throw new InvalidOperationException("The grid is not on a page.");
+        var isDark = Application.Current?.RequestedTheme == AppTheme.Dark;
+        var done = new TaskCompletionSource();
+        var dismiss = new DismissHook();
+        var overlay = BuildOverlay(body, title, secondary, isDark, dismiss);
+
+        // The overlay joins the page's root Grid spanning all of it, or the page content is
+        // wrapped in a Grid that holds both.
+        Action remove;
+        if (page.Content is Grid root)
+        {
+            Grid.SetRowSpan(overlay, Math.Max(1, root.RowDefinitions.Count));
+            Grid.SetColumnSpan(overlay, Math.Max(1, root.ColumnDefinitions.Count));
+            root.Children.Add(overlay);
+            remove = () => root.Children.Remove(overlay);
+        }
+        else
+        {
+            var content = page.Content;
+            page.Content = new Grid { Children = { content, overlay } };
+            remove = () =>
+            {
+                var host = (Grid)page.Content;
+                host.Children.Clear();
+                page.Content = content;
+            };
+        }
+
+        dismiss.OnDismiss = () =>
+        {
+            dismiss.OnDismiss = null;
+            remove();
+            done.TrySetResult();
+        };
+        return done.Task;
+    }
+
+    /// <summary>
     /// Builds the overlay <c>Grid</c> that fills the host page's content
     /// area. Returned to the caller who inserts it as a child of the
     /// page's root layout and removes it again on close.

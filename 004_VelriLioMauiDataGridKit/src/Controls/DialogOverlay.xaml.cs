@@ -218,7 +218,7 @@ public partial class DialogOverlay : ContentView
         if (_restore.HasValue)
         {
             var r = DialogGeometry.Maximized(scrim.Width, scrim.Height);
-            _x = r.X; _y = r.Y; _width = r.W; _height = r.H;
+            _x = r.X; _y = r.Y; _width = r.Width; _height = r.Height;
         }
         else
         {
@@ -284,7 +284,7 @@ public partial class DialogOverlay : ContentView
             // marks the dialog as no longer maximised.
             _restore = (_x, _y, _width, _height);
             var r = DialogGeometry.Maximized(scrim.Width, scrim.Height);
-            _x = r.X; _y = r.Y; _width = r.W; _height = r.H;
+            _x = r.X; _y = r.Y; _width = r.Width; _height = r.Height;
         }
         Apply();
     }

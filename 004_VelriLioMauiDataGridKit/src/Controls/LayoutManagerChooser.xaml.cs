@@ -1,6 +1,7 @@
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
+using System.Windows.Input;
 using Telerik.Maui.Controls;
 
 namespace VelriLio.Maui.DataGridKit.Controls
@@ -41,6 +42,9 @@ namespace VelriLio.Maui.DataGridKit.Controls
             // saved layouts" hint.
             _entries.CollectionChanged += (_, _) => RefreshEmptyState();
         }
+
+        /// <summary>Saves the typed name as a layout (Enter in the name box).</summary>
+        public ICommand SaveCommand => new Command(() => OnSaveClicked(this, EventArgs.Empty));
 
         private static void OnAssociatedDataGridChanged(BindableObject bindable, object? oldValue, object? newValue)
         {

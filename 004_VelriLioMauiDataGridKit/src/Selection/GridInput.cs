@@ -1,4 +1,6 @@
+#if IOS || MACCATALYST
 using GameController;
+#endif
 
 namespace VelriLio.Maui.DataGridKit.Selection;
 
@@ -14,6 +16,7 @@ public static class GridInput
     /// </summary>
     public static bool IsShiftPressed()
     {
+#if IOS || MACCATALYST
         // With no keyboard attached, the coalesced keyboard is null and Shift is reported as not
         // pressed.
         var input = GCKeyboard.CoalescedKeyboard?.KeyboardInput;
@@ -22,5 +25,13 @@ public static class GridInput
         var right = input.GetButton(GCKeyCode.RightShift);
         // Each key may have no button object; either one being down is enough.
         return (left is not null && left.IsPressed) || (right is not null && right.IsPressed);
+#else
+        return ShiftStateProvider?.Invoke() ?? false;
+#endif
     }
+
+    /// <summary>
+    /// Where no live keyboard probe exists (off Apple), the host reports the Shift state.
+    /// </summary>
+    public static Func<bool>? ShiftStateProvider { get; set; }
 }

@@ -3,7 +3,6 @@ using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Controls;
 using Telerik.Maui.Controls;
 using Telerik.Maui.Controls.DataGrid;  // DataGridTemplateColumn, GroupHeaderContext
-using VelriLio.Maui.DataGridKit.Formatting;
 
 namespace VelriLio.Maui.DataGridKit.Selection;
 

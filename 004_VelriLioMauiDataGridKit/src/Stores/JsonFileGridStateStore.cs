@@ -130,6 +130,26 @@ public sealed partial class JsonFileGridStateStore : IGridStateStore
     }
 
     /// <summary>
+    /// Replaces <paramref name="path"/> with <paramref name="tmp"/>, retrying a few times while
+    /// another process briefly holds the file.
+    /// </summary>
+    private static async Task ReplaceWithRetryAsync(string tmp, string path, CancellationToken ct)
+    {
+        for (int attempt = 1; ; attempt++)
+        {
+            try
+            {
+                File.Move(tmp, path, overwrite: true);
+                return;
+            }
+            catch (Exception ex) when (attempt < 5 && ex is IOException or UnauthorizedAccessException)
+            {
+                await Task.Delay(50 * attempt, ct).ConfigureAwait(false);
+            }
+        }
+    }
+
+    /// <summary>
     /// Collapse key chars not safe on the file system to '_'. Used only for the file name;
     /// the dictionary keys and the per-key gates use the raw key.
     /// </summary>

@@ -2,8 +2,6 @@ using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Data;
 using Microsoft.Maui.Controls.Shapes;
-using VelriLio.Maui.DataGridKit.Binding;
-using VelriLio.Maui.DataGridKit.Formatting;
 using VelriLio.Maui.DataGridKit.Selection;
 using Telerik.Maui.Controls;
 using Telerik.Maui.Controls.DataGrid;

@@ -8,18 +8,6 @@ namespace VelriLio.Maui.DataGridKit.Toolbar;
 
 public partial class DataGridToolbar : ContentView
 {
-    /// <summary>
-    /// Summary is created once per toolbar and never replaced, which lets XAML bind to its members
-    /// directly.
-    /// </summary>
-    public GridSummary Summary { get; } = new();
-
-    public RadDataGrid? AssociatedDataGrid
-    {
-        get => (RadDataGrid?)GetValue(AssociatedDataGridProperty);
-        set => SetValue(AssociatedDataGridProperty, value);
-    }
-
     public static readonly BindableProperty AssociatedDataGridProperty =
         BindableProperty.Create(nameof(AssociatedDataGrid), typeof(RadDataGrid),
             typeof(DataGridToolbar), null, BindingMode.OneWay,
@@ -42,12 +30,6 @@ public partial class DataGridToolbar : ContentView
     // separately so they can be removed on rebind. Any ToolbarItem subtype is
     // accepted, not only ButtonToolbarItem.
     private readonly List<ToolbarItem> _actionItems = new();
-
-    public ToolbarItem? ActionItem
-    {
-        get => (ToolbarItem?)GetValue(ActionItemProperty);
-        set => SetValue(ActionItemProperty, value);
-    }
 
     public static readonly BindableProperty ActionItemProperty =
         BindableProperty.Create(nameof(ActionItem), typeof(ToolbarItem),
@@ -122,12 +104,6 @@ public partial class DataGridToolbar : ContentView
     /// Font family used by the toolbar's built-in command buttons.
     /// Defaults to <c>TelerikFontExamples</c>.
     /// </summary>
-    public string CommandIconFontFamily
-    {
-        get => (string)GetValue(CommandIconFontFamilyProperty);
-        set => SetValue(CommandIconFontFamilyProperty, value);
-    }
-
     public static readonly BindableProperty CommandIconFontFamilyProperty =
         BindableProperty.Create(nameof(CommandIconFontFamily), typeof(string),
             typeof(DataGridToolbar), "TelerikFontExamples",
@@ -141,20 +117,9 @@ public partial class DataGridToolbar : ContentView
                 }
             });
 
-    public string ExcelFileName
-    {
-        get => (string)GetValue(ExcelFileNameProperty);
-        set => SetValue(ExcelFileNameProperty, value);
-    }
-
     public static readonly BindableProperty ExcelFileNameProperty =
         BindableProperty.Create(nameof(ExcelFileName), typeof(string),
             typeof(DataGridToolbar), "export.xlsx");
-    public string ExportExcelToolTip
-    {
-        get => (string)GetValue(ExportExcelToolTipProperty);
-        set => SetValue(ExportExcelToolTipProperty, value);
-    }
 
     public static readonly BindableProperty ExportExcelToolTipProperty =
         BindableProperty.Create(nameof(ExportExcelToolTip), typeof(string),
@@ -163,90 +128,37 @@ public partial class DataGridToolbar : ContentView
                 ((DataGridToolbar)b).ApplyExportExcelToolTip(n as string));
 
     // CSV export is available but kept hidden by default (see ShowExportCsv).
-    public string CsvFileName
-    {
-        get => (string)GetValue(CsvFileNameProperty);
-        set => SetValue(CsvFileNameProperty, value);
-    }
-
     public static readonly BindableProperty CsvFileNameProperty =
         BindableProperty.Create(nameof(CsvFileName), typeof(string),
             typeof(DataGridToolbar), "export.csv");
-    public bool ShowTotalRecords
-    {
-        get => (bool)GetValue(ShowTotalRecordsProperty);
-        set => SetValue(ShowTotalRecordsProperty, value);
-    }
 
     public static readonly BindableProperty ShowTotalRecordsProperty =
         BindableProperty.Create(nameof(ShowTotalRecords), typeof(bool), typeof(DataGridToolbar), true,
             propertyChanged: (b, _, n) => { if (b is DataGridToolbar t) { t.PART_TotalLabel.IsVisible = (bool)n; } });
 
-    public bool ShowSelectedCount
-    {
-        get => (bool)GetValue(ShowSelectedCountProperty);
-        set => SetValue(ShowSelectedCountProperty, value);
-    }
-
     public static readonly BindableProperty ShowSelectedCountProperty =
         BindableProperty.Create(nameof(ShowSelectedCount), typeof(bool), typeof(DataGridToolbar), true,
             propertyChanged: (b, _, _) => { if (b is DataGridToolbar t) { t.UpdateSelectedVisibility(); } });
-
-    public bool ShowClearFilters
-    {
-        get => (bool)GetValue(ShowClearFiltersProperty);
-        set => SetValue(ShowClearFiltersProperty, value);
-    }
 
     public static readonly BindableProperty ShowClearFiltersProperty =
         BindableProperty.Create(nameof(ShowClearFilters), typeof(bool), typeof(DataGridToolbar), true,
             propertyChanged: (b, _, n) => { if (b is DataGridToolbar t) { t.PART_ClearFilters.IsVisible = (bool)n; } });
 
-    public bool ShowResetGrid
-    {
-        get => (bool)GetValue(ShowResetGridProperty);
-        set => SetValue(ShowResetGridProperty, value);
-    }
-
     public static readonly BindableProperty ShowResetGridProperty =
         BindableProperty.Create(nameof(ShowResetGrid), typeof(bool), typeof(DataGridToolbar), true,
             propertyChanged: (b, _, n) => { if (b is DataGridToolbar t) { t.PART_ResetGrid.IsVisible = (bool)n; } });
-
-    public bool ShowFreezeColumns
-    {
-        get => (bool)GetValue(ShowFreezeColumnsProperty);
-        set => SetValue(ShowFreezeColumnsProperty, value);
-    }
 
     public static readonly BindableProperty ShowFreezeColumnsProperty =
         BindableProperty.Create(nameof(ShowFreezeColumns), typeof(bool), typeof(DataGridToolbar), true,
             propertyChanged: (b, _, n) => { if (b is DataGridToolbar t) { t.PART_FreezeColumns.IsVisible = (bool)n; } });
 
-    public bool ShowColumnChooser
-    {
-        get => (bool)GetValue(ShowColumnChooserProperty);
-        set => SetValue(ShowColumnChooserProperty, value);
-    }
-
     public static readonly BindableProperty ShowColumnChooserProperty =
         BindableProperty.Create(nameof(ShowColumnChooser), typeof(bool), typeof(DataGridToolbar), true,
             propertyChanged: (b, _, n) => { if (b is DataGridToolbar t) { t.PART_ColumnChooser.IsVisible = (bool)n; } });
 
-    public bool ShowManageLayouts
-    {
-        get => (bool)GetValue(ShowManageLayoutsProperty);
-        set => SetValue(ShowManageLayoutsProperty, value);
-    }
-
     public static readonly BindableProperty ShowManageLayoutsProperty =
         BindableProperty.Create(nameof(ShowManageLayouts), typeof(bool), typeof(DataGridToolbar), true,
             propertyChanged: (b, _, n) => { if (b is DataGridToolbar t) { t.PART_ManageLayouts.IsVisible = (bool)n; } });
-
-    public bool ShowExportExcel
-    {
-        get => (bool)GetValue(ShowExportExcelProperty);
-        set => SetValue(ShowExportExcelProperty, value);
-    }
 
     public static readonly BindableProperty ShowExportExcelProperty =
         BindableProperty.Create(nameof(ShowExportExcel), typeof(bool), typeof(DataGridToolbar), true,
@@ -254,12 +166,6 @@ public partial class DataGridToolbar : ContentView
 
     // Default OFF — hosts that want CSV export as well opt in by setting
     // `ShowExportCsv="True"` in XAML.
-    public bool ShowExportCsv
-    {
-        get => (bool)GetValue(ShowExportCsvProperty);
-        set => SetValue(ShowExportCsvProperty, value);
-    }
-
     public static readonly BindableProperty ShowExportCsvProperty =
         BindableProperty.Create(nameof(ShowExportCsv), typeof(bool), typeof(DataGridToolbar), false,
             propertyChanged: (b, _, _) => { if (b is DataGridToolbar t) { t.UpdateExportVisibility(); } });
@@ -272,12 +178,6 @@ public partial class DataGridToolbar : ContentView
 
     // AutoFitRowHeight / DetailsOnRowClick are intentionally TwoWay so the
     // consumer's XAML can pre-set initial state and user changes flow back.
-    public bool AutoFitRowHeight
-    {
-        get => (bool)GetValue(AutoFitRowHeightProperty);
-        set => SetValue(AutoFitRowHeightProperty, value);
-    }
-
     public static readonly BindableProperty AutoFitRowHeightProperty =
         BindableProperty.Create(nameof(AutoFitRowHeight), typeof(bool),
             typeof(DataGridToolbar), false, BindingMode.TwoWay,
@@ -290,12 +190,6 @@ public partial class DataGridToolbar : ContentView
                     t.ViewOptions.AutoFitRowHeight = (bool)n;
                 }
             });
-
-    public bool DetailsOnRowClick
-    {
-        get => (bool)GetValue(DetailsOnRowClickProperty);
-        set => SetValue(DetailsOnRowClickProperty, value);
-    }
 
     public static readonly BindableProperty DetailsOnRowClickProperty =
         BindableProperty.Create(nameof(DetailsOnRowClick), typeof(bool),
@@ -310,12 +204,6 @@ public partial class DataGridToolbar : ContentView
                 }
             });
 
-    public int AutoFitMaxLines
-    {
-        get => (int)GetValue(AutoFitMaxLinesProperty);
-        set => SetValue(AutoFitMaxLinesProperty, value);
-    }
-
     public static readonly BindableProperty AutoFitMaxLinesProperty =
         BindableProperty.Create(nameof(AutoFitMaxLines), typeof(int),
             typeof(DataGridToolbar), 10,
@@ -329,12 +217,6 @@ public partial class DataGridToolbar : ContentView
                 }
             });
 
-    public bool? ShowRowHeightOption
-    {
-        get => (bool?)GetValue(ShowRowHeightOptionProperty);
-        set => SetValue(ShowRowHeightOptionProperty, value);
-    }
-
     /// <summary>
     /// A null value is the default and is a distinct state from false. UpdateViewMenuVisibility
     /// decides what null means.
@@ -344,12 +226,6 @@ public partial class DataGridToolbar : ContentView
             typeof(DataGridToolbar), null,
             propertyChanged: (b, _, _) => { if (b is DataGridToolbar t) { t.UpdateViewMenuVisibility(); } });
 
-    public bool ShowDetailsOnClickOption
-    {
-        get => (bool)GetValue(ShowDetailsOnClickOptionProperty);
-        set => SetValue(ShowDetailsOnClickOptionProperty, value);
-    }
-
     /// <summary>
     /// Unlike the row-height and group-size options, this one is a plain bool, so the details
     /// option stays hidden unless it is set to true.
@@ -358,12 +234,6 @@ public partial class DataGridToolbar : ContentView
         BindableProperty.Create(nameof(ShowDetailsOnClickOption), typeof(bool),
             typeof(DataGridToolbar), false,
             propertyChanged: (b, _, _) => { if (b is DataGridToolbar t) { t.UpdateViewMenuVisibility(); } });
-
-    public bool? ShowGroupSizeOption
-    {
-        get => (bool?)GetValue(ShowGroupSizeOptionProperty);
-        set => SetValue(ShowGroupSizeOptionProperty, value);
-    }
 
     public static readonly BindableProperty ShowGroupSizeOptionProperty =
         BindableProperty.Create(nameof(ShowGroupSizeOption), typeof(bool?),

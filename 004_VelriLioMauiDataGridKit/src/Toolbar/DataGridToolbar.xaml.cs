@@ -19,11 +19,6 @@ namespace VelriLio.Maui.DataGridKit.Toolbar;
 /// </remarks>
 public partial class DataGridToolbar : ContentView
 {
-	/// <summary>
-	/// This list holds the extra action items added to the toolbar.
-	/// </summary>
-	private readonly List<Telerik.Maui.Controls.ToolbarItem> _actionItems = new();
-
 	public GridViewOptions ViewOptions { get; } = new();
 
 	public DataGridToolbar()
@@ -33,7 +28,6 @@ public partial class DataGridToolbar : ContentView
 		// larger padding and minimum size.
 		ApplyMacCatalystButtonSizing();
 
-		Summary = new GridSummary();
 		Summary.PropertyChanged += OnSummaryPropertyChanged;
 
 		// The labels bind directly to Summary, not to the BindingContext, so they work whatever
@@ -63,7 +57,7 @@ public partial class DataGridToolbar : ContentView
 	}
 
 	/// <summary>Live count of rows in the grid's filtered view.</summary>
-	public GridSummary Summary { get; }
+	public GridSummary Summary { get; } = new();
 
 	/// <summary>Enlarge the padding and minimum size of the toolbar's button styles.</summary>
 	private void ApplyMacCatalystButtonSizing()
@@ -99,23 +93,23 @@ public partial class DataGridToolbar : ContentView
 	}
 
 	/// <summary>Font family used for the command-button glyphs.</summary>
-	public string? CommandIconFontFamily
+	public string CommandIconFontFamily
 	{
-		get => (string?)GetValue(CommandIconFontFamilyProperty);
+		get => (string)GetValue(CommandIconFontFamilyProperty);
 		set => SetValue(CommandIconFontFamilyProperty, value);
 	}
 
 	/// <summary>Suggested Excel filename passed to the Excel export.</summary>
-	public string? ExcelFileName
+	public string ExcelFileName
 	{
-		get => (string?)GetValue(ExcelFileNameProperty);
+		get => (string)GetValue(ExcelFileNameProperty);
 		set => SetValue(ExcelFileNameProperty, value);
 	}
 
 	/// <summary>Hover/tooltip text for the Export to Excel button.</summary>
-	public string? ExportExcelToolTip
+	public string ExportExcelToolTip
 	{
-		get => (string?)GetValue(ExportExcelToolTipProperty);
+		get => (string)GetValue(ExportExcelToolTipProperty);
 		set => SetValue(ExportExcelToolTipProperty, value);
 	}
 
@@ -126,9 +120,9 @@ public partial class DataGridToolbar : ContentView
 	}
 
 	/// <summary>Suggested CSV filename passed to the CSV export.</summary>
-	public string? CsvFileName
+	public string CsvFileName
 	{
-		get => (string?)GetValue(CsvFileNameProperty);
+		get => (string)GetValue(CsvFileNameProperty);
 		set => SetValue(CsvFileNameProperty, value);
 	}
 
@@ -276,7 +270,7 @@ public partial class DataGridToolbar : ContentView
 		if (AssociatedDataGrid is not { } grid || !ViewOptions.ShowGroupSizeOption)
 			return;
 		GridGroupSize.SetMinimum(grid, ViewOptions.MinimumGroupSize);
-		GridGroupSize.SetSortBy(grid, ViewOptions.LargestGroupsFirst ? GroupSizeSort.LargestFirst : GroupSizeSort.AsDisplayed);
+		GridGroupSize.SetSortBy(grid, ViewOptions.LargestGroupsFirst ? GroupSizeSort.Largest : GroupSizeSort.None);
 	}
 
 	private void ApplyRowHeight()
@@ -349,7 +343,7 @@ public partial class DataGridToolbar : ContentView
 			{
 				// Stored defaults apply when no value exists: no floor and groups kept in display
 				// order.
-				ViewOptions.MinimumGroupSize = Microsoft.Maui.Storage.Preferences.Default.Get($"dgk.view.{key}.groupMin", 0);
+				ViewOptions.MinimumGroupSize = Microsoft.Maui.Storage.Preferences.Default.Get($"dgk.view.{key}.groupMin", 1);
 				ViewOptions.LargestGroupsFirst = Microsoft.Maui.Storage.Preferences.Default.Get($"dgk.view.{key}.groupLargestFirst", false);
 			}
 			// The bindable properties are set to match what was loaded.
@@ -531,7 +525,7 @@ public partial class DataGridToolbar : ContentView
 		}
 		catch (Exception ex)
 		{
-			await ReportCommandFailureAsync("Export to Excel", ex);
+			await NotifyActionFailedAsync("Export to Excel", ex);
 		}
 	}
 
@@ -549,7 +543,7 @@ public partial class DataGridToolbar : ContentView
 		}
 		catch (Exception ex)
 		{
-			await ReportCommandFailureAsync("Export to CSV", ex);
+			await NotifyActionFailedAsync("Export to CSV", ex);
 		}
 	}
 

@@ -1,0 +1,233 @@
+// Stand-in for Telerik UI for MAUI (not served here): the data grid. It applies its filter, sort and
+// group descriptors (and the search filter) to ItemsSource in GetDataView(), keeps its selection and
+// current cell, and routes cell taps through its commands.
+using System.Collections;
+using System.Collections.ObjectModel;
+using System.Collections.Specialized;
+using System.ComponentModel;
+using Telerik.Maui.Controls.Data;
+using Telerik.Maui.Controls.DataGrid;
+
+namespace Telerik.Maui.Controls;
+
+public class DataBindingCompleteEventArgs : EventArgs
+{
+    public DataBindingCompleteEventArgs(DataViewCollection dataView) => DataView = dataView;
+
+    public DataViewCollection DataView { get; }
+}
+
+public class RadDataGrid : ContentView
+{
+    public static readonly BindableProperty ItemsSourceProperty = Bp.Of<RadDataGrid, object?>(nameof(ItemsSource), null, BindingMode.OneWay,
+        (b, o, n) => ((RadDataGrid)b).OnItemsSourceChanged(o, n));
+    public static readonly BindableProperty SelectionModeProperty = Bp.Of<RadDataGrid, DataGridSelectionMode>(nameof(SelectionMode), DataGridSelectionMode.Single);
+    public static readonly BindableProperty SelectionUnitProperty = Bp.Of<RadDataGrid, DataGridSelectionUnit>(nameof(SelectionUnit));
+    public static readonly BindableProperty GroupingPanelItemTemplateProperty = Bp.Of<RadDataGrid, DataTemplate?>(nameof(GroupingPanelItemTemplate));
+
+    DataViewCollection? _view;
+    bool _dirty = true;
+    bool _completePending;
+    DataGridSearchSettings _searchSettings = new();
+    DataGridCellInfo? _currentCell;
+
+    public RadDataGrid()
+    {
+        CommandService = new DataGridCommandService(this);
+        _searchSettings.PropertyChanged += OnSearchSettingsChanged;
+        Columns.CollectionChanged += (_, e) =>
+        {
+            foreach (var c in e.OldItems?.OfType<DataGridColumn>() ?? []) { c.DataGrid = null; c.Parent = null; }
+            foreach (var c in e.NewItems?.OfType<DataGridColumn>() ?? []) { c.DataGrid = this; c.Parent = this; }
+        };
+        Commands.CollectionChanged += (_, e) => { foreach (var c in e.NewItems?.OfType<DataGridCommand>() ?? []) c.Owner = this; };
+        FilterDescriptors.CollectionChanged += OnDescriptorsChanged;
+        SortDescriptors.CollectionChanged += OnDescriptorsChanged;
+        GroupDescriptors.CollectionChanged += OnDescriptorsChanged;
+        SelectedItems.CollectionChanged += OnSelectionChanged;
+        SelectedCells.CollectionChanged += OnSelectionChanged;
+    }
+
+    public object? ItemsSource { get => GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
+    public DataGridSelectionMode SelectionMode { get => (DataGridSelectionMode)GetValue(SelectionModeProperty); set => SetValue(SelectionModeProperty, value); }
+    public DataGridSelectionUnit SelectionUnit { get => (DataGridSelectionUnit)GetValue(SelectionUnitProperty); set => SetValue(SelectionUnitProperty, value); }
+    public DataTemplate? GroupingPanelItemTemplate { get => (DataTemplate?)GetValue(GroupingPanelItemTemplateProperty); set => SetValue(GroupingPanelItemTemplateProperty, value); }
+
+    public ObservableCollection<DataGridColumn> Columns { get; } = new();
+    public ObservableCollection<FilterDescriptorBase> FilterDescriptors { get; } = new();
+    public ObservableCollection<SortDescriptorBase> SortDescriptors { get; } = new();
+    public ObservableCollection<GroupDescriptorBase> GroupDescriptors { get; } = new();
+    public ObservableCollection<DataGridCommand> Commands { get; } = new();
+    public DataGridCommandService CommandService { get; }
+
+    /// <summary>Selected rows (SelectionUnit Row).</summary>
+    public ObservableCollection<object> SelectedItems { get; } = new();
+    /// <summary>Selected cells (SelectionUnit Cell).</summary>
+    public ObservableCollection<DataGridCellInfo> SelectedCells { get; } = new();
+
+    public DataGridSearchSettings SearchSettings
+    {
+        get => _searchSettings;
+        set
+        {
+            _searchSettings.PropertyChanged -= OnSearchSettingsChanged;
+            _searchSettings = value ?? new DataGridSearchSettings();
+            _searchSettings.PropertyChanged += OnSearchSettingsChanged;
+            Invalidate();
+        }
+    }
+
+    public DataGridCellInfo? CurrentCell => _currentCell;
+    public bool AutoExpandGroups { get; set; } = true;
+    public bool AutoGenerateColumns { get; set; } = true;
+    public bool CanUserResizeColumns { get; set; }
+    public GridLinesVisibility GridLinesVisibility { get; set; }
+    public DataTemplate? GroupHeaderTemplate { get; set; }
+    public Style? RowBackgroundStyle { get; set; }
+    public Style? AlternateRowBackgroundStyle { get; set; }
+    public double RowHeight { get; set; }
+    public bool ShowColumnFooters { get; set; }
+    public bool ShowGroupFooters { get; set; }
+    public bool ShowGroupHeaderAggregates { get; set; }
+    public DataGridUserEditMode UserEditMode { get; set; }
+    public DataGridUserFilterMode UserFilterMode { get; set; }
+    public DataGridUserGroupMode UserGroupMode { get; set; }
+    public DataGridUserSortMode UserSortMode { get; set; } = DataGridUserSortMode.Single;
+
+    /// <summary>Raised (through the dispatcher) after the data view was processed again.</summary>
+    public event EventHandler<DataBindingCompleteEventArgs>? DataBindingComplete;
+    public event EventHandler<CurrentCellChangedEventArgs>? CurrentCellChanged;
+    public event EventHandler<DataGridSelectionChangedEventArgs>? SelectionChanged;
+
+    /// <summary>The items after filters, search, sorts and groups; processed again when anything changed.</summary>
+    public DataViewCollection GetDataView()
+    {
+        if (_dirty || _view is null)
+        {
+            _dirty = false;
+            var source = (ItemsSource as IEnumerable)?.Cast<object?>().Where(i => i is not null).Select(i => i!) ?? [];
+            var search = _searchSettings is { ApplyFilter: true, SearchText.Length: > 0 } s
+                ? item => Columns.OfType<DataGridTypedColumn>().Any(c => s.Matches(c.GetCellText(item)))
+                : (Func<object, bool>?)null;
+            _view = new DataViewCollection(source, FilterDescriptors.ToList(), SortDescriptors.ToList(), GroupDescriptors.ToList(), search, AutoExpandGroups);
+        }
+        return _view;
+    }
+
+    /// <summary>What a user's tap on a cell does: the CellTap commands of <see cref="Commands"/>, else the default (current cell and selection).</summary>
+    public void TapCell(DataGridCellInfo cell) => CommandService.ExecuteCommand(DataGridCommandId.CellTap, cell);
+
+    public void SelectCell(DataGridCellInfo cell)
+    {
+        if (SelectionMode == DataGridSelectionMode.None || SelectedCells.Contains(cell)) return;
+        if (SelectionMode == DataGridSelectionMode.Single) SelectedCells.Clear();
+        SelectedCells.Add(cell);
+    }
+
+    public void SelectItem(object item)
+    {
+        if (SelectionMode == DataGridSelectionMode.None || SelectedItems.Contains(item)) return;
+        if (SelectionMode == DataGridSelectionMode.Single) SelectedItems.Clear();
+        SelectedItems.Add(item);
+    }
+
+    public void DeselectAll()
+    {
+        SelectedItems.Clear();
+        SelectedCells.Clear();
+    }
+
+    /// <summary>Brings the item's row into view: the grid draws no rows here, so the item only becomes the current row.</summary>
+    public void ScrollItemIntoView(object item)
+    {
+        var column = _currentCell?.Column ?? Columns.FirstOrDefault(c => c.IsVisible);
+        if (item is not null && column is not null && !Equals(_currentCell?.Item, item)) SetCurrentCell(new DataGridCellInfo(item, column));
+    }
+
+    public object CreateFilterTapContext(DataGridColumn column) => new FilterTapContext(column);
+
+    internal void OnCellTap(DataGridCellInfo cell)
+    {
+        SetCurrentCell(cell);
+        if (SelectionMode == DataGridSelectionMode.None) return;
+        if (SelectionUnit == DataGridSelectionUnit.Cell)
+        {
+            if (SelectionMode == DataGridSelectionMode.Multiple && SelectedCells.Remove(cell)) return;
+            SelectCell(cell);
+        }
+        else
+        {
+            if (SelectionMode == DataGridSelectionMode.Multiple && SelectedItems.Remove(cell.Item)) return;
+            SelectItem(cell.Item);
+        }
+    }
+
+    internal void ResetColumnFilter(DataGridColumn column)
+    {
+        var name = (column as DataGridTypedColumn)?.PropertyName;
+        if (string.IsNullOrEmpty(name)) return;
+        bool Targets(FilterDescriptorBase d) => d is TextFilterDescriptor t ? t.PropertyName == name
+            : d is CompositeFilterDescriptor c && c.Descriptors.Count > 0 && c.Descriptors.All(Targets);
+        foreach (var d in FilterDescriptors.Where(Targets).ToList()) FilterDescriptors.Remove(d);
+    }
+
+    void SetCurrentCell(DataGridCellInfo? cell)
+    {
+        if (Equals(_currentCell, cell)) return;
+        var old = _currentCell;
+        _currentCell = cell;
+        OnPropertyChanged(nameof(CurrentCell));
+        CurrentCellChanged?.Invoke(this, new CurrentCellChangedEventArgs(old, cell));
+    }
+
+    void OnSelectionChanged(object? sender, NotifyCollectionChangedEventArgs e)
+    {
+        var removed = e.OldItems?.Cast<object>().ToList() ?? [];
+        var added = e.NewItems?.Cast<object>().ToList() ?? [];
+        SelectionChanged?.Invoke(this, new DataGridSelectionChangedEventArgs(removed, added));
+    }
+
+    void OnItemsSourceChanged(object? oldSource, object? newSource)
+    {
+        if (oldSource is INotifyCollectionChanged oldIncc) oldIncc.CollectionChanged -= OnSourceChanged;
+        if (oldSource is IBindingList oldList) oldList.ListChanged -= OnSourceListChanged;
+        if (newSource is INotifyCollectionChanged newIncc) newIncc.CollectionChanged += OnSourceChanged;
+        else if (newSource is IBindingList newList) newList.ListChanged += OnSourceListChanged;
+        if (AutoGenerateColumns && Columns.Count == 0 && (newSource as IEnumerable)?.Cast<object?>().FirstOrDefault(i => i is not null) is { } first)
+            foreach (PropertyDescriptor p in TypeDescriptor.GetProperties(first))
+                Columns.Add(new DataGridTextColumn { PropertyName = p.Name, HeaderText = p.Name });
+        Invalidate();
+    }
+
+    void OnSourceChanged(object? sender, NotifyCollectionChangedEventArgs e) => Invalidate();
+
+    void OnSourceListChanged(object? sender, ListChangedEventArgs e) => Invalidate();
+
+    void OnSearchSettingsChanged(object? sender, PropertyChangedEventArgs e) => Invalidate();
+
+    void OnDescriptorsChanged(object? sender, NotifyCollectionChangedEventArgs e)
+    {
+        foreach (var d in e.OldItems?.OfType<INotifyPropertyChanged>() ?? []) d.PropertyChanged -= OnDescriptorPropertyChanged;
+        foreach (var d in e.NewItems?.OfType<INotifyPropertyChanged>() ?? []) d.PropertyChanged += OnDescriptorPropertyChanged;
+        Invalidate();
+    }
+
+    void OnDescriptorPropertyChanged(object? sender, PropertyChangedEventArgs e) => Invalidate();
+
+    /// <summary>Marks the view for processing and raises DataBindingComplete once the current work is done.</summary>
+    void Invalidate()
+    {
+        _dirty = true;
+        if (_completePending) return;
+        _completePending = true;
+        IDispatcher? dispatcher = null;
+        try { dispatcher = Dispatcher; } catch (InvalidOperationException) { }
+        if (dispatcher is null || !dispatcher.Dispatch(Complete)) Complete();
+    }
+
+    void Complete()
+    {
+        _completePending = false;
+        DataBindingComplete?.Invoke(this, new DataBindingCompleteEventArgs(GetDataView()));
+    }
+}
