@@ -24,9 +24,10 @@ public class DataGridKitTests
     // Element.Parent is weak: the test keeps the grids' pages alive.
     private static readonly List<Page> Pages = new();
 
+    public DataGridKitTests() => TestPlatform.Install();
+
     private static RadDataGrid NewGrid(string? key = null)
     {
-        KitPlatform.Install();
         var grid = new RadDataGrid
         {
             AutoGenerateColumns = false,
@@ -171,7 +172,6 @@ public class DataGridKitTests
     private static RadDataGrid FilteredGroupedGrid()
     {
         MauiApp.CreateBuilder().UseStigDataGridKit(o => o.UseDefaultExcelExporter().UseDefaultCsvExporter());
-        CsvExporter.FileSaverOverride = TelerikSpreadProcessingExporter.FileSaverOverride = KitPlatform.Saver;
         var grid = NewGrid();
         grid.FilterDescriptors.Add(new TextFilterDescriptor { PropertyName = "Severity", Operator = TextOperator.DoesNotEqualTo, Value = "medium" });
         grid.GroupDescriptors.Add(new PropertyGroupDescriptor { PropertyName = "Status" });
@@ -185,7 +185,7 @@ public class DataGridKitTests
         var grid = FilteredGroupedGrid();
         await GridCommands.ExportToCsvAsync(grid, "findings-csv");
 
-        var text = System.Text.Encoding.UTF8.GetString(KitPlatform.Saver.Files["findings-csv.csv"]);
+        var text = File.ReadAllText(Path.Combine(TestPlatform.Home, "findings-csv.csv"));
         Assert.Equal(
             "Host,Status,Severity\r\napp1,Not_Reviewed,low\r\ndb1,NotAFinding,high\r\nweb1,Open,high\r\nweb2,Open,low\r\n".Replace("\r\n", Environment.NewLine),
             text.TrimStart('\uFEFF'));
@@ -197,7 +197,7 @@ public class DataGridKitTests
         var grid = FilteredGroupedGrid();
         await GridCommands.ExportToExcelAsync(grid, "findings-xlsx");
 
-        using var book = new XLWorkbook(new MemoryStream(KitPlatform.Saver.Files["findings-xlsx.xlsx"]));
+        using var book = new XLWorkbook(Path.Combine(TestPlatform.Home, "findings-xlsx.xlsx"));
         var sheet = book.Worksheets.First();
         string[] Row(int r) => Enumerable.Range(1, 3).Select(c => sheet.Cell(r, c).GetString()).ToArray();
         Assert.Equal(new[] { "Host", "Status", "Severity" }, Row(1));
@@ -228,7 +228,7 @@ public class DataGridKitTests
         var copyRange = ((MenuFlyout)FlyoutBase.GetContextFlyout(grid)).OfType<MenuFlyoutItem>().Single(i => i.Text == "Copy Range");
         ((IMenuItemController)copyRange).Activate();
 
-        Assert.Equal("web2\tOpen\ndb1\tNotAFinding\ndb2\tOpen", KitPlatform.Clipboard.Text);
+        Assert.Equal("web2\tOpen\ndb1\tNotAFinding\ndb2\tOpen", await Clipboard.Default.GetTextAsync());
     }
 
     [Fact]

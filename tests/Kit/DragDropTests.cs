@@ -10,7 +10,7 @@ public class DragDropTests
     [Fact]
     public async Task Dropped_files_reach_FilesDropped_filtered_by_allowed_extensions()
     {
-        KitPlatform.Install();
+        TestPlatform.Install();
         var dir = Directory.CreateTempSubdirectory("drop-").FullName;
         var xml = Path.Combine(dir, "a.xml");
         var zip = Path.Combine(dir, "b.ZIP");

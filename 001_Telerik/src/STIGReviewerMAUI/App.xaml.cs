@@ -210,7 +210,7 @@ namespace STIGreviewerMAUI
 
             // These steps run in order under one catch: if configuration setup throws, the AI
             // connect, library load and revisions restore are all skipped, and StigLibraryLoaded
-            // is then never completed.
+            // is completed with that failure so the pages awaiting it go on.
             try
             {
                 await Services.ConfigurationService.InitializeAsync();
@@ -225,7 +225,10 @@ namespace STIGreviewerMAUI
                 // Restore the last saved Advanced-import containers
                 await LoadSavedStigRevisionsAsync();
             }
-            catch (Exception) { }
+            catch (Exception ex)
+            {
+                StigLibraryLoaded.TrySetException(ex);
+            }
 
             // LoadControlDataAsync catches everything itself, so this await does not throw; the
             // outcome is reported through ControlDataLoaded.

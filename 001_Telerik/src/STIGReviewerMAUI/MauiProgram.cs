@@ -78,7 +78,8 @@ public static class MauiProgram
 
 		// Register services
 		builder.Services.AddSingleton<INavigationService, NavigationService>();
-		builder.Services.AddSingleton<STIGreviewerMAUI.Services.IGridStateService, STIGreviewerMAUI.Services.GridStateService>();
+		// Grid layouts: the DataGridKit's store (GridPersistence uses the same one).
+		builder.Services.AddSingleton<VelriLio.Maui.DataGridKit.Stores.IGridStateStore>(_ => GridPersistence.Store);
 
 		// Register new services
 		builder.Services.AddSingleton<STIGreviewerMAUI.Services.IFileService, STIGreviewerMAUI.Services.FileService>();
@@ -138,7 +139,6 @@ public static class MauiProgram
 
 		// Register view models
 		builder.Services.AddTransient<STIGreviewerMAUI.ViewModels.AiSettingsViewModel>();
-		builder.Services.AddTransient<STIGreviewerMAUI.ViewModels.ChecklistsViewModel>();
 		builder.Services.AddTransient<STIGreviewerMAUI.ViewModels.EditChecklistViewModel>();
 		builder.Services.AddTransient<STIGreviewerMAUI.ViewModels.STIGLibraryViewModel>();
 		builder.Services.AddTransient<STIGreviewerMAUI.ViewModels.ReferenceFilesViewModel>();
@@ -157,7 +157,6 @@ public static class MauiProgram
 		builder.Services.AddTransient<STIGreviewerMAUI.Views.BusinessRulesPage>();
 		builder.Services.AddTransient<STIGreviewerMAUI.Views.AiSettingsPage>();
 		builder.Services.AddTransient<STIGreviewerMAUI.Views.HostInfoDialog>();
-		builder.Services.AddTransient<STIGreviewerMAUI.Views.SplashPage>();
 
 		// Register new pages
 		builder.Services.AddTransient<STIGreviewerMAUI.Views.SplashPage>();

@@ -434,8 +434,8 @@ namespace STIGreviewerMAUI
         /// whole chain.
         /// </summary>
         private static readonly Lazy<ResourceDictionary> Platform_Chat_Styles = new Lazy<ResourceDictionary>(() => new PlatformStyle.Chat(
-            Platform_PromptInput_Styles.Value,
-            Platform_CollectionView_Styles.Value));
+            Platform_CollectionView_Styles.Value,
+            Platform_PromptInput_Styles.Value));
 
         private static readonly Lazy<ResourceDictionary> Platform_CheckBox_Styles = new Lazy<ResourceDictionary>(() => new PlatformStyle.CheckBox());
 

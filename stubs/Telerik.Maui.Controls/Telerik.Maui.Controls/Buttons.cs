@@ -4,7 +4,7 @@ using System.Windows.Input;
 namespace Telerik.Maui.Controls;
 
 /// <summary>Templated button base: border values, Command and Clicked.</summary>
-public class RadButtonBase : ContentView
+public class RadButtonBase : TemplatedView
 {
     public static readonly BindableProperty BorderBrushProperty = Bp.Of<RadButtonBase, Brush?>(nameof(BorderBrush));
     public static readonly BindableProperty BorderThicknessProperty = Bp.Of<RadButtonBase, Thickness>(nameof(BorderThickness));
@@ -32,7 +32,7 @@ public class RadButtonBase : ContentView
 /// <summary>Button whose content is any object (text, glyph or view).</summary>
 public class RadTemplatedButton : RadButtonBase
 {
-    public static new readonly BindableProperty ContentProperty = Bp.Of<RadTemplatedButton, object?>(nameof(Content));
+    public static readonly BindableProperty ContentProperty = Bp.Of<RadTemplatedButton, object?>(nameof(Content));
     public static readonly BindableProperty FontFamilyProperty = Bp.Of<RadTemplatedButton, string?>(nameof(FontFamily));
     public static readonly BindableProperty FontSizeProperty = Bp.Of<RadTemplatedButton, double>(nameof(FontSize), 14d);
     public static readonly BindableProperty TextColorProperty = Bp.Of<RadTemplatedButton, Color?>(nameof(TextColor));
@@ -45,7 +45,7 @@ public class RadTemplatedButton : RadButtonBase
     public static readonly BindableProperty IncreaseCommandProperty = Bp.Of<RadTemplatedButton, ICommand?>(nameof(IncreaseCommand));
     public static readonly BindableProperty DecreaseCommandProperty = Bp.Of<RadTemplatedButton, ICommand?>(nameof(DecreaseCommand));
 
-    public new object? Content { get => GetValue(ContentProperty); set => SetValue(ContentProperty, value); }
+    public object? Content { get => GetValue(ContentProperty); set => SetValue(ContentProperty, value); }
     public string? FontFamily { get => (string?)GetValue(FontFamilyProperty); set => SetValue(FontFamilyProperty, value); }
     public double FontSize { get => (double)GetValue(FontSizeProperty); set => SetValue(FontSizeProperty, value); }
     public Color? TextColor { get => (Color?)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }

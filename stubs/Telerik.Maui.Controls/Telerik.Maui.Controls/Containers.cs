@@ -18,12 +18,22 @@ public class RadBusyIndicator : ContentView
     public string? AnimationType { get; set; }
 }
 
-/// <summary>Expander: a header over content that is shown while IsExpanded.</summary>
+/// <summary>Expander: a header over content that is shown while IsExpanded; a tap on the header toggles it.</summary>
 public class RadExpander : ContentView
 {
     public static readonly BindableProperty HeaderProperty = Bp.Of<RadExpander, View?>(nameof(Header));
     public static readonly BindableProperty IsExpandedProperty = Bp.Of<RadExpander, bool>(nameof(IsExpanded), false, BindingMode.TwoWay);
     public static readonly BindableProperty HeaderStyleProperty = Bp.Of<RadExpander, Style?>(nameof(HeaderStyle));
+
+    public RadExpander() => ControlTemplate = new ControlTemplate(() =>
+    {
+        var header = new ContentView();
+        header.SetBinding(ContentView.ContentProperty, new Binding(nameof(Header), source: this));
+        header.GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(() => IsExpanded = !IsExpanded) });
+        var content = new ContentPresenter();
+        content.SetBinding(IsVisibleProperty, new Binding(nameof(IsExpanded), source: this));
+        return new VerticalStackLayout { Children = { header, content } };
+    });
 
     public View? Header { get => (View?)GetValue(HeaderProperty); set => SetValue(HeaderProperty, value); }
     public bool IsExpanded { get => (bool)GetValue(IsExpandedProperty); set => SetValue(IsExpandedProperty, value); }
@@ -43,7 +53,8 @@ public class TabViewItem : ContentView
 }
 
 /// <summary>
-/// Tab host: a row of header buttons over the items; only the selected item is shown.
+/// Tab host: a row of header buttons (or, with HeaderItemTemplate, templated TabViewHeaderItems) over the items;
+/// a tap on a header selects its item; only the selected item is shown.
 /// SelectedItem and SelectedIndex follow each other and raise SelectionChanged.
 /// </summary>
 [ContentProperty(nameof(Items))]
@@ -59,7 +70,8 @@ public class RadTabView : ContentView
     public static readonly BindableProperty HeaderStyleProperty = Bp.Of<RadTabView, Style?>(nameof(HeaderStyle));
     public static readonly BindableProperty HeaderItemStyleProperty = Bp.Of<RadTabView, Style?>(nameof(HeaderItemStyle));
     public static readonly BindableProperty HeaderTemplateProperty = Bp.Of<RadTabView, ControlTemplate?>(nameof(HeaderTemplate));
-    public static readonly BindableProperty HeaderItemTemplateProperty = Bp.Of<RadTabView, ControlTemplate?>(nameof(HeaderItemTemplate));
+    public static readonly BindableProperty HeaderItemTemplateProperty = Bp.Of<RadTabView, ControlTemplate?>(nameof(HeaderItemTemplate), null, BindingMode.OneWay,
+        (b, o, n) => ((RadTabView)b).BuildHeaders());
     public static readonly BindableProperty ContentTemplateProperty = Bp.Of<RadTabView, ControlTemplate?>(nameof(ContentTemplate));
     public static readonly BindableProperty IsHeaderOverlaidProperty = Bp.Of<RadTabView, bool>(nameof(IsHeaderOverlaid));
 
@@ -91,22 +103,40 @@ public class RadTabView : ContentView
 
     void OnItemsChanged(object? sender, NotifyCollectionChangedEventArgs e)
     {
-        _headers.Children.Clear();
+        BuildHeaders();
         foreach (var wrapper in _body.Children.OfType<ContentView>()) wrapper.Content = null;
         _body.Children.Clear();
-        foreach (var item in Items)
-        {
-            var header = new Button { BindingContext = item };
-            header.SetBinding(Button.TextProperty, nameof(TabViewItem.HeaderText));
-            header.SetBinding(IsVisibleProperty, nameof(IsVisible));
-            header.Clicked += (_, _) => SelectedItem = item;
-            _headers.Children.Add(header);
-            // The wrapper hides unselected tabs, leaving the item's own IsVisible to its bindings.
-            _body.Children.Add(new ContentView { Content = item, IsVisible = false });
-        }
+        // The wrapper hides unselected tabs, leaving the item's own IsVisible to its bindings.
+        foreach (var item in Items) _body.Children.Add(new ContentView { Content = item, IsVisible = false });
         // A SelectedIndex set before its item arrived selects that item once it is there.
         if (SelectedItem is not null && Items.Contains(SelectedItem)) OnSelectedItemChanged();
         else if (SelectedIndex < Items.Count) SelectedItem = SelectedIndex >= 0 ? Items[SelectedIndex] : Items.FirstOrDefault();
+    }
+
+    void BuildHeaders()
+    {
+        _headers.Children.Clear();
+        foreach (var item in Items)
+        {
+            View header;
+            if (HeaderItemTemplate is null)
+            {
+                var button = new Button();
+                button.SetBinding(Button.TextProperty, nameof(TabViewItem.HeaderText));
+                button.Clicked += (_, _) => SelectedItem = item;
+                header = button;
+            }
+            else
+            {
+                header = new TabViewHeaderItem { ControlTemplate = HeaderItemTemplate };
+                header.SetBinding(TabViewHeaderItem.TextProperty, nameof(TabViewItem.HeaderText));
+                header.SetBinding(TabViewHeaderItem.IsSelectedProperty, nameof(TabViewItem.IsSelected));
+                header.GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(() => SelectedItem = item) });
+            }
+            header.BindingContext = item;
+            header.SetBinding(IsVisibleProperty, nameof(IsVisible));
+            _headers.Children.Add(header);
+        }
     }
 
     void OnSelectedItemChanged()

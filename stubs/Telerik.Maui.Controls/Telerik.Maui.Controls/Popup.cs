@@ -47,8 +47,9 @@ public class RadPopup : Element
 
     void OnContentChanged(View? oldContent, View? newContent)
     {
-        if (oldContent is not null) oldContent.Parent = null;
-        if (newContent is not null) newContent.Parent = this;
+        // As a logical child the content takes the popup's resources and binding context.
+        if (oldContent is not null) RemoveLogicalChild(oldContent);
+        if (newContent is not null) AddLogicalChild(newContent);
     }
 
     void OnIsOpenChanged(bool open)
@@ -66,11 +67,5 @@ public class RadPopup : Element
             _openPopups.Remove(this);
             Closed?.Invoke(this, EventArgs.Empty);
         }
-    }
-
-    protected override void OnBindingContextChanged()
-    {
-        base.OnBindingContextChanged();
-        if (Content is not null) SetInheritedBindingContext(Content, BindingContext);
     }
 }

@@ -7,7 +7,7 @@ namespace Telerik.Maui.Controls;
 
 public enum ToolbarOverflowMode { None, Popup, Scroll }
 
-public enum ToolbarItemDisplayOptions { Text, Image, Icon }
+public enum ToolbarItemDisplayOptions { Text, Image, Icon, All }
 
 /// <summary>
 /// A toolbar item (a model, not a view): the toolbar makes one <see cref="ToolbarItemView"/> for it,
@@ -39,13 +39,15 @@ public abstract class ToolbarItem : Element
 
     protected abstract ToolbarItemView CreateViewCore();
 
-    protected override void OnBindingContextChanged()
+    /// <summary>Keeps an owner's items as its logical children, so they take its resources and binding context.</summary>
+    internal static void Adopt(Element owner, NotifyCollectionChangedEventArgs e, Action<Element> add, Func<Element, bool> remove)
     {
-        base.OnBindingContextChanged();
-        foreach (var child in Children) SetInheritedBindingContext(child, BindingContext);
+        var old = e.Action == NotifyCollectionChangedAction.Reset
+            ? ((IElementController)owner).LogicalChildren.OfType<ToolbarItem>().ToList()
+            : e.OldItems?.OfType<ToolbarItem>() ?? [];
+        foreach (var item in old) remove(item);
+        foreach (var item in e.NewItems?.OfType<ToolbarItem>() ?? []) add(item);
     }
-
-    internal virtual IEnumerable<ToolbarItem> Children => Array.Empty<ToolbarItem>();
 }
 
 /// <summary>Item that shows a text (and an optional image).</summary>
@@ -112,19 +114,10 @@ public class GroupToolbarItem : ToolbarItem
 {
     public static readonly BindableProperty ControlTemplateProperty = Bp.Of<GroupToolbarItem, ControlTemplate?>(nameof(ControlTemplate));
 
-    public GroupToolbarItem() => Items.CollectionChanged += (_, e) =>
-    {
-        foreach (var item in e.NewItems?.OfType<ToolbarItem>() ?? Enumerable.Empty<ToolbarItem>())
-        {
-            item.Parent = this;
-            SetInheritedBindingContext(item, BindingContext);
-        }
-    };
+    public GroupToolbarItem() => Items.CollectionChanged += (_, e) => Adopt(this, e, AddLogicalChild, RemoveLogicalChild);
 
     public ObservableCollection<ToolbarItem> Items { get; } = new();
     public ControlTemplate? ControlTemplate { get => (ControlTemplate?)GetValue(ControlTemplateProperty); set => SetValue(ControlTemplateProperty, value); }
-
-    internal override IEnumerable<ToolbarItem> Children => Items;
 
     protected override ToolbarItemView CreateViewCore()
     {
@@ -182,19 +175,9 @@ public class RadToolbar : RadBorderContentView
 
     void OnItemsChanged(object? sender, NotifyCollectionChangedEventArgs e)
     {
-        foreach (var item in e.NewItems?.OfType<ToolbarItem>() ?? Enumerable.Empty<ToolbarItem>())
-        {
-            item.Parent = this;
-            SetInheritedBindingContext(item, BindingContext);
-        }
+        ToolbarItem.Adopt(this, e, AddLogicalChild, RemoveLogicalChild);
         _panel.Children.Clear();
         foreach (var item in Items) _panel.Children.Add(item.CreateView());
-    }
-
-    protected override void OnBindingContextChanged()
-    {
-        base.OnBindingContextChanged();
-        foreach (var item in Items) SetInheritedBindingContext(item, BindingContext);
     }
 }
 

@@ -3,6 +3,7 @@ using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 using Sharpnado.MaterialFrame;
 using STIGreviewerMAUI.Views;
+using VelriLio.Core.DataStores;
 using VelriLio.Core.Services;
 using Telerik.Maui.Controls;
 
@@ -50,10 +51,11 @@ public sealed class TelerikPoamPopupService : IPoamPopupService
                 }
             };
 
-            // A table without an "ID" column, or a null cell, yields an empty ID; the click
+            // A table with neither an "ID" nor a "POA&M Item ID" column, or a null cell, yields an empty ID; the click
             // handler then shows a notice instead of opening a browser.
-            var poamId = row.Table.Columns.Contains("ID")
-                ? row["ID"]?.ToString() ?? string.Empty
+            var idColumn = POAMColumnConstants.Resolve(row.Table, POAMColumnConstants.ID, POAMColumnConstants.POAMItemID);
+            var poamId = idColumn != null
+                ? row[idColumn]?.ToString() ?? string.Empty
                 : string.Empty;
 
             var actionsRow = new Grid
@@ -73,7 +75,7 @@ public sealed class TelerikPoamPopupService : IPoamPopupService
 
             // Anchoring to the page's Content rather than the page itself is used when the host is
             // a ContentPage; any other page type is used directly.
-            var placementTarget = (hostButton as ContentPage)?.Content ?? hostButton!;
+            var placementTarget = (hostButton as ContentPage)?.Content ?? (VisualElement)hostButton!;
 
             eMASSButton.Clicked += async (_, _) =>
             {
@@ -145,7 +147,7 @@ public sealed class TelerikPoamPopupService : IPoamPopupService
             {
                 IsModal = true,
                 AnimationType = PopupAnimationType.Fade,
-                Placement = PlacementMode.Floating,
+                Placement = PlacementMode.Center,
                 OutsideBackgroundColor = Color.FromArgb("#80000000"),
                 Content = frame,
                 PlacementTarget = placementTarget
@@ -183,7 +185,7 @@ public sealed class TelerikPoamPopupService : IPoamPopupService
         {
             IsModal = true,
             AnimationType = PopupAnimationType.Fade,
-            Placement = PlacementMode.Floating,
+            Placement = PlacementMode.Center,
             OutsideBackgroundColor = Color.FromArgb("#80000000"),
             Content = card,
             PlacementTarget = placementTarget

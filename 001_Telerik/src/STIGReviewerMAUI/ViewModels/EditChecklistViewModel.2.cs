@@ -1,4 +1,3 @@
-using CommunityToolkit.Maui.Alerts;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.Extensions.Logging;
 using Microsoft.Maui.Controls;
@@ -14,7 +13,7 @@ namespace STIGreviewerMAUI.ViewModels
     /// <summary>
     /// Handles all internal logic for editing the checklist file.
     /// </summary>
-    public partial class EditChecklistViewModel : INotifyPropertyChanged
+    public partial class EditChecklistViewModel
     {
         private void RefreshAnswerCountFor(string? vulnOrRuleId)
         {
@@ -754,7 +753,8 @@ namespace STIGreviewerMAUI.ViewModels
         public GridItemModel? SelectedEditGridItem
         {
             get => _selectedEditGridItem;
-            set => SetProperty(ref _selectedEditGridItem, value);
+            // A newly selected row fills the editor fields.
+            set { if (SetProperty(ref _selectedEditGridItem, value)) RefreshSelectedItem(); }
         }
 
         #endregion

@@ -1,6 +1,7 @@
-using CommunityToolkit.Maui;
+using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using MauiMaterialFrame;
+using CommunityToolkit.Mvvm.Messaging;
+using VelriLio.Core.Messages;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui;
 using Microsoft.Maui.ApplicationModel;
@@ -10,7 +11,6 @@ using Microsoft.Maui.Layouts;
 using Microsoft.Maui.Storage;
 using Microsoft.Maui.Controls.Shapes;
 using VelriLio.Maui.DataGridKit;
-using STIGreviewerMAUI.Export;
 using STIGreviewerMAUI.Helpers;
 using STIGreviewerMAUI.Models;
 using STIGreviewerMAUI.Services;
@@ -36,7 +36,7 @@ using System.Windows.Input;
 
 namespace STIGreviewerMAUI.ViewModels
 {
-    public partial class EditChecklistViewModel : System.ComponentModel.INotifyPropertyChanged
+    public partial class EditChecklistViewModel : ObservableObject
     {
         // AI Fill targets and the preference keys holding which prompt (by Id) each button uses.
         public const string AiTargetFindingDetails = "FindingDetails";
@@ -217,7 +217,7 @@ namespace STIGreviewerMAUI.ViewModels
         /// selected or the id is no longer in the grid.
         /// </summary>
         private GridItemModel? FindSelectedGridItem() =>
-            GridItems.FirstOrDefault(i => string.Equals(i.VulnID, _currentSelectedVulnId, StringComparison.OrdinalIgnoreCase));
+            GridItems.FirstOrDefault(i => string.Equals(i.VulnID, _selectedVulnID, StringComparison.OrdinalIgnoreCase));
 
         public async Task GenerateNoteWithAiAsync(string template)
         {
@@ -419,11 +419,10 @@ namespace STIGreviewerMAUI.ViewModels
 
 
         /// <summary>
-        /// Alerts are marshalled to the UI thread because callers may reach this from background
-        /// continuations.
+        /// Through the dialog service, which shows the alert on the UI thread, because callers may
+        /// reach this from background continuations.
         /// </summary>
-        private static Task ShowAiAlertAsync(string message) =>
-            Helpers.UiThread.RunAsync(() => Shell.Current.DisplayAlertAsync("AI Fill", message, "OK"));
+        private Task ShowAiAlertAsync(string message) => _dialogs.AlertAsync("AI Fill", message, "OK");
 
         private readonly IAnswerFileService _answerFileService;
         private readonly IDialogService _dialogs;
@@ -465,18 +464,7 @@ namespace STIGreviewerMAUI.ViewModels
         private CKLFileInfo? _loadedFileInfo;
         private ObservableCollection<ChecklistItemModel>? _checklistItems;
         private ObservableCollection<GridItemModel>? _gridItems;
-        private string? _filename;
-        private string? _filePath;
-        private bool _isUpdateChecklistVisible;
-        private string? _updateChecklistStatusMessage;
-        private string? _selectedFindingsExcelFilePath;
-        private string? _selectedFindingsExcelFileName;
         private readonly Dictionary<string, CancellationTokenSource> _hostInfoDebounceTokens;
-        private bool _isSelectedItemInPOAM;
-        private GridItemModel? _selectedEditGridItem;
-        private string? _saveStatus;
-        private Color? _saveStatusColor;
-        private bool _isBusy;
         private string? _busyText;
         private string? _selectedAssetType;
         private string? _selectedClassification;
@@ -519,7 +507,6 @@ namespace STIGreviewerMAUI.ViewModels
         private bool _isCKLFile;
         private string? _findingDetailsClassification;
         private string? _commentsClassification;
-        private string? _currentSelectedVulnId;
         private bool _hostnamePendingRename;
         private readonly Dictionary<string, CancellationTokenSource> _findingDebounceTokens;
         private string? _totalRecordCountText;
@@ -625,6 +612,604 @@ namespace STIGreviewerMAUI.ViewModels
                 item.AnswersCount = string.IsNullOrWhiteSpace(item.VulnID) && string.IsNullOrWhiteSpace(item.RuleID)
                     ? 0
                     : _answerFileService.GetAnswers(item.VulnID, item.RuleID).Count;
+            }
+        }
+
+        private readonly IChecklistPdfExportService _pdfExportService;
+        private readonly IChecklistWordExportService _wordExportService;
+        private readonly eMASSPOAMLoader _poamLoader;
+        private ChecklistFileData? _fileData;
+        // True while the editor fields are filled from a row, so filling them saves nothing.
+        private bool _loadingSelection;
+
+        /// <summary>A status change this soon after a new row is selected does not start AI auto-fill.</summary>
+        private static readonly TimeSpan SelectionSettleWindow = TimeSpan.FromMilliseconds(500);
+        /// <summary>Typed text is saved once the user has paused this long.</summary>
+        private static readonly TimeSpan SaveDelay = TimeSpan.FromMilliseconds(400);
+
+        public EditChecklistViewModel(LlmService llmService, AiPromptStore aiPromptStore, IAnswerFileService answerFileService,
+            IDialogService dialogs, IChecklistParserService checklistParserService, IChecklistSaveService checklistSaveService,
+            IRevisionStatusService revisionStatusService, STIGRevisionsDataStore stigRevisionsDataStore,
+            STIGLibraryFunctions stigLibraryFunctions, IChecklistUpdateService checklistUpdateService,
+            IExcelFindingsReader excelFindingsReader, IExcelFindingsImportFlow excelFindingsImportFlow, IScapReader scapReader,
+            IPoamPopupService poamPopupService, IConvertChecklistService convertChecklistService, ISettingsService settingsService,
+            INotesService notesService, IFileService fileService, IChecklistPdfExportService pdfExportService,
+            IChecklistWordExportService wordExportService, eMASSPOAMLoader poamLoader)
+        {
+            _llmService = llmService;
+            _aiPromptStore = aiPromptStore;
+            _answerFileService = answerFileService;
+            _dialogs = dialogs;
+            _checklistParserService = checklistParserService;
+            _checklistSaveService = checklistSaveService;
+            _revisionStatusService = revisionStatusService;
+            _stigRevisionsDataStore = stigRevisionsDataStore;
+            _stigLibraryFunctions = stigLibraryFunctions;
+            _checklistUpdateService = checklistUpdateService;
+            _excelFindingsReader = excelFindingsReader;
+            _excelFindingsImportFlow = excelFindingsImportFlow;
+            _scapReader = scapReader;
+            _poamPopupService = poamPopupService;
+            _convertChecklistService = convertChecklistService;
+            _settingsService = settingsService;
+            _notesService = notesService;
+            _fileService = fileService;
+            _pdfExportService = pdfExportService;
+            _wordExportService = wordExportService;
+            _poamLoader = poamLoader;
+            _hostInfoDebounceTokens = new Dictionary<string, CancellationTokenSource>();
+            _findingDebounceTokens = new Dictionary<string, CancellationTokenSource>();
+            SelectedAnswers = new ObservableCollection<AnswerFileAnswerView>();
+            AnswerFiles = new ObservableCollection<LoadedAnswerFile>();
+            AnswerExpectedStatusOptions = new[] { "NR", "O", "NF", "NA" };
+            AnswerResultStatusOptions = new[] { "Not_Reviewed", "Open", "NotAFinding", "Not_Applicable" };
+            CancelAnswerEdit();
+
+            WeakReferenceMessenger.Default.Register<AnswersChangedMessage>(this, (_, m) => { RefreshAnswerCountFor(m.VulnId); RefreshAnswers(); });
+            WeakReferenceMessenger.Default.Register<AnswerFilesChangedMessage>(this, (_, _) => RefreshAnswerFiles());
+            WeakReferenceMessenger.Default.Register<NotesChangedMessage>(this, (_, _) => RefreshNotes());
+            WeakReferenceMessenger.Default.Register<NotesFilesChangedMessage>(this, (_, _) => RefreshNotes());
+            WeakReferenceMessenger.Default.Register<BusinessRulesChangedMessage>(this, (_, _) =>
+            {
+                OnPropertyChanged(nameof(UseSeverityOverride));
+                OnPropertyChanged(nameof(ShowResultClassification));
+                OnPropertyChanged(nameof(ClassificationOptions));
+            });
+            WeakReferenceMessenger.Default.Register<AiStateChangedMessage>(this, (_, _) => OnPropertyChanged(nameof(IsAiReady)));
+            WeakReferenceMessenger.Default.Register<STIGRevisionsChangedMessage>(this, async (_, _) => await RefreshReferenceMarksAsync());
+            WeakReferenceMessenger.Default.Register<ReferenceFilesChangedMessage>(this, async (_, _) => await RefreshReferenceMarksAsync());
+            RefreshAnswerFiles();
+            RefreshNotes();
+        }
+
+        public ObservableCollection<GridItemModel> GridItems => _gridItems ??= new ObservableCollection<GridItemModel>();
+        public ObservableCollection<ChecklistItemModel> ChecklistItems => _checklistItems ??= new ObservableCollection<ChecklistItemModel>();
+
+        public string? SelectedVulnID { get => _selectedVulnID; set => SetProperty(ref _selectedVulnID, value); }
+        public string? SelectedRuleID { get => _selectedRuleID; set => SetProperty(ref _selectedRuleID, value); }
+        public string? SelectedSTIGID { get => _selectedSTIGID; set => SetProperty(ref _selectedSTIGID, value); }
+        public string? SelectedSeverity { get => _selectedSeverity; set => SetProperty(ref _selectedSeverity, value); }
+        public string? SelectedControl { get => _selectedControl; set => SetProperty(ref _selectedControl, value); }
+        public string? SelectedCCI { get => _selectedCCI; set => SetProperty(ref _selectedCCI, value); }
+        public string? SelectedAP { get => _selectedAP; set => SetProperty(ref _selectedAP, value); }
+        public string? SelectedTitle { get => _selectedTitle; set => SetProperty(ref _selectedTitle, value); }
+        public string? SelectedDiscussion { get => _selectedDiscussion; set => SetProperty(ref _selectedDiscussion, value); }
+        public string? SelectedCheck { get => _selectedCheck; set => SetProperty(ref _selectedCheck, value); }
+        public string? SelectedFix { get => _selectedFix; set => SetProperty(ref _selectedFix, value); }
+        public string? SelectedRevisionText { get => _selectedRevisionText; set => SetProperty(ref _selectedRevisionText, value); }
+        public string? SelectedReferenceText { get => _selectedReferenceText; set => SetProperty(ref _selectedReferenceText, value); }
+
+        public IReadOnlyList<string> FindingStatus { get; } = new[] { "Not Reviewed", "Open", "Not A Finding", "Not Applicable" };
+        public IReadOnlyList<string> SeverityOverrideOptions { get; } = new[] { "", "CAT I", "CAT II", "CAT III" };
+        public bool UseSeverityOverride => _settingsService.UseSeverityOverride;
+        public bool ShowResultClassification => _settingsService.ShowResultClassification;
+        public IReadOnlyList<string> ClassificationOptions => _settingsService.ClassificationValues;
+        public bool IsOverrideReasonVisible => !string.IsNullOrEmpty(_selectedSeverityOverride);
+
+        public string? SelectedStatus
+        {
+            get => _selectedStatus;
+            set
+            {
+                if (!SetProperty(ref _selectedStatus, value) || _loadingSelection) return;
+                SaveFinding("Status", value, TimeSpan.Zero);
+                TryAutoFillOnStatusChange(value);
+            }
+        }
+
+        public string? FindingDetails
+        {
+            get => _findingDetails;
+            set { if (SetProperty(ref _findingDetails, value) && !_loadingSelection) SaveFinding("FindingDetails", value, SaveDelay); }
+        }
+
+        public string? Comments
+        {
+            get => _comments;
+            set { if (SetProperty(ref _comments, value) && !_loadingSelection) SaveFinding("Comments", value, SaveDelay); }
+        }
+
+        public string? SelectedSeverityOverride
+        {
+            get => _selectedSeverityOverride;
+            set
+            {
+                if (!SetProperty(ref _selectedSeverityOverride, value)) return;
+                OnPropertyChanged(nameof(IsOverrideReasonVisible));
+                if (!_loadingSelection) SaveFinding("SeverityOverride", value, TimeSpan.Zero);
+            }
+        }
+
+        public string? SeverityJustification
+        {
+            get => _severityJustification;
+            set { if (SetProperty(ref _severityJustification, value) && !_loadingSelection) SaveFinding("SeverityJustification", value, SaveDelay); }
+        }
+
+        public string? FindingDetailsClassification
+        {
+            get => _findingDetailsClassification;
+            set { if (SetProperty(ref _findingDetailsClassification, value) && !_loadingSelection && !_suppressClassificationSave) SaveFinding("FindingDetailsClassification", value, TimeSpan.Zero); }
+        }
+
+        public string? CommentsClassification
+        {
+            get => _commentsClassification;
+            set { if (SetProperty(ref _commentsClassification, value) && !_loadingSelection && !_suppressClassificationSave) SaveFinding("CommentsClassification", value, TimeSpan.Zero); }
+        }
+
+        /// <summary>
+        /// Writes the field to the selected finding in memory at once and to the file after
+        /// <paramref name="delay"/>; a newer edit of the same field of the same finding replaces a pending one.
+        /// </summary>
+        private void SaveFinding(string field, string? value, TimeSpan delay)
+        {
+            var vulnId = SelectedVulnID;
+            var path = FilePath;
+            if (string.IsNullOrEmpty(vulnId) || string.IsNullOrEmpty(path)) return;
+            var item = ChecklistItems.FirstOrDefault(i => string.Equals(i.VulnID, vulnId, StringComparison.OrdinalIgnoreCase));
+            var row = GridItems.FirstOrDefault(i => string.Equals(i.VulnID, vulnId, StringComparison.OrdinalIgnoreCase));
+            switch (field)
+            {
+                case "Status": if (item != null) item.Status = value; if (row != null) row.Status = value; break;
+                case "FindingDetails": if (item != null) item.FindingDetails = value; if (row != null) row.FindingDetails = value; break;
+                case "Comments": if (item != null) item.Comments = value; if (row != null) row.FindingComments = value; break;
+                case "SeverityOverride": if (item != null) item.SeverityOverride = value; break;
+                case "SeverityJustification": if (item != null) item.SeverityJustification = value; break;
+                case "FindingDetailsClassification": if (item != null) item.FindingDetailsClassification = value; break;
+                case "CommentsClassification": if (item != null) item.CommentsClassification = value; break;
+            }
+            _ = SaveLaterAsync(_findingDebounceTokens, vulnId + "|" + field, delay,
+                () => _checklistSaveService.UpdateFindingAsync(path, vulnId, field, value ?? string.Empty));
+        }
+
+        private async Task SaveLaterAsync(Dictionary<string, CancellationTokenSource> pending, string key, TimeSpan delay, Func<Task<bool>> save)
+        {
+            CancellationTokenSource cts;
+            lock (pending)
+            {
+                if (pending.TryGetValue(key, out var previous)) previous.Cancel();
+                pending[key] = cts = new CancellationTokenSource();
+            }
+            try
+            {
+                if (delay > TimeSpan.Zero) await Task.Delay(delay, cts.Token);
+            }
+            catch (OperationCanceledException)
+            {
+                return;
+            }
+            lock (pending)
+            {
+                if (pending.TryGetValue(key, out var current) && current == cts) pending.Remove(key);
+            }
+            SetSaveResult(await save());
+        }
+
+        private void SetSaveResult(bool ok)
+        {
+            SaveStatus = ok ? $"✓ Saved {DateTime.Now:T}" : "⚠ Save failed";
+            SaveStatusColor = GetThemeColor(ok ? "RadSuccessColor" : "RadErrorColor");
+            if (ok) WeakReferenceMessenger.Default.Send(BuildProgressChangedMessage());
+        }
+
+        public string? Hostname { get => _hostname; set => SetHostInfo(ref _hostname, value, "Hostname", "Hostname", _settingsService.RequireHostnameInHostInfo); }
+        public string? IPAddress { get => _ipAddress; set => SetHostInfo(ref _ipAddress, value, "IPAddress", "IP Address", _settingsService.RequireIPAddressInHostInfo); }
+        public string? MACAddress { get => _macAddress; set => SetHostInfo(ref _macAddress, value, "MACAddress", "MAC Address", _settingsService.RequireMACAddressInHostInfo); }
+        public string? FullyQualifiedDomainName { get => _fullyQualifiedDomainName; set => SetHostInfo(ref _fullyQualifiedDomainName, value, "FQDN", "FQDN", _settingsService.RequireFQDNInHostInfo); }
+        public string? TargetComments { get => _targetComments; set => SetHostInfo(ref _targetComments, value, "TargetComments", "Target Comments", false); }
+        public string? WebdbSite { get => _webdbSite; set => SetHostInfo(ref _webdbSite, value, "WebDBSite", "Web/DB Site", false); }
+        public string? WebdbInstance { get => _webdbInstance; set => SetHostInfo(ref _webdbInstance, value, "WebDBInstance", "Web/DB Instance", false); }
+        public string? SelectedRole { get => _selectedRole; set => SetHostInfo(ref _selectedRole, value, "Role", "Role", false); }
+        public string? SelectedTechnologyArea { get => _selectedTechnologyArea; set => SetHostInfo(ref _selectedTechnologyArea, value, "TechnologyArea", "Technology Area", false); }
+        public string? SelectedAssetType { get => _selectedAssetType; set => SetHostInfo(ref _selectedAssetType, value, "AssetType", "Asset Type", false); }
+        public bool IsWebOrDatabaseSTIG
+        {
+            get => _isWebOrDatabaseSTIG;
+            set
+            {
+                if (SetProperty(ref _isWebOrDatabaseSTIG, value) && !_loadingSelection && FilePath is { } path)
+                    _ = SaveLaterAsync(_hostInfoDebounceTokens, "IsWebOrDatabaseSTIG", TimeSpan.Zero,
+                        () => _checklistSaveService.UpdateHostInfoAsync(path, "IsWebOrDatabaseSTIG", value.ToString()));
+            }
+        }
+        public string? STIG { get => _stig; private set => SetProperty(ref _stig, value); }
+        public bool IsCKLFile { get => _isCKLFile; private set => SetProperty(ref _isCKLFile, value); }
+        public string? BusyText { get => _busyText; set => SetProperty(ref _busyText, value); }
+        public IReadOnlyList<string> RoleOptions { get; } = new[] { "None", "Workstation", "Member Server", "Domain Controller" };
+        public IReadOnlyList<string> TechnologyAreaOptions { get; } = Array.Empty<string>();
+
+        /// <summary>
+        /// A required field left empty is not written: the save status shows which field is required.
+        /// </summary>
+        private void SetHostInfo(ref string? field, string? value, string fieldName, string label, bool required)
+        {
+            if (!SetProperty(ref field, value, fieldName == "FQDN" ? nameof(FullyQualifiedDomainName) : PropertyNameOf(fieldName)) || _loadingSelection || FilePath is not { } path) return;
+            if (required && string.IsNullOrWhiteSpace(value))
+            {
+                SaveStatus = $"⚠ {label} is required";
+                SaveStatusColor = GetThemeColor("RadErrorColor");
+                return;
+            }
+            _ = SaveLaterAsync(_hostInfoDebounceTokens, fieldName, SaveDelay,
+                () => _checklistSaveService.UpdateHostInfoAsync(path, fieldName, value ?? string.Empty));
+        }
+
+        private static string PropertyNameOf(string fieldName) => fieldName switch
+        {
+            "WebDBSite" => nameof(WebdbSite),
+            "WebDBInstance" => nameof(WebdbInstance),
+            "Role" => nameof(SelectedRole),
+            "TechnologyArea" => nameof(SelectedTechnologyArea),
+            "AssetType" => nameof(SelectedAssetType),
+            _ => fieldName
+        };
+
+        public FormSectionSettings FormSections { get; } = new();
+
+        public ObservableCollection<NoteView> SelectedNotes { get; } = new();
+        public ObservableCollection<LoadedNotesFile> NotesFiles { get; } = new();
+        public LoadedNotesFile? ActiveNotesFile { get => _activeNotesFile; set => SetProperty(ref _activeNotesFile, value); }
+        public string? NewNoteText { get => _newNoteText; set => SetProperty(ref _newNoteText, value); }
+        public string? NotesStatusText { get => _notesStatusText; set => SetProperty(ref _notesStatusText, value); }
+        public bool IsEditingNote => _editingNote != null;
+
+        public ICommand AddOrSaveNoteCommand => _addOrSaveNoteCommand ??= new AsyncRelayCommand(AddOrSaveNoteAsync);
+        private ICommand? _addOrSaveNoteCommand;
+        public ICommand EditNoteCommand => _editNoteCommand ??= new RelayCommand<NoteView?>(BeginEditNote);
+        private ICommand? _editNoteCommand;
+        public ICommand DeleteNoteCommand => _deleteNoteCommand ??= new AsyncRelayCommand<NoteView?>(DeleteNoteAsync);
+        private ICommand? _deleteNoteCommand;
+        public ICommand OpenNotesFileCommand => _openNotesFileCommand ??= new AsyncRelayCommand(OpenNotesFileAsync);
+        private ICommand? _openNotesFileCommand;
+        public ICommand NewNotesFileCommand => _newNotesFileCommand ??= new AsyncRelayCommand(NewNotesFileAsync);
+        private ICommand? _newNotesFileCommand;
+
+        private void RefreshNotes()
+        {
+            var activePath = _activeNotesFile?.FilePath;
+            NotesFiles.Clear();
+            foreach (var file in _notesService.LoadedFiles) NotesFiles.Add(file);
+            ActiveNotesFile = NotesFiles.FirstOrDefault(f => f.FilePath == activePath) ?? NotesFiles.FirstOrDefault();
+            SelectedNotes.Clear();
+            if (!string.IsNullOrWhiteSpace(SelectedSTIGID))
+                foreach (var note in _notesService.GetNotes(SelectedSTIGID)) SelectedNotes.Add(note);
+            foreach (var row in GridItems)
+            {
+                var notes = string.IsNullOrWhiteSpace(row.STIGID) ? Array.Empty<NoteView>() : _notesService.GetNotes(row.STIGID);
+                row.NotesCount = notes.Count;
+                row.NotesText = string.Join("\n", notes.Select(n => n.Note.Text));
+            }
+            OnPropertyChanged(nameof(SelectedNotes));
+        }
+
+        private async Task OpenNotesFileAsync()
+        {
+            var file = (await _fileService.PickFileAsync("Open notes file", NotesFileTypes()))?.FullPath;
+            if (string.IsNullOrEmpty(file)) return;
+            var loaded = await _notesService.OpenAsync(file);
+            if (loaded == null)
+            {
+                await _dialogs.AlertAsync("Couldn't open notes file", _notesService.LastOpenError ?? "That file isn't a valid notes file.", "OK");
+                return;
+            }
+            RefreshNotes();
+            ActiveNotesFile = NotesFiles.FirstOrDefault(f => f.FilePath == loaded.FilePath);
+        }
+
+        private async Task NewNotesFileAsync()
+        {
+            var stig = _fileData?.PrimaryStig;
+            using var empty = new MemoryStream();
+            var saved = await _fileService.SaveFileAsync(MakeSafeFileName(stig?.StigId ?? "Checklist") + ".notes", "Save notes file", NotesFileTypes(), empty);
+            if (string.IsNullOrEmpty(saved)) return;
+            var loaded = await _notesService.CreateAsync(saved, new NotesStigInfo
+            {
+                BenchmarkId = stig?.StigId ?? string.Empty,
+                Title = stig?.Title ?? string.Empty,
+                Version = stig == null ? string.Empty : $"V{stig.Version}R{stig.Release}"
+            });
+            RefreshNotes();
+            ActiveNotesFile = NotesFiles.FirstOrDefault(f => f.FilePath == loaded.FilePath);
+        }
+
+        private static Dictionary<DevicePlatform, IEnumerable<string>> NotesFileTypes() => new()
+        {
+            { DevicePlatform.WinUI, new[] { ".notes" } },
+            { DevicePlatform.MacCatalyst, new[] { "public.data" } },
+        };
+
+        /// <summary>
+        /// Adds the draft text as a note of the selected STIG id to the active notes file, or saves
+        /// it over the note being edited.
+        /// </summary>
+        public async Task AddOrSaveNoteAsync()
+        {
+            if (string.IsNullOrWhiteSpace(NewNoteText)) return;
+            string? path;
+            if (_editingNote != null)
+            {
+                path = _editingNote.FilePath;
+                await _notesService.UpdateNoteAsync(path, _editingNote.Note.Id, NewNoteText);
+            }
+            else
+            {
+                if (string.IsNullOrWhiteSpace(SelectedSTIGID)) { NotesStatusText = "Select a check first."; return; }
+                path = ActiveNotesFile != null && NotesFiles.Contains(ActiveNotesFile)
+                    ? ActiveNotesFile.FilePath
+                    : _notesService.ResolveTargetFilePath(SelectedSTIGID, null) ?? NotesFiles.FirstOrDefault()?.FilePath;
+                if (path == null) { NotesStatusText = "Open or create a notes file first."; return; }
+                await _notesService.AddNoteAsync(path, SelectedSTIGID, NewNoteText);
+            }
+            await _notesService.SaveAsync(path);
+            _editingNote = null;
+            NewNoteText = string.Empty;
+            NotesStatusText = "Note saved.";
+            OnPropertyChanged(nameof(IsEditingNote));
+            RefreshNotes();
+        }
+
+        private void BeginEditNote(NoteView? note)
+        {
+            if (note == null) return;
+            _editingNote = note;
+            NewNoteText = note.Note.Text;
+            OnPropertyChanged(nameof(IsEditingNote));
+        }
+
+        private async Task DeleteNoteAsync(NoteView? note)
+        {
+            if (note == null || !await _dialogs.ConfirmAsync("Delete note", "Delete this note? This cannot be undone.", "Delete", "Cancel")) return;
+            if (_editingNote == note) { _editingNote = null; NewNoteText = string.Empty; }
+            await _notesService.DeleteNoteAsync(note.FilePath, note.Note.Id);
+            await _notesService.SaveAsync(note.FilePath);
+            RefreshNotes();
+        }
+
+        public int SelectedCount { get => _selectedCount; set => SetProperty(ref _selectedCount, value); }
+        public bool HasSelectedItems { get => _hasSelectedItems; set => SetProperty(ref _hasSelectedItems, value); }
+        public bool HasSearchFilter { get => _hasSearchFilter; set => SetProperty(ref _hasSearchFilter, value); }
+        public bool HasColumnFilters { get => _hasColumnFilters; set => SetProperty(ref _hasColumnFilters, value); }
+        public string? TotalRecordCountText { get => _totalRecordCountText; set => SetProperty(ref _totalRecordCountText, value); }
+        /// <summary>Column layout of the findings grid as JSON.</summary>
+        public string? GridState { get; set; }
+
+        /// <summary>Raised with a vuln id the findings grid should scroll to.</summary>
+        public event EventHandler<string>? RequestScrollToSelectedVuln;
+
+        /// <summary>The rows the quick filter lets through, in grid order.</summary>
+        public IEnumerable<GridItemModel> FilteredAndSortedVulnerabilities => (IEnumerable<GridItemModel>?)_treeItems ?? GridItems;
+
+        public void NotifyFilterPropertiesChanged()
+        {
+            OnPropertyChanged(nameof(HasSearchFilter));
+            OnPropertyChanged(nameof(HasColumnFilters));
+            TotalRecordCountText = HasSearchFilter ? $"{FilteredAndSortedVulnerabilities.Count()} of {GridItems.Count} items" : $"{GridItems.Count} items";
+        }
+
+        public void ApplyTreeFilter(QuickFilterArgs? args)
+        {
+            _treeFilter = args;
+            _treeItems = args == null ? null : new ObservableCollection<GridItemModel>(GridItems.Where(i => QuickFilterHelper.Matches(i, args)));
+            NotifyFilterPropertiesChanged();
+        }
+
+        /// <summary>
+        /// Fills the editor fields from the selected row (saving nothing), then its answers and notes.
+        /// </summary>
+        public void RefreshSelectedItem()
+        {
+            var vulnId = SelectedEditGridItem?.VulnID;
+            var item = vulnId == null ? null : ChecklistItems.FirstOrDefault(i => string.Equals(i.VulnID, vulnId, StringComparison.OrdinalIgnoreCase));
+            if (!string.Equals(SelectedVulnID, item?.VulnID, StringComparison.OrdinalIgnoreCase)) _lastSelectionChangeUtc = DateTime.UtcNow;
+            _loadingSelection = true;
+            try
+            {
+                SelectedVulnID = item?.VulnID;
+                SelectedRuleID = item?.RuleID;
+                SelectedSTIGID = item?.STIGID;
+                SelectedSeverity = item?.OriginalSeverity;
+                SelectedControl = item?.Control;
+                SelectedCCI = item?.CCI;
+                SelectedAP = item?.AP;
+                SelectedTitle = item?.Title;
+                SelectedDiscussion = item?.Discussion;
+                SelectedCheck = item?.Check;
+                SelectedFix = item?.Fix;
+                SelectedRevisionText = item?.Revised;
+                SelectedReferenceText = item?.Reference;
+                SelectedStatus = item?.Status;
+                FindingDetails = item?.FindingDetails;
+                Comments = item?.Comments;
+                SelectedSeverityOverride = item?.SeverityOverride;
+                SeverityJustification = item?.SeverityJustification;
+                FindingDetailsClassification = item?.FindingDetailsClassification;
+                CommentsClassification = item?.CommentsClassification;
+                IsSelectedItemInPOAM = item?.IneMassPOAM?.StartsWith("Yes", StringComparison.OrdinalIgnoreCase) == true;
+            }
+            finally
+            {
+                _loadingSelection = false;
+            }
+            RefreshAnswers();
+            RefreshNotes();
+        }
+
+        /// <summary>
+        /// Marks the open grid's rows again from the loaded STIG revisions and eMASS POA&amp;M, as
+        /// loading the file fills its "Revised?" and "In eMASS POA&amp;M?" columns. The rows were
+        /// built from the loaded table in its order.
+        /// </summary>
+        private async Task RefreshReferenceMarksAsync()
+        {
+            if (_checklistDataTable is not { } table) return;
+            await _revisionStatusService.ApplyRevisionStatusAsync(table);
+            for (int i = 0; i < table.Rows.Count && i < ChecklistItems.Count; i++)
+            {
+                var item = ChecklistItems[i];
+                item.Revised = table.Rows[i]["Revised?"]?.ToString() ?? string.Empty;
+                item.IneMassPOAM = ChecklistParserService.GetPOAMStatus(Hostname ?? "", item.VulnID ?? "", item.RuleID ?? "", item.STIGID ?? "");
+                GridItems[i].Revision = item.Revised;
+                GridItems[i].IneMassPOAM = item.IneMassPOAM;
+            }
+            var selected = ChecklistItems.FirstOrDefault(i => string.Equals(i.VulnID, SelectedVulnID, StringComparison.OrdinalIgnoreCase));
+            SelectedRevisionText = selected?.Revised;
+            IsSelectedItemInPOAM = selected?.IneMassPOAM?.StartsWith("Yes", StringComparison.OrdinalIgnoreCase) == true;
+        }
+
+        /// <summary>
+        /// Saves the updates to the open file in one batch, then applies them to the rows in memory.
+        /// </summary>
+        public async Task BulkSaveFindingsAsync(IReadOnlyList<FindingUpdate> updates, CancellationToken cancellationToken = default)
+        {
+            var (success, _) = await _checklistSaveService.TryUpdateFindingsAsync(FilePath!, updates, cancellationToken);
+            SetSaveResult(success);
+            if (!success)
+                throw new IOException("The checklist file could not be written. It may be read-only, locked by another program, or no longer exist.");
+            foreach (var u in updates)
+            {
+                var item = ChecklistItems.FirstOrDefault(i => string.Equals(i.VulnID, u.VulnId, StringComparison.OrdinalIgnoreCase)
+                    || string.Equals(i.RuleID, u.VulnId, StringComparison.OrdinalIgnoreCase));
+                var row = item == null ? null : GridItems.FirstOrDefault(i => string.Equals(i.VulnID, item.VulnID, StringComparison.OrdinalIgnoreCase));
+                if (item == null) continue;
+                if (u.Status != null) { item.Status = u.Status; if (row != null) row.Status = u.Status; }
+                if (u.FindingDetails != null) { item.FindingDetails = u.FindingDetails; if (row != null) row.FindingDetails = u.FindingDetails; }
+                if (u.Comments != null) { item.Comments = u.Comments; if (row != null) row.FindingComments = u.Comments; }
+            }
+        }
+
+        /// <summary>
+        /// Joins <paramref name="add"/> to <paramref name="existing"/> as "Replace", "Prepend" or
+        /// "Append" (on its own line); null for any other mode.
+        /// </summary>
+        public static string? MergeText(string? existing, string? add, string mode)
+        {
+            existing ??= string.Empty;
+            add ??= string.Empty;
+            return mode switch
+            {
+                "Replace" => add,
+                "Prepend" => existing.Length == 0 ? add : add + Environment.NewLine + existing,
+                "Append" => existing.Length == 0 ? add : existing + Environment.NewLine + add,
+                _ => null
+            };
+        }
+
+        public static string MakeSafeFileName(string name) =>
+            string.Concat(name.Select(c => System.IO.Path.GetInvalidFileNameChars().Contains(c) ? '_' : c));
+
+        public Color GetThemeColor(string key) =>
+            Application.Current?.Resources.TryGetValue(key, out var value) == true && value is Color color
+                ? color
+                : key == "RadErrorColor" ? Colors.Red : Colors.Green;
+
+        /// <summary>The progress of the open checklist, for the checklists table.</summary>
+        public ChecklistFileChangedMessage BuildProgressChangedMessage()
+        {
+            int total = ChecklistItems.Count;
+            int reviewed = ChecklistItems.Count(i => !string.IsNullOrEmpty(i.Status) && i.Status != "Not Reviewed"
+                && !(i.Status == "Open" && _settingsService.RequireCompletedFindingDetailsInPercentComplete && string.IsNullOrWhiteSpace(i.FindingDetails)));
+            int OpenCat(string severity) => ChecklistItems.Count(i => i.Status == "Open"
+                && string.Equals(TranslationService.TranslateSeverityForStorage(i.OriginalSeverity ?? string.Empty), severity, StringComparison.OrdinalIgnoreCase));
+            return new ChecklistFileChangedMessage(FilePath ?? string.Empty,
+                PercentComplete: total == 0 ? 0 : Math.Round(reviewed * 100m / total, 2),
+                SeverityOverrideCount: ChecklistItems.Count(i => !string.IsNullOrEmpty(i.SeverityOverride)),
+                OpenCatI: OpenCat("high"), OpenCatII: OpenCat("medium"), OpenCatIII: OpenCat("low"),
+                Hostname: Hostname, HostIP: IPAddress, HostMAC: MACAddress, HostFQDN: FullyQualifiedDomainName, TargetComment: TargetComments);
+        }
+
+        /// <summary>
+        /// Reads the checklist file into the grid rows and the host fields and selects the
+        /// previously selected finding again (or the first).
+        /// </summary>
+        public async Task LoadChecklistFileAsync(string path)
+        {
+            using var perf = PerfLog.Measure(PerformanceLogPrefix);
+            IsBusy = true;
+            BusyText = "Loading checklist...";
+            try
+            {
+                var table = await _checklistParserService.ParseChecklistFileAsync(path, Preferences.Get("DefaultCCI", string.Empty));
+                await _revisionStatusService.ApplyRevisionStatusAsync(table);
+                _fileData = await _checklistParserService.ReadChecklistFileDataAsync(path);
+                _checklistDataTable = table;
+                _loadedFileInfo = new CKLFileInfo { STIGID = _fileData.PrimaryStig.StigId };
+                FilePath = path;
+                Filename = System.IO.Path.GetFileName(path);
+                IsCKLFile = string.Equals(System.IO.Path.GetExtension(path), ".ckl", StringComparison.OrdinalIgnoreCase);
+                STIG = string.Join(", ", _fileData.Stigs.Select(s => s.Title));
+                static string Cell(DataRow r, string column) => r.Table.Columns.Contains(column) ? r[column]?.ToString() ?? string.Empty : string.Empty;
+                var previous = SelectedVulnID;
+                GridItems.Clear();
+                ChecklistItems.Clear();
+                foreach (DataRow r in table.Rows)
+                {
+                    var item = new ChecklistItemModel
+                    {
+                        VulnID = Cell(r, "VulnID"), RuleID = Cell(r, "RuleID"), STIGID = Cell(r, "STIGID"), Title = Cell(r, "Title"),
+                        Discussion = Cell(r, "Discussion"), Check = Cell(r, "Check"), Fix = Cell(r, "Fix"), CCI = Cell(r, "CCI"),
+                        ControlFamily = Cell(r, "Control Family"), Control = Cell(r, "Control"), Reference = Cell(r, "Reference"),
+                        AP = Cell(r, "AP"), rev4AP = Cell(r, "rev4AP"), Source = Cell(r, "Source"), Severity = Cell(r, "Severity"),
+                        Status = Cell(r, "Status"), FindingDetails = Cell(r, "Finding Details"), Comments = Cell(r, "Finding Comments"),
+                        FindingDetailsClassification = Cell(r, "Finding Details Classification"), CommentsClassification = Cell(r, "Comments Classification"),
+                        SeverityOverride = Cell(r, "Severity Override"), SeverityJustification = Cell(r, "Severity Justification"),
+                        Revised = Cell(r, "Revised?"), IneMassPOAM = Cell(r, "In eMASS POA&M?"),
+                    };
+                    ChecklistItems.Add(item);
+                    GridItems.Add(new GridItemModel
+                    {
+                        VulnID = item.VulnID, RuleID = item.RuleID, STIGID = item.STIGID, Title = item.Title, Severity = item.Severity,
+                        Status = item.Status, FindingDetails = item.FindingDetails, FindingComments = item.Comments, CCI = item.CCI,
+                        ControlFamily = item.ControlFamily, Control = item.Control, AP = item.AP, Rev4AP = item.rev4AP, Source = item.Source,
+                        Discussion = item.Discussion, Check = item.Check, Fix = item.Fix, Revision = item.Revised, IneMassPOAM = item.IneMassPOAM,
+                        Hostname = _fileData.Host.Hostname, FilenamePath = path, FileName = Filename, IsInitializing = false,
+                    });
+                }
+                var host = _fileData.Host;
+                _loadingSelection = true;
+                try
+                {
+                    Hostname = host.Hostname; IPAddress = host.HostIP; MACAddress = host.HostMAC; FullyQualifiedDomainName = host.HostFQDN;
+                    TargetComments = host.TargetComment; WebdbSite = host.WebDBSite; WebdbInstance = host.WebDBInstance; SelectedRole = host.Role;
+                    SelectedTechnologyArea = host.TechnologyArea; SelectedAssetType = host.AssetType;
+                    IsWebOrDatabaseSTIG = string.Equals(host.IsWebOrDatabase, "true", StringComparison.OrdinalIgnoreCase);
+                }
+                finally
+                {
+                    _loadingSelection = false;
+                }
+                var stig = _fileData.PrimaryStig;
+                IsUpdateChecklistVisible = _stigLibraryFunctions.IsNewestSTIGVersion(stig.StigId, stig.Version, stig.Release) == "Yes";
+                UpdateChecklistStatusMessage = IsUpdateChecklistVisible ? $"A newer release of {stig.StigId} is in the STIG library." : null;
+                ApplyTreeFilter(_treeFilter);
+                RefreshAllAnswerCounts();
+                SelectedEditGridItem = GridItems.FirstOrDefault(i => string.Equals(i.VulnID, previous, StringComparison.OrdinalIgnoreCase)) ?? GridItems.FirstOrDefault();
+                RefreshSelectedItem();
+                if (SelectedVulnID != null) RequestScrollToSelectedVuln?.Invoke(this, SelectedVulnID);
+            }
+            finally
+            {
+                IsBusy = false;
             }
         }
     }

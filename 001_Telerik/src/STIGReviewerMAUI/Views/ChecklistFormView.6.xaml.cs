@@ -12,7 +12,6 @@ using System.ComponentModel;
 using STIGreviewerMAUI.Helpers;
 using CommunityToolkit.Mvvm.Messaging;
 using System.Runtime.CompilerServices;
-using STIGreviewerMAUI.Messages;
 using STIGreviewerMAUI.Services;
 #if MACCATALYST
 using UIKit;
@@ -36,16 +35,13 @@ public partial class ChecklistFormView : ContentView
         public int DisplayIndex { get; set; }  
     }
 
-  private void OnSelectionChanged(object? sender, EventArgs e)
+    // The selection count observer is wired once in the constructor; here the last selected row
+    // becomes the finding shown in the form.
+    private void OnSelectionChanged(object? sender, EventArgs e)
     {
         if (BindingContext is EditChecklistViewModel vm)
         {
-            STIGreviewerMAUI.Helpers.GridViewMenuHelper
-                .WireSelectionObserver(checklistGrid, (count, hasSelection) => 
-                { 
-                    vm.UpdateSelectionStatus(count, hasSelection);
-                    STIGreviewerMAUI.Helpers.GridViewMenuHelper.ReportSelection(checklistGrid, count, hasSelection);
-                });
+            vm.SelectedEditGridItem = checklistGrid.SelectedItems.LastOrDefault() as VelriLio.Core.Models.GridItemModel ?? vm.SelectedEditGridItem;
         }
     }
 
@@ -53,7 +49,7 @@ public partial class ChecklistFormView : ContentView
     {
         if (BindingContext is EditChecklistViewModel vm)
         {
-            var itemToScroll = vm.FilteredAndSortedVulnerabilities.FirstOrDefault(v => v.VulnId == vulnId);
+            var itemToScroll = vm.FilteredAndSortedVulnerabilities.FirstOrDefault(v => string.Equals(v.VulnID, vulnId, StringComparison.OrdinalIgnoreCase));
             if (itemToScroll != null)
             {
                 Dispatcher.Dispatch(() =>
@@ -174,8 +170,23 @@ public partial class ChecklistFormView : ContentView
         InitializeComponent();
         PerfLog.Mark($"ChecklistFormView.ctor InitializeComponent DONE");
 
+        STIGreviewerMAUI.Helpers.GridViewMenuHelper.WireSelectionObserver(checklistGrid, (count, hasSelection) =>
+        {
+            if (BindingContext is EditChecklistViewModel selectionVm)
+            {
+                selectionVm.UpdateSelectionStatus(count, hasSelection);
+            }
+            STIGreviewerMAUI.Helpers.GridViewMenuHelper.ReportSelection(checklistGrid, count, hasSelection);
+        });
+
+        EditChecklistViewModel? boundVm = null;
         BindingContextChanged += (_, _) =>
         {
+            if (boundVm != null)
+            {
+                boundVm.RequestScrollToSelectedVuln -= ScrollToSelectedVuln;
+            }
+            boundVm = BindingContext as EditChecklistViewModel;
             if (BindingContext is EditChecklistViewModel vm)
             {
                 vm.RequestScrollToSelectedVuln += ScrollToSelectedVuln;

@@ -6,11 +6,8 @@ using STIGreviewerMAUI.Services;
 using STIGreviewerMAUI.ViewModels;
 using VelriLio.Core.Models;
 using VelriLio.Core.Services;
-using VelriLio.Core.Xml;
 using VelriLio.Core.Xccdf;
 using VelriLio.Maui.DataGridKit;
-using VelriLio.Maui.DataGridKit.Enums;
-using VelriLio.Models;
 using Telerik.Maui;
 using Telerik.Maui.Controls;
 using Telerik.Maui.Controls.DataGrid;
@@ -152,7 +149,7 @@ public partial class ChecklistsPage : ContentPage
                 // removed, and only when at least one move succeeded.
                 await _viewModel.LoadFilesAsync(
                     newMovedPaths,
-                    appendToExisting: false);
+                    replaceExisting: false);
                 await RemoveSpecificFilesFromGridAsync(movedSourcePaths);
             }
 

@@ -4,11 +4,129 @@ using Telerik.Maui.Controls.Data;
 using STIGreviewerMAUI.Services;
 using STIGreviewerMAUI.ViewModels;
 using VelriLio.Core.Models;
+using VelriLio.Core.Services;
 
 namespace STIGreviewerMAUI.Views;
 
 public partial class ChecklistsPage : ContentPage
 {
+    private readonly ChecklistsViewModel? _viewModel;
+    private readonly IServiceProvider _services;
+    private bool _hasInitiallyLoaded;
+    private bool _isUpdatingCheckboxes;
+    private RadCheckBox? _headerCheckBox;
+    private readonly Dictionary<string, ClosableTabViewItem> _filePathTabMap = new(StringComparer.OrdinalIgnoreCase);
+
+    public ChecklistsPage(ChecklistsViewModel viewModel, IServiceProvider services)
+    {
+        InitializeComponent();
+        _viewModel = viewModel;
+        _services = services;
+        BindingContext = viewModel;
+        viewModel.GridFiles.CollectionChanged += (_, _) => UpdateGridAggregates();
+    }
+
+    private void OnHeaderCheckboxChanged(object? sender, IsCheckedChangedEventArgs e)
+    {
+        // The header box lives in the column's template (its own name scope), so it is captured here.
+        _headerCheckBox = sender as RadCheckBox;
+        if (_isUpdatingCheckboxes || _viewModel == null) return;
+        _isUpdatingCheckboxes = true;
+        foreach (var item in _viewModel.GridFiles)
+            item.IsSelected = e.NewValue == true;
+        _isUpdatingCheckboxes = false;
+        UpdateGridAggregates();
+    }
+
+    private void OnRowCheckboxChanged(object? sender, IsCheckedChangedEventArgs e)
+    {
+        if (_isUpdatingCheckboxes) return;
+        UpdateHeaderCheckboxState();
+        UpdateGridAggregates();
+    }
+
+    /// <summary>A row selected in the grid is a checked row.</summary>
+    private void OnGridSelectionChanged(object? sender, Telerik.Maui.Controls.DataGrid.DataGridSelectionChangedEventArgs e)
+    {
+        foreach (var item in e.RemovedItems.OfType<GridFileItem>()) item.IsSelected = false;
+        foreach (var item in e.AddedItems.OfType<GridFileItem>()) item.IsSelected = true;
+        UpdateHeaderCheckboxState();
+        UpdateGridAggregates();
+    }
+
+    /// <summary>Footer totals: files, selected files and open findings by category.</summary>
+    private void UpdateGridAggregates()
+    {
+        if (_viewModel == null) return;
+        var files = _viewModel.GridFiles;
+        aggregatesLabel.Text = $"{files.Count} checklist(s), {files.Count(f => f.IsSelected)} selected | Open CAT I: {files.Sum(f => f.OpenCatI)}, " +
+            $"CAT II: {files.Sum(f => f.OpenCatII)}, CAT III: {files.Sum(f => f.OpenCatIII)}";
+    }
+
+    /// <summary>Recomputes the duplicate-row colouring and the status cards after the grid changed.</summary>
+    private void RebuildAndRefreshHighlighting() => _viewModel?.RefreshStatus();
+
+    /// <summary>The search panel is shown while checklists are loaded.</summary>
+    private void RefreshSearchPanelLayout()
+    {
+        dataGrid.SearchSettings.SearchPanelVisibilityMode = _viewModel?.GridFiles.Count > 0
+            ? Telerik.Maui.Controls.DataGrid.DataGridSearchPanelVisibilityMode.AlwaysVisible
+            : Telerik.Maui.Controls.DataGrid.DataGridSearchPanelVisibilityMode.ShownWhenSearchIsActive;
+    }
+
+    private void OnThemeChanged(object? sender, EventArgs e) => RebuildAndRefreshHighlighting();
+
+    private List<GridFileItem> SelectedFiles() => _viewModel?.GridFiles.Where(f => f.IsSelected).ToList() ?? [];
+
+    private async void OnOpenSelectedClicked(object? sender, EventArgs e)
+    {
+        var selected = SelectedFiles();
+        if (selected.Count == 0)
+        {
+            await DisplayAlertAsync("No Selection", "Please select one or more checklists to open.", "OK");
+            return;
+        }
+        foreach (var path in selected.Select(f => f.FilenamePath).Distinct(StringComparer.OrdinalIgnoreCase))
+            await OpenChecklistTabAsync(path!);
+    }
+
+    /// <summary>Opens a checklist in its own tab hosting the editor, or selects its tab when it is open already.</summary>
+    private async Task OpenChecklistTabAsync(string path)
+    {
+        if (_filePathTabMap.TryGetValue(path, out var open))
+        {
+            mainTabView.SelectedItem = open;
+            return;
+        }
+        var editor = _services.GetRequiredService<EditChecklistPage>();
+        var tab = new ClosableTabViewItem { HeaderText = Path.GetFileName(path), Content = editor.Content };
+        tab.Content.BindingContext = editor.BindingContext;
+        _filePathTabMap[path] = tab;
+        mainTabView.Items.Add(tab);
+        mainTabView.SelectedItem = tab;
+        await editor.LoadAsync(path);
+    }
+
+    private async void OnAddStigClicked(object? sender, EventArgs e)
+    {
+        var selected = SelectedFiles();
+        if (selected.Count != 1)
+        {
+            await DisplayAlertAsync("Select One Checklist", "Please select the one checklist to add STIGs to.", "OK");
+            return;
+        }
+        var page = new AddStigToChecklistPage(selected[0],
+            _services.GetRequiredService<VelriLio.Core.DataStores.STIGLibraryDataStore>().STIGLibraryItems,
+            _services.GetRequiredService<IChecklistStigAddService>());
+        await Navigation.PushModalAsync(page);
+        var result = await page.Completion;
+        // A cancelled dialog completes with no result.
+        if (result == null) return;
+        if (result.Success)
+            await _viewModel!.ReloadAfterStigAddAsync(selected[0], result.OutputPath);
+        await DisplayAlertAsync(result.Success ? "STIG Added" : "Add STIG Failed", result.Message, "OK");
+    }
+
     /// <summary>
     /// Shows a context-appropriate RadPopup with a heading and description.
     /// The popup appears above the anchor button by default.
@@ -90,7 +208,7 @@ public partial class ChecklistsPage : ContentPage
                 $"If STIGs for the CKLs/CKLBs are loaded, this could indicate that DISA has changed the STIGID of the STIG, " +
                 $"which will prevent STIGreviewer from checking for newer versions.\n\n" +
                 $"If the STIG IDs do appear to be changed, manually compare the versions to ensure they are up to date.";
-            await ShowModernPopup("STIG Library", message, "⚠", PopupSeverity.Error);
+            await ShowPopupAsync(PopupSeverity.Error, "⚠", "STIG Library", message);
         }
     }
 
@@ -103,12 +221,12 @@ public partial class ChecklistsPage : ContentPage
 
     private async void OnTestPlanClicked(object? sender, EventArgs e)
     {
-        await ShowModernPopup("Test Plan", "No test plan is loaded.", "📋", PopupSeverity.Info);
+        await ShowPopupAsync(PopupSeverity.Info, "📋", "Test Plan", "No test plan is loaded.");
     }
 
     private async void OnWebDBInfoClicked(object? sender, EventArgs e)
     {
-        await ShowModernPopup("Web or DB Information", "STIGreviewer examined the Web or DB, Site, and Instance fields and found that all fields are filled out correctly.", "✓", PopupSeverity.Success);
+        await ShowPopupAsync(PopupSeverity.Success, "✓", "Web or DB Information", "STIGreviewer examined the Web or DB, Site, and Instance fields and found that all fields are filled out correctly.");
     }
 
     private async void OnViewOutdatedSTIGsClicked(object? sender, EventArgs e)
@@ -120,7 +238,7 @@ public partial class ChecklistsPage : ContentPage
                 $"Updated STIG Version Available\n\n" +
                 $"{_viewModel.OutdatedSTIGMessage}\n\n" +
                 $"These CKLs/CKLBs are annotated in the Updated STIG Version Available column.";
-            await ShowModernPopup("STIG Version Information", message, "⚠", PopupSeverity.Error);
+            await ShowPopupAsync(PopupSeverity.Error, "⚠", "STIG Version Information", message);
         }
     }
 
@@ -133,7 +251,7 @@ public partial class ChecklistsPage : ContentPage
                 $"{_viewModel.MissingHostInfoMessage}\n\n" +
                 $"Use the Edit Host Info tab to edit these fields.\n\n" +
                 $"These items are highlighted.";
-            await ShowModernPopup("Host Information", message, "▲", PopupSeverity.Warning);
+            await ShowPopupAsync(PopupSeverity.Warning, "▲", "Host Information", message);
         }
     }
 
@@ -152,7 +270,7 @@ public partial class ChecklistsPage : ContentPage
                 $"which will prevent STIGreviewer from checking for newer versions.\n\n" +
                 $"If the STIG IDs do appear to be changed, manually compare the versions to ensure they are up to date. " +
                 $"Use the Override option on the Update CKL/CKLB tab to manually upgrade these CKLs/CKLBs if needed.";
-            await ShowModernPopup("STIG Library", message, "⚠", PopupSeverity.Error);
+            await ShowPopupAsync(PopupSeverity.Error, "⚠", "STIG Library", message);
         }
         else if (_viewModel != null)
         {
@@ -176,7 +294,7 @@ public partial class ChecklistsPage : ContentPage
                 {
                     message += $"\n...and {unreviewedItems.Count - 5} more files";
                 }
-                await ShowModernPopup("Unreviewed Items", message, "ℹ", PopupSeverity.Info);
+                await ShowPopupAsync(PopupSeverity.Info, "ℹ", "Unreviewed Items", message);
             }
         }
     }
@@ -190,7 +308,7 @@ public partial class ChecklistsPage : ContentPage
                 $"{_viewModel.SeverityOverrideIssueMessage}\n\n" +
                 $"The Business Rule 'Allow Severity Override in checklists' is currently disabled. " +
                 $"Open each affected checklist to review or clear the Severity Override values, or enable the rule on the Business Rules page.";
-            await ShowModernPopup("Severity Override Issues", message, "⚠", PopupSeverity.Warning);
+            await ShowPopupAsync(PopupSeverity.Warning, "⚠", "Severity Override Issues", message);
         }
     }
 

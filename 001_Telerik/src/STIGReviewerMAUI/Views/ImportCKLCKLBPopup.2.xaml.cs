@@ -14,7 +14,6 @@ using VelriLio.Core.Services;
 using VelriLio.Core.Xccdf.Models;
 using Telerik.Maui.Controls;
 using VelriLio.Core.Xccdf;
-using VelriLio.Core.Xccdf.Services;
 
 namespace STIGreviewerMAUI.Views;
 
@@ -43,11 +42,6 @@ public partial class ImportCKLCKLBPopup : ContentView
         _excelVulnIdType = excelVulnIdType;
         _selectedRows.Clear();
         _isExcelMode = isExcelMode;
-
-        if (!_isScapMode)
-        {
-            _isScapMode = false;
-        }
 
         _settings = IPlatformApplication.Current?.Services.GetService<ISettingsService>();
         _rawTable = sourceTable;

@@ -5,21 +5,35 @@ using STIGreviewerMAUI.Helpers;
 using System.Data;
 using VelriLio.Core.Models;
 using VelriLio.Core.Messages;
-using VelriLio.Core.Interfaces;
 using VelriLio.Core.Xccdf;
 using CommunityToolkit.Mvvm.Messaging;
 using System.Text.Json;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Storage;
-using VelriLio.Maui.DataGridKit.Extensions;
 using VelriLio.Maui.DataGridKit.Models;
 using Path = System.IO.Path;
 using STIGreviewerMAUI.Controls;
+using System.Collections.Specialized;
+using Telerik.Maui.Controls;
+using VelriLio.Maui.DragDrop;
 
 namespace STIGreviewerMAUI.Views
 {
     public partial class STIGLibraryPage : ContentPage
     {
+        /// <summary>Key of the grid's saved layout (GridPersistence).</summary>
+        private const string GridStateKey = "STIGLibraryGrid";
+
+        private readonly STIGLibraryViewModel _viewModel;
+
+        public STIGLibraryPage(STIGLibraryViewModel viewModel)
+        {
+            InitializeComponent();
+            _viewModel = viewModel;
+            BindingContext = viewModel;
+            Loaded += OnPageLoaded;
+        }
+
         /// <summary>
         /// async void because it runs as a UI action; exceptions are caught inside, since none can
         /// reach a caller.
@@ -56,7 +70,7 @@ namespace STIGreviewerMAUI.Views
 
                 if (_viewModel.AskForHostInfo)
                 {
-                    var popup = new HostInfoPopup(_viewModel._settingsService);
+                    var popup = new HostInfoPopup(_viewModel.SettingsService);
                     var popupResult = await popup.ShowAsync();
 
                     // A null result means the popup was dismissed; nothing has been set busy yet,
@@ -137,11 +151,11 @@ namespace STIGreviewerMAUI.Views
                                 // An empty hostname becomes null so the file name builder can omit
                                 // the host part rather than embed an empty segment.
                                 string? tHn = hostInfo.GetValueOrDefault("Hostname") is { Length: > 0 } hn ? hn : null;
-                                string autoSaveFileName = BuildChecklistFileName(
+                                string autoSaveFileName = STIGLibraryViewModel.BuildChecklistFileName(
                                     item.Filename, item.Version, item.Release, tHn, _viewModel.ChecklistType);
                                 string autoSaveFilePath = Path.Combine(_viewModel.AutoCreatePath, autoSaveFileName);
 
-                                success = await GenerateChecklistFileAsync(item, autoSaveFilePath, hostInfo);
+                                success = await _viewModel.GenerateChecklistFileAsync(item, autoSaveFilePath, hostInfo);
                                 if (success && _viewModel.LoadNewChecklistsOnCreation)
                                     WeakReferenceMessenger.Default.Send(new LoadNewChecklistMessage(autoSaveFilePath));
                             }
@@ -180,7 +194,7 @@ namespace STIGreviewerMAUI.Views
                         
                         try
                         {
-                            bool success = await GenerateCombinedChecklistAsync(selectedItems, savePath, hostInfo);
+                            bool success = await _viewModel.GenerateCombinedChecklistAsync(selectedItems, savePath, hostInfo);
                             if (success)
                             {
                                 // Combined mode is all-or-nothing: one file covers every selected
@@ -211,7 +225,7 @@ namespace STIGreviewerMAUI.Views
 
                         try
                         {
-                            bool success = await GenerateCombinedChecklistAsync(selectedItems, savePath, hostInfo);
+                            bool success = await _viewModel.GenerateCombinedChecklistAsync(selectedItems, savePath, hostInfo);
                             if (success)
                             {
                                 createdCount = count;
@@ -251,7 +265,7 @@ namespace STIGreviewerMAUI.Views
 
                 // Selection is cleared through the header checkbox handler so the row flags and
                 // header state reset together after each run.
-                _selectionBehavior?.HandleHeaderCheckboxChanged(false, _viewModel.StigLibraryItems);
+                selectionBehavior.HandleHeaderCheckboxChanged(false, _viewModel.StigLibraryItems);
             }
             catch (Exception ex)
             {
@@ -299,11 +313,7 @@ namespace STIGreviewerMAUI.Views
             if (_viewModel != null)
             {
                 // Wire up selection change callback for enhanced selection behavior
-                _selectionBehavior.SelectionChangedCallback = (count, hasSelection) =>
-                {
-                    _viewModel.UpdateSelectionStatus(count, hasSelection);
-                    GridViewMenuHelper.ReportSelection(stigLibraryGrid, count, hasSelection);
-                };
+                selectionBehavior.SelectionChangedCallback = UpdateSelectionStatus;
             }
 
             if (stigLibraryGrid != null)
@@ -320,5 +330,87 @@ namespace STIGreviewerMAUI.Views
             // changes.
             UpdateTotalRecordsCountFromGrid();
         }
+
+        /// <summary>
+        /// Undoes OnPageLoaded's wiring and waits for the next load, so a page shown again is wired
+        /// once more.
+        /// </summary>
+        private void OnPageUnloaded(object? sender, EventArgs e)
+        {
+            Unloaded -= OnPageUnloaded;
+            Loaded += OnPageLoaded;
+            stigLibraryGrid.SortDescriptors.CollectionChanged -= OnSortDescriptorsChanged;
+            stigLibraryGrid.FilterDescriptors.CollectionChanged -= OnFilterDescriptorsChanged;
+            stigLibraryGrid.GroupDescriptors.CollectionChanged -= OnGroupDescriptorsChanged;
+            stigLibraryGrid.DataBindingComplete -= StigLibraryGrid_DataBindingComplete;
+        }
+
+        private void OnSortDescriptorsChanged(object? sender, NotifyCollectionChangedEventArgs e) => UpdateTotalRecordsCountFromGrid();
+
+        private void OnFilterDescriptorsChanged(object? sender, NotifyCollectionChangedEventArgs e) => UpdateTotalRecordsCountFromGrid();
+
+        private void OnGroupDescriptorsChanged(object? sender, NotifyCollectionChangedEventArgs e) => UpdateTotalRecordsCountFromGrid();
+
+        private void StigLibraryGrid_DataBindingComplete(object? sender, DataBindingCompleteEventArgs e) => UpdateTotalRecordsCountFromGrid();
+
+        /// <summary>Recounts the toolbar's "Total Records" from the rows of the grid's current view.</summary>
+        private void UpdateTotalRecordsCountFromGrid()
+        {
+            gridToolbar.Summary.Detach();
+            gridToolbar.Summary.Attach(stigLibraryGrid);
+        }
+
+        /// <summary>
+        /// Both the page logic and the grid's context menu receive the same count and flag, keeping
+        /// them consistent.
+        /// </summary>
+        private void UpdateSelectionStatus(int count, bool hasSelection)
+        {
+            _viewModel.UpdateSelectionStatus(count, hasSelection);
+            // The context menu enables or disables actions from this selection report.
+            GridViewMenuHelper.ReportSelection(stigLibraryGrid, count, hasSelection);
+        }
+
+        private void OnHeaderCheckboxChanged(object? sender, IsCheckedChangedEventArgs e) =>
+            selectionBehavior.HandleHeaderCheckboxChanged(e.NewValue == true, _viewModel.StigLibraryItems);
+
+        private void OnRowCheckboxChanged(object? sender, IsCheckedChangedEventArgs e) =>
+            selectionBehavior.ReportSelection(_viewModel.StigLibraryItems);
+
+        private void OnCreateSelectedClicked(object? sender, EventArgs e) => CreateBatchChecklist();
+
+        /// <summary>Deletes the checked STIGs from the library folder and table, after a confirmation.</summary>
+        private async void OnRemoveSelectedClicked(object? sender, EventArgs e)
+        {
+            var selectedItems = _viewModel.StigLibraryItems.Where(i => i.IsSelected).ToList();
+            if (selectedItems.Count == 0)
+            {
+                await DisplayAlertAsync("No Selection", "Please select items to remove.", "OK");
+                return;
+            }
+            if (!await DisplayAlertAsync("Confirm", $"Remove {selectedItems.Count} selected STIG{(selectedItems.Count == 1 ? "" : "s")} from the library?", "Yes", "No"))
+                return;
+            _viewModel.RemoveSTIGs(selectedItems);
+            selectionBehavior.HandleHeaderCheckboxChanged(false, _viewModel.StigLibraryItems);
+        }
+
+        /// <summary>
+        /// The auto-save folder must exist; when it does not, the user picks one. False when none
+        /// was picked.
+        /// </summary>
+        private async Task<bool> EnsureAutoSavePathAsync()
+        {
+            if (!Directory.Exists(_viewModel.AutoCreatePath))
+                await _viewModel.BrowseAutoCreatePathCommand.ExecuteAsync(null);
+            return Directory.Exists(_viewModel.AutoCreatePath);
+        }
+
+        private void OnFilesDropped(object? sender, FilesDroppedEventArgs e) => _ = _viewModel.AddSTIGFilesAsync(e.FilePaths);
+
+        private void OnDragOver(object? sender, DragEventArgs e) => FileDropOverlay.HandleDragOver(e);
+
+        private void OnDragLeave(object? sender, DragEventArgs e) => FileDropOverlay.HandleDragLeave(e);
+
+        private async void OnDrop(object? sender, DropEventArgs e) => await FileDropOverlay.HandleDropAsync(e);
     }
 }

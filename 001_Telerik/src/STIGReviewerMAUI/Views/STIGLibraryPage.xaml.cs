@@ -43,6 +43,7 @@ public partial class STIGLibraryPage     : ContentPage
             { "ClassificationFgConverter", classificationFgConverter }
         };
 
+        Resources.Add("RemoveSelectedToolbarButtonViewStyle", CreateToolbarButtonStyle("Click to remove selected STIGs from the library"));
         var autoCreateSelectedStyle = CreateToolbarButtonStyle("Click to create checklists for selected STIGs");
         Resources.Add("AutoCreateSelectedToolbarButtonViewStyle", autoCreateSelectedStyle);
         var removeOutdatedStyle = CreateToolbarButtonStyle("Click to remove older versions and releases of STIGs");
@@ -297,7 +298,7 @@ public partial class STIGLibraryPage     : ContentPage
                 };
                 var headerScope = new NameScope();
                 NameScope.SetNameScope(headerCheckBoxLayout, headerScope);
-                headerScope.RegisterName("headerCheckBox", headerCheckBox);
+                ((Microsoft.Maui.Controls.Internals.INameScope)headerScope).RegisterName("headerCheckBox", headerCheckBox);
 
                 headerCheckBox.SetDynamicResource(VisualElement.StyleProperty, "GridCheckBoxStyle");
                 headerCheckBox.IsCheckedChanged += OnHeaderCheckboxChanged;

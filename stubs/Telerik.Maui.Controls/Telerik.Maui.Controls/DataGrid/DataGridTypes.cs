@@ -143,11 +143,6 @@ public class DataGridSearchSettings : BindableObject
     }
 }
 
-/// <summary>Grid behavior for check box selection (the page builds the check box column itself).</summary>
-public class DataGridCheckboxSelectionBehavior : Behavior<RadDataGrid>
-{
-}
-
 /// <summary>Binding context of a group header.</summary>
 public class GroupHeaderContext
 {

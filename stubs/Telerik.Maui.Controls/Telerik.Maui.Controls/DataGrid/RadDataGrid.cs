@@ -24,6 +24,7 @@ public class RadDataGrid : ContentView
     public static readonly BindableProperty SelectionModeProperty = Bp.Of<RadDataGrid, DataGridSelectionMode>(nameof(SelectionMode), DataGridSelectionMode.Single);
     public static readonly BindableProperty SelectionUnitProperty = Bp.Of<RadDataGrid, DataGridSelectionUnit>(nameof(SelectionUnit));
     public static readonly BindableProperty GroupingPanelItemTemplateProperty = Bp.Of<RadDataGrid, DataTemplate?>(nameof(GroupingPanelItemTemplate));
+    public static readonly BindableProperty RowDetailsTemplateProperty = Bp.Of<RadDataGrid, DataTemplate?>(nameof(RowDetailsTemplate));
 
     DataViewCollection? _view;
     bool _dirty = true;
@@ -52,6 +53,8 @@ public class RadDataGrid : ContentView
     public DataGridSelectionMode SelectionMode { get => (DataGridSelectionMode)GetValue(SelectionModeProperty); set => SetValue(SelectionModeProperty, value); }
     public DataGridSelectionUnit SelectionUnit { get => (DataGridSelectionUnit)GetValue(SelectionUnitProperty); set => SetValue(SelectionUnitProperty, value); }
     public DataTemplate? GroupingPanelItemTemplate { get => (DataTemplate?)GetValue(GroupingPanelItemTemplateProperty); set => SetValue(GroupingPanelItemTemplateProperty, value); }
+    /// <summary>Template of the details shown under a row (this grid draws no rows, so it is only kept).</summary>
+    public DataTemplate? RowDetailsTemplate { get => (DataTemplate?)GetValue(RowDetailsTemplateProperty); set => SetValue(RowDetailsTemplateProperty, value); }
 
     public ObservableCollection<DataGridColumn> Columns { get; } = new();
     public ObservableCollection<FilterDescriptorBase> FilterDescriptors { get; } = new();
@@ -137,11 +140,9 @@ public class RadDataGrid : ContentView
         SelectedCells.Clear();
     }
 
-    /// <summary>Brings the item's row into view: the grid draws no rows here, so the item only becomes the current row.</summary>
+    /// <summary>Brings the item's row into view. This grid draws no rows (the host lists the data view), so there is nothing to scroll.</summary>
     public void ScrollItemIntoView(object item)
     {
-        var column = _currentCell?.Column ?? Columns.FirstOrDefault(c => c.IsVisible);
-        if (item is not null && column is not null && !Equals(_currentCell?.Item, item)) SetCurrentCell(new DataGridCellInfo(item, column));
     }
 
     public object CreateFilterTapContext(DataGridColumn column) => new FilterTapContext(column);

@@ -917,8 +917,13 @@ public class TabViewHeader : TabViewContentBase
 {
 }
 
+/// <summary>Header of one tab: the item's text and whether it is selected (RadTabView sets both).</summary>
 public class TabViewHeaderItem : TabViewContentBase
 {
+    public static readonly BindableProperty TextProperty = Bp.Of<TabViewHeaderItem, string?>(nameof(Text));
+    public string? Text { get => (string?)GetValue(TextProperty); set => SetValue(TextProperty, value); }
+    public static readonly BindableProperty IsSelectedProperty = Bp.Of<TabViewHeaderItem, bool>(nameof(IsSelected));
+    public bool IsSelected { get => (bool)GetValue(IsSelectedProperty); set => SetValue(IsSelectedProperty, value); }
     public static readonly BindableProperty HorizontalTextAlignmentProperty = Bp.Of<TabViewHeaderItem, TextAlignment>(nameof(HorizontalTextAlignment));
     public TextAlignment HorizontalTextAlignment { get => (TextAlignment)GetValue(HorizontalTextAlignmentProperty); set => SetValue(HorizontalTextAlignmentProperty, value); }
     public static readonly BindableProperty ImageHeightProperty = Bp.Of<TabViewHeaderItem, double>(nameof(ImageHeight));

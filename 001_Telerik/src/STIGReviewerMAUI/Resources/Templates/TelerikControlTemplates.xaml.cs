@@ -9,10 +9,14 @@ using Microsoft.Maui.Controls.Internals;
 
 namespace STIGreviewerMAUI.Resources.Templates
 {
-	[XamlFilePath("Resources/Templates/TelerikControlTemplates.xaml")]
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class TelerikControlTemplates : ResourceDictionary
 	{
+		public TelerikControlTemplates()
+		{
+			InitializeComponent();
+		}
+
 		/// <summary>
 		/// Builds a typed binding from a grid template's binding extension to the grouping panel's
 		/// RemoveCommand, so the template can wire its remove action without reflection.

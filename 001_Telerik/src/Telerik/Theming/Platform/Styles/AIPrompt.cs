@@ -1,6 +1,5 @@
 namespace Telerik.Theming.Platform.Styles
 {
-    [global::Microsoft.Maui.Controls.Xaml.XamlFilePath("TelerikTheming/Styles/Platform/AIPrompt.xaml")]
     [global::Microsoft.Maui.Controls.Xaml.XamlCompilation(global::Microsoft.Maui.Controls.Xaml.XamlCompilationOptions.Compile)]
     public partial class AIPrompt : global::Microsoft.Maui.Controls.ResourceDictionary
     {

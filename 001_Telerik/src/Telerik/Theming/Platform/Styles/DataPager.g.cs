@@ -9,6 +9,11 @@ namespace Telerik.Theming.Platform.Styles
 {
 	public partial class DataPager : ResourceDictionary
 	{
+		public DataPager()
+		{
+			InitializeComponent();
+		}
+
 		private void InitializeComponent()
 		{
 			var fontFamilyConverter = new DictionaryConverter { FallbackValue = null };

@@ -10,6 +10,11 @@ namespace Telerik.Theming.Platform.Styles;
 
 public partial class NavigationView : ResourceDictionary
 {
+    public NavigationView()
+    {
+        InitializeComponent();
+    }
+
     /// <summary>
     /// Each template and style is built once here and stored under a string key; later styles reuse
     /// these same objects, so a template must be created before any style that refers to it.
@@ -27,7 +32,7 @@ public partial class NavigationView : ResourceDictionary
 
             var nameScope = new NameScope();
             NameScope.SetNameScope(border, nameScope);
-            nameScope.RegisterName("PART_NavigationViewPane", pane);
+            ((INameScope)nameScope).RegisterName("PART_NavigationViewPane", pane);
             if (pane.StyleId == null)
             {
                 pane.StyleId = "PART_NavigationViewPane";

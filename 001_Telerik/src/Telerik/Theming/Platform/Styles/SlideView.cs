@@ -11,6 +11,9 @@ using Telerik.Maui.Controls.SlideView;
 namespace Telerik.Theming.Platform.Styles {
 
     public partial class SlideView : global::Microsoft.Maui.Controls.ResourceDictionary {
+        public SlideView() {
+            InitializeComponent();
+        }
 
         /// <summary>
         /// Builds every keyed resource before the implicit styles. Each derived style takes its

@@ -1,5 +1,4 @@
 #pragma warning disable
-namespace Telerik.Theming.Platform.Styles;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
 using Microsoft.Maui.Controls.Shapes;
@@ -8,8 +7,35 @@ using Microsoft.Maui.Layouts;
 using Telerik.Maui.Controls;
 using Telerik.Maui.Controls.RangeSlider;
 
+namespace Telerik.Theming.Platform.Styles;
+
 public partial class Sliders : global::Microsoft.Maui.Controls.ResourceDictionary
 {
+    // The control templates the styles use; the Android variants share the same layout.
+    private object LoadRadRangeSliderControlTemplate() => CreateRangeSliderTemplateContent();
+
+    private object LoadRadRangeSliderAndroidControlTemplate() => CreateRangeSliderTemplateContent();
+
+    private object LoadRadSliderControlTemplate() => CreateSliderTemplateContent();
+
+    private object LoadRadSliderAndroidControlTemplate() => CreateSliderTemplateContent();
+
+    /// <summary>
+    /// The tooltip's frame: a rounded border with the tooltip shadow around the tooltip content.
+    /// </summary>
+    private object LoadSliderTooltipControlTemplate()
+    {
+        var border = new RadBorder
+        {
+            CornerRadius = new Thickness(4),
+            Padding = new Thickness(6, 2),
+            Shadow = (Shadow)this["SliderTooltipShadow"],
+            Content = new ContentPresenter(),
+        };
+        border.SetDynamicResource(VisualElement.BackgroundColorProperty, "RadOnAppSurfaceColor");
+        return border;
+    }
+
     /// <summary>
     /// Children are added in drawing order: back track, selected range, ticks, labels, then thumbs
     /// on top.

@@ -13,6 +13,11 @@ namespace Telerik.Theming.Platform.Styles
 {
 	public partial class Sliders : ResourceDictionary
 	{
+		public Sliders()
+		{
+			InitializeComponent();
+		}
+
 		/// <summary>
 		/// Builds keyed styles first so later styles can reference them; the unkeyed Add calls make
 		/// range, single and circular slider styles implicit defaults.

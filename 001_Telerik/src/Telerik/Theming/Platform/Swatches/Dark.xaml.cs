@@ -3,9 +3,7 @@ using Microsoft.Maui.Controls.Xaml;
 using Microsoft.Maui.Controls;
 namespace Telerik.Theming.Platform.Swatches
 {
-        [XamlFilePath("TelerikTheming/Colors/Platform/Swatches/Dark.xaml")]
         [XamlCompilation(XamlCompilationOptions.Skip)]
-		[global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Maui.Controls.SourceGen", "10.0.0.0")]
 		public partial class Dark : Microsoft.Maui.Controls.ResourceDictionary
 	{
 		/// <summary>

@@ -3,8 +3,6 @@
 namespace Telerik.Theming.Platform.Swatches
 {
     [Microsoft.Maui.Controls.Xaml.XamlCompilationAttribute(Microsoft.Maui.Controls.Xaml.XamlCompilationOptions.Compile)]
-    [global::Microsoft.Maui.Controls.Xaml.XamlFilePathAttribute("TelerikTheming/Colors/Platform/Swatches/Light.xaml")]
-    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Maui.Controls.SourceGen, Version=10.0.0.0, Culture=neutral, PublicKeyToken=null", "10.0.0.0")]
     public partial class Light : Microsoft.Maui.Controls.ResourceDictionary
     {
         /// <summary>

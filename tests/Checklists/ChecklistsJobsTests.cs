@@ -1,0 +1,196 @@
+using System.IO.Compression;
+using CommunityToolkit.Mvvm.Messaging;
+using Microsoft.Extensions.DependencyInjection;
+using STIGReviewer.Tests.Core;
+using STIGReviewer.Tests.Pages;
+using STIGreviewerMAUI;
+using STIGreviewerMAUI.ViewModels;
+using VelriLio.Core.DataStores;
+using VelriLio.Core.Messages;
+using VelriLio.Core.Services;
+
+namespace STIGReviewer.Tests.Checklists;
+
+/// <summary>
+/// The Checklists page's load and unload jobs, through ChecklistsViewModel as MauiProgram joins it
+/// (a new MauiApp stands for a new start of the program).
+/// </summary>
+[Collection("Core")]
+public class ChecklistsJobsTests : IDisposable
+{
+    private readonly string _dir = Directory.CreateTempSubdirectory("h13-").FullName;
+    private readonly List<ChecklistsViewModel> _vms = [];
+
+    public ChecklistsJobsTests(CoreFixture fixture) => TestPlatform.Install();
+
+    /// <summary>Other tests' checklist messages must not reach this test's view models once it is done.</summary>
+    public void Dispose() => _vms.ForEach(WeakReferenceMessenger.Default.UnregisterAll);
+
+    private static IServiceProvider Start() => MauiProgram.CreateMauiApp().Services;
+
+    private ChecklistsViewModel Vm(IServiceProvider services, params string[] picked)
+    {
+        var vm = ActivatorUtilities.CreateInstance<ChecklistsViewModel>(services, new PathPicker(picked));
+        _vms.Add(vm);
+        return vm;
+    }
+
+    /// <summary>A copy of a tests/Data file in <paramref name="folder"/> (made if missing), its text changed by <paramref name="edit"/>.</summary>
+    private string Copy(string dataFile, string folder = "", Func<string, string>? edit = null, string? name = null)
+    {
+        var path = Path.Combine(Directory.CreateDirectory(Path.Combine(_dir, folder)).FullName, name ?? dataFile);
+        var text = File.ReadAllText(CoreFixture.DataPath(dataFile));
+        File.WriteAllText(path, edit?.Invoke(text) ?? text);
+        return path;
+    }
+
+    private static string Release2(string ckl) => ckl.Replace("Release: 3", "Release: 2");
+
+    [Fact]
+    public async Task LoadCklAndCklb_RowsShowCompletionOpenFindingsAndNewerStig()
+    {
+        var services = Start();
+        var newer = ChecklistJobsTests.NewerXccdf();
+        services.GetRequiredService<STIGLibraryDataStore>().AddSTIGToLibrary(await XccdfParser.ParseFileAsync(newer), newer);
+        var vm = services.GetRequiredService<ChecklistsViewModel>();
+        _vms.Add(vm);
+
+        await vm.LoadFilesAsync([Copy("Demo_HOST1.ckl"), Copy("Demo_HOST2.cklb")]);
+
+        var ckl = vm.GridFiles.Single(f => f.Hostname == "HOST1");
+        Assert.Equal((75m, 1, 0, 1, true), (ckl.PercentComplete, ckl.OpenCatI, ckl.OpenCatII, ckl.OpenCatIII, ckl.UpdatedSTIGVersionAvailable));
+        Assert.Equal(("Demo_STIG", "2", "3"), (ckl.STIGID, ckl.Version, ckl.Release));
+        var cklb = vm.GridFiles.Single(f => f.Hostname == "HOST2");
+        Assert.Equal((100m, 1, 0, 1), (cklb.PercentComplete, cklb.OpenCatI, cklb.OpenCatII, cklb.OpenCatIII));
+        Assert.True(vm.HasOutdatedSTIGs);
+        Assert.Contains("Demo_HOST1.ckl: Demo_STIG V2R3", vm.OutdatedSTIGMessage);
+        // The library holds only V2R4 of Demo_STIG, so no STIG is missing from it.
+        Assert.False(vm.HasSTIGLibraryIssues);
+    }
+
+    [Fact]
+    public async Task OpenZipFiles_LoadsTheChecklistsInside()
+    {
+        var zip = Path.Combine(_dir, "checklists.zip");
+        using (var archive = ZipFile.Open(zip, ZipArchiveMode.Create))
+        {
+            archive.CreateEntryFromFile(CoreFixture.DataPath("Demo_HOST1.ckl"), "site/Demo_HOST1.ckl");
+            archive.CreateEntryFromFile(CoreFixture.DataPath("Demo_HOST2.cklb"), "Demo_HOST2.cklb");
+            archive.CreateEntry("readme.txt");
+        }
+        var vm = Vm(Start(), zip);
+
+        await vm.OpenZIPFilesAsync();
+
+        Assert.Equal(["HOST1", "HOST2"], vm.GridFiles.Select(f => f.Hostname).Order());
+        Assert.All(vm.GridFiles, f => Assert.True(File.Exists(f.FilenamePath)));
+    }
+
+    [Fact]
+    public async Task LoadFolder_LoadsItsChecklistsAndIsRememberedAsRecentFolder()
+    {
+        Copy("Demo_HOST1.ckl", "folder");
+        Copy("Demo_HOST2.cklb", Path.Combine("folder", "sub"));
+        Copy("stig_revisions.json", "folder");
+        var folder = Path.Combine(_dir, "folder");
+        var vm = Vm(Start());
+
+        await vm.LoadFolderAsync(folder);
+
+        Assert.Equal(["HOST1", "HOST2"], vm.GridFiles.Select(f => f.Hostname).Order());
+        Assert.Equal(folder, vm.RecentFolders[0]);
+        Assert.Equal(folder, Vm(Start()).RecentFolders[0]);
+    }
+
+    [Fact]
+    public async Task DropFolderAndFile_LoadsBoth()
+    {
+        var file = Copy("Demo_HOST2.cklb");
+        Copy("Demo_HOST1.ckl", "dropped");
+        var vm = Vm(Start());
+
+        await vm.HandleDroppedPathsAsync([Path.Combine(_dir, "dropped"), file]);
+
+        Assert.Equal(["HOST1", "HOST2"], vm.GridFiles.Select(f => f.Hostname).Order());
+        Assert.False(vm.HasNoFiles);
+    }
+
+    [Fact]
+    public async Task ChecklistMadeElsewhere_IsLoadedFromItsMessage()
+    {
+        var vm = Vm(Start());
+        var path = Copy("Demo_HOST1.ckl");
+
+        WeakReferenceMessenger.Default.Send(new LoadNewChecklistMessage(path));
+        await WaitFor(() => vm.GridFiles.Count == 1);
+
+        Assert.Equal(path, vm.GridFiles.Single().FilenamePath);
+    }
+
+    [Fact]
+    public async Task UnloadSelectedThenAll_FilesStayOnDisk()
+    {
+        var vm = Vm(Start());
+        await vm.LoadFilesAsync([Copy("Demo_HOST1.ckl"), Copy("Demo_HOST2.cklb")]);
+
+        vm.GridFiles.Single(f => f.Hostname == "HOST1").IsSelected = true;
+        await vm.RemoveSelectedFilesAsync();
+        Assert.Equal("HOST2", vm.GridFiles.Single().Hostname);
+
+        await vm.RemoveAllFilesAsync();
+        Assert.True(vm.HasNoFiles);
+        Assert.True(File.Exists(Path.Combine(_dir, "Demo_HOST1.ckl")));
+        // Unloaded files can be loaded again.
+        await vm.LoadFilesAsync([Path.Combine(_dir, "Demo_HOST1.ckl")]);
+        Assert.Single(vm.GridFiles);
+    }
+
+    [Fact]
+    public async Task UnloadOlderDuplicates_KeepsTheMostRecentlyModifiedCopy()
+    {
+        var older = Copy("Demo_HOST1.ckl", "a");
+        var newer = Copy("Demo_HOST1.ckl", "b");
+        File.SetLastWriteTime(older, DateTime.Now.AddDays(-1));
+        var vm = Vm(Start());
+        await vm.LoadFilesAsync([older, newer, Copy("Demo_HOST1.ckl", "c", Release2)]);
+
+        await vm.RemoveOlderDuplicatesAsync();
+
+        Assert.Equal([newer, Path.Combine(_dir, "c", "Demo_HOST1.ckl")], vm.GridFiles.Select(f => f.FilenamePath).Order());
+    }
+
+    [Fact]
+    public async Task UnloadOlderStigVersions_KeepsTheHighestRelease()
+    {
+        var vm = Vm(Start());
+        var current = Copy("Demo_HOST1.ckl");
+        await vm.LoadFilesAsync([Copy("Demo_HOST1.ckl", "old", Release2), current, Copy("Demo_HOST2.cklb", "old", Release2)]);
+
+        await vm.RemoveOlderSTIGVersionsAsync();
+
+        // HOST2 has no newer release loaded, so its R2 stays.
+        Assert.Equal([(current, "3"), (Path.Combine(_dir, "old", "Demo_HOST2.cklb"), "2")], vm.GridFiles.Select(f => (f.FilenamePath, f.Release)).Order());
+    }
+
+    [Fact]
+    public async Task LoadedChecklists_ComeBackOnTheNextStart()
+    {
+        var vm = Vm(Start());
+        await vm.LoadFilesAsync([Copy("Demo_HOST1.ckl"), Copy("Demo_HOST2.cklb")]);
+        vm.GridFiles[0].IsSelected = true;
+        await vm.RemoveSelectedFilesAsync();
+        var kept = vm.GridFiles.Single().FilenamePath;
+
+        var next = Vm(Start());
+        await next.RestoreStateAsync();
+        Assert.Empty(next.GridFiles);
+        await next.LoadRecentChecklistsAsync();
+
+        Assert.Equal(kept, next.GridFiles.Single().FilenamePath);
+    }
+
+    private static async Task WaitFor(Func<bool> condition)
+    {
+        for (var i = 0; i < 100 && !condition(); i++) await Task.Delay(50);
+    }
+}
