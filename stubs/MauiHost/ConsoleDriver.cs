@@ -4,6 +4,7 @@
 using System.Collections;
 using System.Data;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Windows.Input;
 
 namespace MauiHost;
@@ -33,7 +34,7 @@ public sealed partial class MauiHostPlatform
                     && Set(entry, "Text", tail) && Done($"typed into {first}"));
                 break;
             case "check": Act(rest, () => Find(rest, IsCheckable, siblings: true) is { } box && Toggle(box) && Done($"{rest}: {(Checked(box) == true ? "checked" : "unchecked")}")); break;
-            case "select": Act(rest, () => Find(first, e => e is Picker || Prop(e, "ItemsSource") is not null) is { } list && Select(list, tail)); break;
+            case "select": Act(rest, () => Find(first, e => (e is Picker || Prop(e, "ItemsSource") is not null) && Select(e, tail)) is not null); break;
         }
     }
 
@@ -105,7 +106,7 @@ public sealed partial class MauiHostPlatform
         if (!root.GetType().Assembly.GetName().Name!.StartsWith("Microsoft.Maui")) CollectNames(root, names);
         var shown = Describe(root, names) is not null;
         yield return (root, depth);
-        if (root is Button or Picker or ItemsView || IsEntry(root) || Prop(root, "ItemsSource") is not null) yield break;
+        if (root is Button or Picker or ItemsView || IsEntry(root) || Prop(root, "ItemsSource") is not null && !DrawsItems(root)) yield break;
         var children = root is RadioButton ? [] : ((IVisualTreeElement)root).GetVisualChildren().OfType<Element>();
         if (!children.Any() && Prop(root, "Content") is PropertyInfo c && c.GetValue(root) is Element content) children = [content];
         foreach (var child in children)
@@ -140,29 +141,77 @@ public sealed partial class MauiHostPlatform
         if (IsEntry(e))
             return $"{e.GetType().Name} {name}: \"{Value(e, "Text")}\"{(Value(e, "Text") is null or "" ? $" ({Value(e, "Placeholder")})" : "")}";
         if (IsCheckable(e)) return $"[{(Checked(e) switch { true => "x", false => " ", null => "-" })}] {name ?? Text(e) ?? e.GetType().Name}";
-        if (Value(e, "ItemsSource") is IEnumerable items) return DescribeItems(e, name, items);
+        if (Value(e, "ItemsSource") is IEnumerable items) return DrawsItems(e) ? $"list {name ?? e.GetType().Name} ({items.Cast<object>().Count()} items)" : DescribeItems(e, name, items);
         if (Value(e, "Command") is ICommand || e.GetType().GetEvent("Clicked") is not null) return Text(e) is { } t ? $"[{t}]{tag}" : name is null ? null : $"[{name}]";
         return Value(e, "Text") is string text && text.Length > 0 ? $"\"{Clip(text)}\"{tag}" : null;
     }
+
+    /// <summary>An items control that draws its items itself (one view per item in its content layout): its views are walked, not its items listed.</summary>
+    static bool DrawsItems(Element e) =>
+        Value(e, "Content") is Layout { Children.Count: > 0 } panel && Value(e, "ItemsSource") is IEnumerable items && panel.Children.Count == items.Cast<object>().Count();
 
     /// <summary>Long texts on one line, cut short.</summary>
     static string? Clip(string? text) =>
         text is null ? null : (text = text.ReplaceLineEndings(" / ")).Length > 300 ? text[..300] + "..." : text;
 
-    /// <summary>Lists, combo boxes and grids: their items (grid rows by the columns' PropertyName), the selected ones marked with *.</summary>
+    /// <summary>Lists, combo boxes and grids: their items (grid rows by the columns' PropertyName, template columns by their realized cells), the selected ones marked with *.</summary>
     static string DescribeItems(Element e, string? name, IEnumerable items)
     {
         var columns = (Value(e, "Columns") as IEnumerable)?.Cast<object>()
-            .Where(c => Value(c, "IsVisible") is not false && Value(c, "PropertyName") is string).ToList();
+            .Where(c => Value(c, "IsVisible") is not false && (Value(c, "PropertyName") is string || Value(c, "CellContentTemplate") is DataTemplate)).ToList();
         var selected = (Value(e, "SelectedItems") as IEnumerable)?.Cast<object>().ToList() ?? [];
         if (Value(e, "SelectedItem") is { } one) selected.Add(one);
         var rows = Rows(e, items);
-        var lines = rows.Take(MaxItems).Select(r => $"\n    {(selected.Contains(r!) ? "*" : " ")} " + (columns is { Count: > 0 }
-            && (Prop(r!, (string)Value(columns[0], "PropertyName")!) is not null || r is DataRowView)
-            ? "| " + string.Join(" | ", columns.Select(c => Value(r!, (string)Value(c, "PropertyName")!))) + " |"
+        var cells = Cells(e, rows).ToDictionary(c => (c.Column, c.Row), c => CellText(c.View, c.Name));
+        var first = columns?.Select(c => Value(c, "PropertyName")).OfType<string>().FirstOrDefault();
+        var lines = rows.Take(MaxItems).Select((r, i) => $"\n    {(selected.Contains(r!) ? "*" : " ")} " + (first is not null
+            && (Prop(r!, first) is not null || r is DataRowView)
+            ? "| " + string.Join(" | ", columns!.Select(c => Value(c, "PropertyName") is string p ? Value(r!, p) : cells.GetValueOrDefault((c, i + 1)))) + " |"
             : ItemText(e, r)));
-        var header = columns is { Count: > 0 } ? "\n      | " + string.Join(" | ", columns.Select(c => Value(c, "HeaderText") ?? Value(c, "PropertyName"))) + " |" : "";
+        var header = columns is { Count: > 0 } ? "\n      | " + string.Join(" | ", columns.Select(c => cells.GetValueOrDefault((c, 0)) ?? Value(c, "HeaderText") ?? Value(c, "PropertyName"))) + " |" : "";
         return $"{(columns is { Count: > 0 } ? "grid" : "list")} {name ?? e.GetType().Name} ({rows.Count} items){header}{string.Concat(lines)}{(rows.Count > MaxItems ? "\n      ..." : "")}";
+    }
+
+    static readonly ConditionalWeakTable<object, ConditionalWeakTable<object, View>> CellViews = new();
+
+    /// <summary>
+    /// A grid's template cells as the grid would draw them: each visible column's HeaderContentTemplate once (row 0, named
+    /// "&lt;header&gt; header") and its CellContentTemplate per listed row with the row as BindingContext (row n, named
+    /// "&lt;header&gt; n", "row n" where the header is empty). Kept per column and row, so check and tap reach them.
+    /// </summary>
+    static IEnumerable<(object Column, int Row, string Name, View View)> Cells(Element grid, List<object?> rows)
+    {
+        foreach (var column in (Value(grid, "Columns") as IEnumerable)?.Cast<object>().Where(c => Value(c, "IsVisible") is not false) ?? [])
+        {
+            var header = (Value(column, "HeaderText") as string)?.Trim() ?? "";
+            var views = CellViews.GetOrCreateValue(column);
+            if (Value(column, "HeaderContentTemplate") is DataTemplate headerTemplate)
+                yield return (column, 0, (header + " header").Trim(), views.GetValue(column, _ => Realize(headerTemplate, grid, null)));
+            if (Value(column, "CellContentTemplate") is not DataTemplate template) continue;
+            for (int i = 0; i < rows.Count && i < MaxItems; i++)
+                if (rows[i] is { } row) yield return (column, i + 1, $"{(header.Length > 0 ? header : "row")} {i + 1}", views.GetValue(row, r => Realize(template, grid, r)));
+        }
+    }
+
+    static View Realize(DataTemplate template, Element grid, object? row)
+    {
+        var view = (View)template.CreateContent();
+        view.Parent = grid;
+        if (row is not null) view.BindingContext = row;
+        return view;
+    }
+
+    /// <summary>The control in a realized cell that check or tap acts on: the first that can be checked or tapped.</summary>
+    static Element CellTarget(View view) => Descendants(view).FirstOrDefault(x => IsCheckable(x) || Tappable(x) == x) ?? view;
+
+    static IEnumerable<Element> Descendants(Element e) =>
+        ((IVisualTreeElement)e).GetVisualChildren().OfType<Element>().SelectMany(Descendants).Prepend(e);
+
+    static string CellText(View view, string name)
+    {
+        var target = CellTarget(view);
+        return IsCheckable(target) ? $"[{(Checked(target) switch { true => "x", false => " ", null => "-" })}] {name}"
+            : $"[{Descendants(view).Select(Text).FirstOrDefault(t => t is not null) ?? ""}] ({name})";
     }
 
     /// <summary>The rows as the control shows them: a grid's GetDataView() (filtered, sorted, grouped) where it has one.</summary>
@@ -183,7 +232,10 @@ public sealed partial class MauiHostPlatform
         foreach (var root in OpenPopups().Reverse().Append<Element>(ShownPage()!).Where(r => r is not null))
             all.AddRange(Walk(root, 0, names).Select(w => w.Element));
         if (ShownPage() is { } page) all.AddRange(page.ToolbarItems);
-        bool Named(Element e) => Same(NameOf(e, names), target) || Same(Text(e), target) || (e is Picker p && Same(p.Title, target)) || Same(e.GetType().Name, target);
+        foreach (var grid in all.Where(e => Value(e, "Columns") is IEnumerable && Value(e, "ItemsSource") is IEnumerable).ToList())
+            foreach (var cell in Cells(grid, Rows(grid, (IEnumerable)Value(grid, "ItemsSource")!)))
+                if (names.TryAdd(CellTarget(cell.View), cell.Name)) all.Add(CellTarget(cell.View));
+        bool Named(Element e) => Same(NameOf(e, names), target) || Same(Text(e), target) || (e is Picker p && Same(p.Title, target)) || Same(ToolTipProperties.GetText(e)?.ToString(), target) || Same(e.GetType().Name, target);
         return all.FirstOrDefault(e => Named(e) && fits(e))
             ?? (siblings ? all.Where(Named).Select(e => e.Parent is IVisualTreeElement p ? p.GetVisualChildren().OfType<Element>().FirstOrDefault(fits) : null).FirstOrDefault(e => e is not null) : null)
             ?? all.FirstOrDefault(e => Text(e) is { } t && t.Contains(target, StringComparison.OrdinalIgnoreCase) && fits(e));
@@ -210,9 +262,12 @@ public sealed partial class MauiHostPlatform
     static Element? Tappable(Element e)
     {
         for (Element? x = e; x is not null and not Page and not VisualElement { IsEnabled: false }; x = x.Parent)
-            if (x is Button or ImageButton or MenuItem or RadioButton or CheckBox || Value(x, "Command") is ICommand || HasTap(x)) return x;
+            if (x is Button or ImageButton or MenuItem or RadioButton or CheckBox || Value(x, "Command") is ICommand || HasTap(x) || SendClicked(x) is not null) return x;
         return null;
     }
+
+    /// <summary>A toolbar item's own click (its SendClicked), for items that are models, not views.</summary>
+    static MethodInfo? SendClicked(Element e) => e.GetType().GetMethod("SendClicked", Type.EmptyTypes);
 
     static bool HasTap(Element e) => e is View v && v.GestureRecognizers.OfType<TapGestureRecognizer>().Any();
 
@@ -228,6 +283,7 @@ public sealed partial class MauiHostPlatform
                 typeof(TapGestureRecognizer).GetMethod("SendTapped", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(tap, [v, null]);
                 return true;
         }
+        if (SendClicked(e) is { } send) { send.Invoke(e, null); return true; }
         var command = (ICommand)Value(e, "Command")!;
         var parameter = Value(e, "CommandParameter");
         if (command.CanExecute(parameter)) command.Execute(parameter);

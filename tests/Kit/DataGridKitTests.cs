@@ -145,6 +145,21 @@ public class DataGridKitTests
     }
 
     [Fact]
+    public void Selection_reported_by_the_page_outlasts_the_recount_on_data_changes()
+    {
+        var grid = NewGrid();
+        var summary = new GridSummary();
+        summary.Attach(grid);
+        summary.ReportSelection(2);
+        // The STIG Library page detaches and attaches the summary whenever its rows change.
+        summary.Detach();
+        summary.Attach(grid);
+
+        Assert.Equal("Selected: 2", summary.SelectedCountText);
+        Assert.True(summary.HasSelection);
+    }
+
+    [Fact]
     public async Task Column_and_freeze_choosers_toggle_columns()
     {
         var grid = NewGrid();

@@ -187,6 +187,10 @@ public class LibraryPageTests : IDisposable
             ? XDocument.Load(p).Root!.Element("STIGS")!.Elements("iSTIG").Count()
             : JsonNode.Parse(File.ReadAllText(p))!["stigs"]!.AsArray().Count);
         Assert.Equal(separate ? [1, 1] : [2], stigCounts);
+        // The host info (here the default classification) reaches every file, combined CKLB included.
+        Assert.All(files.Select(f => Path.Combine(output, f!)), p => Assert.Equal(_vm.DefaultClassification, type == "CKL"
+            ? XDocument.Load(p).Root!.Element("ASSET")!.Element("MARKING")!.Value
+            : (string?)JsonNode.Parse(File.ReadAllText(p))!["target_data"]!["classification"]));
         Assert.All(_vm.StigLibraryItems, i => Assert.False(i.IsSelected));
         Assert.Empty(_loaded);
     }

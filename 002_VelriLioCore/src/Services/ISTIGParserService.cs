@@ -61,6 +61,7 @@ public interface ISTIGParserService
     /// </summary>
     /// <param name="stigFileNames">List of STIG filenames in the library to combine</param>
     /// <param name="outputPath">Full path where the checklist should be saved</param>
+    /// <param name="hostInfo">Optional host information to include in the checklist</param>
     /// <returns>JSON object of the combined checklist</returns>
-    Task<JsonObject> GenerateCKLBMultipleAsync(List<string> stigFileNames, string outputPath);
+    Task<JsonObject> GenerateCKLBMultipleAsync(List<string> stigFileNames, string outputPath, Dictionary<string, string>? hostInfo = null);
 }

@@ -307,123 +307,8 @@ namespace VelriLio.Core.Services
                 await _createCKLB.CreateCKLBfile(outputPath, stigFileName);
 
                 // Post-process: if hostInfo included a classification, update rule-level "classification"
-                if (hostInfo != null && System.IO.File.Exists(outputPath))
-                {
-                    var json = await System.IO.File.ReadAllTextAsync(outputPath);
-                            // A file whose root is not a JSON object is left exactly as the
-                            // builder wrote it.
-                            if (System.Text.Json.Nodes.JsonNode.Parse(json) is JsonObject root)
-                    {
-                        if (hostInfo.ContainsKey("Classification"))
-                        {
-                            if (root["stigs"] is JsonArray stigs)
-                            {
-                                foreach (var stigNode in stigs)
-                                {
-                                    if (stigNode is JsonObject stigObj)
-                                    {
-                                        if (stigObj["rules"] is JsonArray rules)
-                                        {
-                                            foreach (var ruleNode in rules)
-                                            {
-                                                if (ruleNode is JsonObject ruleObj)
-                                                {
-                                                    // Every rule in every benchmark gets the same
-                                                    // classification, overwriting whatever the builder
-                                                    // set.
-                                                    ruleObj["classification"] = hostInfo["Classification"];
-                                                }
-                                            }
-                                        }
-                                    }
-                                }
-                            }
-                        }
-
-                        // Update target_data and asset information intelligently
-                        if (root["target_data"] is JsonObject targetData)
-                        {
-                            // MARKING/CLASSIFICATION
-                            if (hostInfo.ContainsKey("Classification"))
-                            {
-                                targetData["classification"] = hostInfo["Classification"];
-                            }
-
-                            // HOST_NAME -> host_name
-                            if (hostInfo.ContainsKey("Hostname"))
-                            {
-                                targetData["host_name"] = hostInfo["Hostname"];
-                            }
-
-                            // HOST_IP -> ip_address
-                            if (hostInfo.ContainsKey("IPAddress"))
-                            {
-                                targetData["ip_address"] = hostInfo["IPAddress"];
-                            }
-
-                            // HOST_MAC -> mac_address
-                            if (hostInfo.ContainsKey("MACAddress"))
-                            {
-                                targetData["mac_address"] = hostInfo["MACAddress"];
-                            }
-
-                            // HOST_FQDN -> fqdn
-                            if (hostInfo.ContainsKey("FQDN"))
-                            {
-                                targetData["fqdn"] = hostInfo["FQDN"];
-                            }
-
-                            // TARGET_COMMENT -> comments
-                            if (hostInfo.ContainsKey("TargetComment"))
-                            {
-                                targetData["comments"] = hostInfo["TargetComment"];
-                            }
-
-                            // ROLE -> role
-                            if (hostInfo.ContainsKey("Role"))
-                            {
-                                targetData["role"] = hostInfo["Role"];
-                            }
-
-                            // TECH_AREA -> technology_area
-                            if (hostInfo.ContainsKey("TechnologyArea"))
-                            {
-                                targetData["technology_area"] = hostInfo["TechnologyArea"];
-                            }
-
-                            // ASSET_TYPE -> target_type
-                            if (hostInfo.ContainsKey("AssetType"))
-                            {
-                                targetData["target_type"] = hostInfo["AssetType"];
-                            }
-
-                            // WEB_OR_DATABASE -> is_web_database
-                            if (hostInfo.ContainsKey("IsWebOrDatabase") && bool.TryParse(hostInfo["IsWebOrDatabase"], out bool isWeb))
-                            {
-                                // Stored as a JSON boolean, not a string; a value that does not
-                                // parse leaves the field unchanged.
-                                targetData["is_web_database"] = isWeb;
-                            }
-
-                            // WEB_DB_SITE -> web_db_site
-                            if (hostInfo.ContainsKey("WebDBSite"))
-                            {
-                                targetData["web_db_site"] = hostInfo["WebDBSite"];
-                            }
-
-                            // WEB_DB_INSTANCE -> web_db_instance
-                            if (hostInfo.ContainsKey("WebDBInstance"))
-                            {
-                                targetData["web_db_instance"] = hostInfo["WebDBInstance"];
-                            }
-                        }
-
-                        // Written compact, without indentation, replacing the builder's output in
-                        // place.
-                        var updated = System.Text.Json.JsonSerializer.Serialize(root, new System.Text.Json.JsonSerializerOptions { WriteIndented = false });
-                        await System.IO.File.WriteAllTextAsync(outputPath, updated);
-                    }
-                }
+                if (hostInfo != null)
+                    await ApplyHostInfoAsync(outputPath, hostInfo);
 
                 return true;
             }
@@ -437,7 +322,7 @@ namespace VelriLio.Core.Services
         /// Generate CKLB file combining multiple STIG rule results into one JSON.
         /// Returns the created JSON object and saves it when an output path is given.
         /// </summary>
-        public async Task<JsonObject> GenerateCKLBMultipleAsync(List<string> stigFileNames, string outputPath)
+        public async Task<JsonObject> GenerateCKLBMultipleAsync(List<string> stigFileNames, string outputPath, Dictionary<string, string>? hostInfo = null)
         {
             try
             {
@@ -448,6 +333,8 @@ namespace VelriLio.Core.Services
                 {
                     var updated = System.Text.Json.JsonSerializer.Serialize(json, new System.Text.Json.JsonSerializerOptions { WriteIndented = false });
                     await System.IO.File.WriteAllTextAsync(outputPath, updated);
+                    if (hostInfo != null)
+                        await ApplyHostInfoAsync(outputPath, hostInfo);
                 }
 
                 return json;
@@ -457,6 +344,127 @@ namespace VelriLio.Core.Services
                 // Rethrows unchanged, so this method, unlike the other generators, reports errors
                 // by exception rather than by a false or empty result.
                 throw;
+            }
+        }
+    
+
+        /// <summary>Writes host information into a .cklb the builder has written (target_data and rule classifications).</summary>
+        private static async Task ApplyHostInfoAsync(string outputPath, Dictionary<string, string> hostInfo)
+        {
+            if (!System.IO.File.Exists(outputPath)) return;
+            var json = await System.IO.File.ReadAllTextAsync(outputPath);
+                    // A file whose root is not a JSON object is left exactly as the
+                    // builder wrote it.
+                    if (System.Text.Json.Nodes.JsonNode.Parse(json) is JsonObject root)
+            {
+                if (hostInfo.ContainsKey("Classification"))
+                {
+                    if (root["stigs"] is JsonArray stigs)
+                    {
+                        foreach (var stigNode in stigs)
+                        {
+                            if (stigNode is JsonObject stigObj)
+                            {
+                                if (stigObj["rules"] is JsonArray rules)
+                                {
+                                    foreach (var ruleNode in rules)
+                                    {
+                                        if (ruleNode is JsonObject ruleObj)
+                                        {
+                                            // Every rule in every benchmark gets the same
+                                            // classification, overwriting whatever the builder
+                                            // set.
+                                            ruleObj["classification"] = hostInfo["Classification"];
+                                        }
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+
+                // Update target_data and asset information intelligently
+                if (root["target_data"] is JsonObject targetData)
+                {
+                    // MARKING/CLASSIFICATION
+                    if (hostInfo.ContainsKey("Classification"))
+                    {
+                        targetData["classification"] = hostInfo["Classification"];
+                    }
+
+                    // HOST_NAME -> host_name
+                    if (hostInfo.ContainsKey("Hostname"))
+                    {
+                        targetData["host_name"] = hostInfo["Hostname"];
+                    }
+
+                    // HOST_IP -> ip_address
+                    if (hostInfo.ContainsKey("IPAddress"))
+                    {
+                        targetData["ip_address"] = hostInfo["IPAddress"];
+                    }
+
+                    // HOST_MAC -> mac_address
+                    if (hostInfo.ContainsKey("MACAddress"))
+                    {
+                        targetData["mac_address"] = hostInfo["MACAddress"];
+                    }
+
+                    // HOST_FQDN -> fqdn
+                    if (hostInfo.ContainsKey("FQDN"))
+                    {
+                        targetData["fqdn"] = hostInfo["FQDN"];
+                    }
+
+                    // TARGET_COMMENT -> comments
+                    if (hostInfo.ContainsKey("TargetComment"))
+                    {
+                        targetData["comments"] = hostInfo["TargetComment"];
+                    }
+
+                    // ROLE -> role
+                    if (hostInfo.ContainsKey("Role"))
+                    {
+                        targetData["role"] = hostInfo["Role"];
+                    }
+
+                    // TECH_AREA -> technology_area
+                    if (hostInfo.ContainsKey("TechnologyArea"))
+                    {
+                        targetData["technology_area"] = hostInfo["TechnologyArea"];
+                    }
+
+                    // ASSET_TYPE -> target_type
+                    if (hostInfo.ContainsKey("AssetType"))
+                    {
+                        targetData["target_type"] = hostInfo["AssetType"];
+                    }
+
+                    // WEB_OR_DATABASE -> is_web_database
+                    if (hostInfo.ContainsKey("IsWebOrDatabase") && bool.TryParse(hostInfo["IsWebOrDatabase"], out bool isWeb))
+                    {
+                        // Stored as a JSON boolean, not a string; a value that does not
+                        // parse leaves the field unchanged.
+                        targetData["is_web_database"] = isWeb;
+                    }
+
+                    // WEB_DB_SITE -> web_db_site
+                    if (hostInfo.ContainsKey("WebDBSite"))
+                    {
+                        targetData["web_db_site"] = hostInfo["WebDBSite"];
+                    }
+
+                    // WEB_DB_INSTANCE -> web_db_instance
+                    if (hostInfo.ContainsKey("WebDBInstance"))
+                    {
+                        targetData["web_db_instance"] = hostInfo["WebDBInstance"];
+                    }
+                }
+
+                // Written compact, without indentation, replacing the builder's output in
+                // place.
+                var updated = System.Text.Json.JsonSerializer.Serialize(root, new System.Text.Json.JsonSerializerOptions { WriteIndented = false });
+                await System.IO.File.WriteAllTextAsync(outputPath, updated);
             }
         }
     }

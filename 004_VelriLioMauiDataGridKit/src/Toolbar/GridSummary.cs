@@ -6,13 +6,14 @@ namespace VelriLio.Maui.DataGridKit.Toolbar;
 
 /// <summary>
 /// Live "Selected / Total" counts of a grid: the rows of its filtered view and the selected rows
-/// (the checkbox selection when GridRowSelection is on, else the grid's own selection).
+/// (the count reported by the page, else the checkbox selection when GridRowSelection is on, else the grid's own selection).
 /// </summary>
 public sealed class GridSummary : INotifyPropertyChanged
 {
     private RadDataGrid? _grid;
     private int _total;
     private int _selected;
+    private int? _reported;
 
     public event PropertyChangedEventHandler? PropertyChanged;
 
@@ -48,6 +49,13 @@ public sealed class GridSummary : INotifyPropertyChanged
         _grid = null;
     }
 
+    /// <summary>Takes the selected count from a selection the grid does not know of (check boxes bound to the rows).</summary>
+    public void ReportSelection(int count)
+    {
+        _reported = count;
+        Recount();
+    }
+
     private void OnGridChanged(object? sender, EventArgs e) => Recount();
 
     // The checkbox selection publishes its count on the grid.
@@ -61,6 +69,7 @@ public sealed class GridSummary : INotifyPropertyChanged
         var grid = _grid;
         int total = grid is null ? 0 : GridDataViewReader.GetVisibleItems(grid).Count;
         int selected = grid is null ? 0
+            : _reported is { } reported ? reported
             : GridRowSelection.TryGetController(grid, out _) ? GridRowSelection.GetSelectedCount(grid)
             : grid.SelectedItems?.Count ?? 0;
         bool hadSelection = HasSelection;

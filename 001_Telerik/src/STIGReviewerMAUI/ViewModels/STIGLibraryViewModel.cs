@@ -287,7 +287,7 @@ public partial class STIGLibraryViewModel : BaseViewModel, IRecipient<STIGLibrar
         var files = items.Select(i => i.Filename).ToList();
         if (IsCkl)
             return await _parser.GenerateCKLMultipleAsync(files, path, hostInfo);
-        await _parser.GenerateCKLBMultipleAsync(files, path);
+        await _parser.GenerateCKLBMultipleAsync(files, path, hostInfo);
         return File.Exists(path);
     }
 

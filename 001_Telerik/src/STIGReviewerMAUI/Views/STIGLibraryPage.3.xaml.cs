@@ -361,7 +361,7 @@ namespace STIGreviewerMAUI.Views
         }
 
         /// <summary>
-        /// Both the page logic and the grid's context menu receive the same count and flag, keeping
+        /// The page logic, the grid's context menu and the toolbar receive the same count and flag, keeping
         /// them consistent.
         /// </summary>
         private void UpdateSelectionStatus(int count, bool hasSelection)
@@ -369,6 +369,7 @@ namespace STIGreviewerMAUI.Views
             _viewModel.UpdateSelectionStatus(count, hasSelection);
             // The context menu enables or disables actions from this selection report.
             GridViewMenuHelper.ReportSelection(stigLibraryGrid, count, hasSelection);
+            gridToolbar.Summary.ReportSelection(hasSelection ? count : 0);
         }
 
         private void OnHeaderCheckboxChanged(object? sender, IsCheckedChangedEventArgs e) =>
