@@ -219,7 +219,7 @@ public sealed partial class MauiHostPlatform
         (Value(e.GetType().GetMethod("GetDataView", Type.EmptyTypes)?.Invoke(e, null) ?? items, "Items") as IEnumerable ?? items).Cast<object?>().ToList();
 
     static string? ItemText(Element list, object? item) =>
-        item is null ? null : Value(list, "DisplayMemberPath") is string path && path.Length > 0 ? Value(item, path)?.ToString() : item.ToString();
+        item is null ? null : Value(list, "DisplayMemberPath") is string path && path.Length > 0 && path != "." ? Value(item, path)?.ToString() : item.ToString();
 
     // ---- finding and acting ----
 

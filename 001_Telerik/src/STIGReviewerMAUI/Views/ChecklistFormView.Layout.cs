@@ -4,6 +4,7 @@ using STIGreviewerMAUI.ViewModels;
 using Telerik.Maui.Controls;
 using Telerik.Maui.Controls.DataGrid;
 using VelriLio.Core.Models;
+using VelriLio.Core.Services;
 
 namespace STIGreviewerMAUI.Views;
 
@@ -131,8 +132,8 @@ public partial class ChecklistFormView : ContentView
         form.Add(CommentsExpander);
 
         // ── Sections the user can hide ────────────────────────────────────
-        form.Add(Section("Notes", fjx(ext), Bound(new Label(), Label.TextProperty, SelectedNotesCountBinding(ext))));
-        form.Add(Section("Answer File", ShowAnswerFileBinding(ext), Bound(new Label(), Label.TextProperty, fkc(ext))));
+        form.Add(Section("Notes", fjx(ext), NotesBody(ext)));
+        form.Add(Section("Answer File", ShowAnswerFileBinding(ext), AnswersBody(ext)));
         form.Add(Section("Discussion", fkd(ext), Bound(new Label { LineBreakMode = LineBreakMode.WordWrap }, Label.TextProperty, fke(ext))));
         form.Add(Section("Check", fkf(ext), Bound(new Label { LineBreakMode = LineBreakMode.WordWrap }, Label.TextProperty, fkg(ext))));
         form.Add(Section("Fix", fki(ext), Bound(new Label { LineBreakMode = LineBreakMode.WordWrap }, Label.TextProperty, fkj(ext))));
@@ -143,6 +144,143 @@ public partial class ChecklistFormView : ContentView
         root.Add(gridPane, 0, 0);
         root.Add(new ScrollView { Content = form }, 1, 0);
         Content = root;
+    }
+
+    // The notes of the selected check's STIG id: the notes file written to, the draft (added, or saved
+    // over the note being edited), a draft from the AI, the status and the list with Edit/Delete.
+    private View NotesBody(Microsoft.Maui.Controls.Xaml.BindingExtension ext)
+    {
+        var file = new RadComboBox { Placeholder = "Notes file", DisplayMemberPath = nameof(LoadedNotesFile.DisplayName), AutomationId = "NotesFile" };
+        file.SetBinding(RadComboBox.ItemsSourceProperty, new Binding(nameof(EditChecklistViewModel.NotesFiles)));
+        file.SetBinding(RadComboBox.SelectedItemProperty, new Binding(nameof(EditChecklistViewModel.ActiveNotesFile)));
+        var save = Bound(new RadButton { Text = "Add Note", AutomationId = "AddOrSaveNote" }, Button.CommandProperty, new Binding(nameof(EditChecklistViewModel.AddOrSaveNoteCommand)));
+        save.Triggers.Add(new DataTrigger(typeof(RadButton)) { Binding = new Binding(nameof(EditChecklistViewModel.IsEditingNote)), Value = true, Setters = { new Setter { Property = Button.TextProperty, Value = "Save Note" } } });
+        var prompt = new RadComboBox { Placeholder = "Note prompt", DisplayMemberPath = nameof(AiPrompt.Name), AutomationId = "NotePrompt" };
+        prompt.SetBinding(RadComboBox.ItemsSourceProperty, new Binding(nameof(EditChecklistViewModel.AiPrompts) + "." + nameof(STIGreviewerMAUI.Services.AiPromptStore.Prompts)));
+        prompt.SetBinding(IsVisibleProperty, CreateIsAiReadyBinding());
+        var draft = new RadButton { Text = "✨ Draft with AI", AutomationId = "DraftNoteWithAi" };
+        draft.Clicked += async (_, _) =>
+        {
+            if (BindingContext is EditChecklistViewModel vm)
+                await vm.GenerateNoteWithAiAsync(((prompt.SelectedItem as AiPrompt) ?? vm.AiPrompts.Prompts[0]).Template);
+        };
+        draft.SetBinding(IsEnabledProperty, CreateIsAiNotFillingBinding());
+        draft.SetBinding(IsVisibleProperty, CreateIsAiReadyBinding());
+        return new VerticalStackLayout
+        {
+            Spacing = 4,
+            Children =
+            {
+                Bound(new Label(), Label.TextProperty, SelectedNotesCountBinding(ext)),
+                file,
+                Bound(new RadEditor { AutoSize = Telerik.Maui.Controls.EditorAutoSizeOption.TextChanges, MinimumHeightRequest = 60, Placeholder = "Note", AutomationId = "NewNoteText" }, RadInputView.TextProperty, new Binding(nameof(EditChecklistViewModel.NewNoteText))),
+                new HorizontalStackLayout { Spacing = 6, Children = { save, prompt, draft } },
+                Bound(new Label(), Label.TextProperty, new Binding(nameof(EditChecklistViewModel.NotesStatusText))),
+                ItemList(nameof(EditChecklistViewModel.SelectedNotes), () => new Grid
+                {
+                    ColumnDefinitions = { new ColumnDefinition(GridLength.Star), new ColumnDefinition(GridLength.Auto), new ColumnDefinition(GridLength.Auto) },
+                    ColumnSpacing = 6,
+                    Children = { Bound(new Label { LineBreakMode = LineBreakMode.WordWrap }, Label.TextProperty, new Binding("Note.Text")) },
+                }, ("Edit", "EditNote", nameof(EditChecklistViewModel.EditNoteCommand)), ("Delete", "DeleteNote", nameof(EditChecklistViewModel.DeleteNoteCommand))),
+            },
+        };
+    }
+
+    // The answers of the selected finding in the open answer files, with Edit/Delete, and the draft
+    // answer added to the active file or saved over the answer being edited.
+    private static View AnswersBody(Microsoft.Maui.Controls.Xaml.BindingExtension ext)
+    {
+        var none = new Label { Text = "No answer file is open." };
+        none.SetBinding(IsVisibleProperty, new Binding(nameof(EditChecklistViewModel.HasNoAnswerFiles)));
+        var file = new RadComboBox { Placeholder = "Answer file", DisplayMemberPath = nameof(LoadedAnswerFile.DisplayName), AutomationId = "AnswerFile" };
+        file.SetBinding(RadComboBox.ItemsSourceProperty, new Binding(nameof(EditChecklistViewModel.AnswerFiles)));
+        file.SetBinding(RadComboBox.SelectedItemProperty, new Binding(nameof(EditChecklistViewModel.ActiveAnswerFile)));
+        var close = Bound(new RadButton { Text = "Close", AutomationId = "CloseAnswerFile" }, Button.CommandProperty, new Binding(nameof(EditChecklistViewModel.CloseAnswerFileCommand)));
+        close.SetBinding(Button.CommandParameterProperty, new Binding(nameof(EditChecklistViewModel.ActiveAnswerFile)));
+        var files = new HorizontalStackLayout { Spacing = 6, Children = { file, close } };
+        files.SetBinding(IsVisibleProperty, new Binding(nameof(EditChecklistViewModel.HasAnswerFiles)));
+
+        var fields = new Grid { ColumnDefinitions = { new ColumnDefinition(GridLength.Auto), new ColumnDefinition(GridLength.Star) }, ColumnSpacing = 8, RowSpacing = 2 };
+        void Field(string caption, string path, View input, BindableProperty property, string? options = null)
+        {
+            int row = fields.RowDefinitions.Count;
+            fields.RowDefinitions.Add(new RowDefinition(GridLength.Auto));
+            fields.Add(new Label { Text = caption }, 0, row);
+            input.AutomationId = path;
+            input.SetBinding(property, new Binding(path));
+            if (options != null) input.SetBinding(RadComboBox.ItemsSourceProperty, new Binding(options));
+            fields.Add(input, 1, row);
+        }
+        Field("Answer key", nameof(EditChecklistViewModel.DraftAnswerKeyName), new RadEntry(), RadInputView.TextProperty);
+        Field("Index", nameof(EditChecklistViewModel.DraftAnswerIndex), new RadEntry(), RadInputView.TextProperty);
+        Field("Expected status", nameof(EditChecklistViewModel.DraftExpectedStatus), new RadComboBox(), RadComboBox.SelectedItemProperty, nameof(EditChecklistViewModel.AnswerExpectedStatusOptions));
+        Field("Hostname", nameof(EditChecklistViewModel.DraftAnswerHostname), new RadEntry(), RadInputView.TextProperty);
+        Field("Instance", nameof(EditChecklistViewModel.DraftAnswerInstance), new RadEntry(), RadInputView.TextProperty);
+        Field("Database", nameof(EditChecklistViewModel.DraftAnswerDatabase), new RadEntry(), RadInputView.TextProperty);
+        Field("Site", nameof(EditChecklistViewModel.DraftAnswerSite), new RadEntry(), RadInputView.TextProperty);
+        Field("Result hash", nameof(EditChecklistViewModel.DraftAnswerResultHash), new RadEntry(), RadInputView.TextProperty);
+        Field("Validation code", nameof(EditChecklistViewModel.DraftValidationCode), new RadEditor(), RadInputView.TextProperty);
+        Field("Valid true status", nameof(EditChecklistViewModel.DraftValidTrueStatus), new RadComboBox(), RadComboBox.SelectedItemProperty, nameof(EditChecklistViewModel.AnswerResultStatusOptions));
+        Field("Valid true comment", nameof(EditChecklistViewModel.DraftValidTrueComment), new RadEditor(), RadInputView.TextProperty);
+        Field("Valid false status", nameof(EditChecklistViewModel.DraftValidFalseStatus), new RadComboBox(), RadComboBox.SelectedItemProperty, nameof(EditChecklistViewModel.AnswerResultStatusOptions));
+        Field("Valid false comment", nameof(EditChecklistViewModel.DraftValidFalseComment), new RadEditor(), RadInputView.TextProperty);
+
+        var save = Bound(new RadButton { AutomationId = "AddOrSaveAnswer" }, Button.CommandProperty, new Binding(nameof(EditChecklistViewModel.AddOrSaveAnswerCommand)));
+        save.SetBinding(Button.TextProperty, new Binding(nameof(EditChecklistViewModel.AddOrSaveAnswerButtonText)));
+        var cancel = Bound(new RadButton { Text = "Cancel", AutomationId = "CancelAnswerEdit" }, Button.CommandProperty, new Binding(nameof(EditChecklistViewModel.CancelAnswerEditCommand)));
+        cancel.SetBinding(IsVisibleProperty, new Binding(nameof(EditChecklistViewModel.IsEditingAnswer)));
+        return new VerticalStackLayout
+        {
+            Spacing = 4,
+            Children =
+            {
+                none,
+                files,
+                Bound(new Label(), Label.TextProperty, fkc(ext)),
+                ItemList(nameof(EditChecklistViewModel.SelectedAnswers), () =>
+                {
+                    var answer = new Label { LineBreakMode = LineBreakMode.WordWrap };
+                    answer.SetBinding(Label.TextProperty, new MultiBinding
+                    {
+                        StringFormat = "{0} #{1} expects {2}; valid true: {3}; valid false: {4}",
+                        Bindings = { new Binding("Answer.AnswerKeyName"), new Binding("Answer.Index"), new Binding("Answer.ExpectedStatus"), new Binding("Answer.ValidTrueSummary"), new Binding("Answer.ValidFalseSummary") },
+                    });
+                    var scope = Bound(new Label { FontSize = 11 }, Label.TextProperty, new Binding("Answer.ScopeSummary"));
+                    scope.SetBinding(IsVisibleProperty, new Binding("Answer.HasScope"));
+                    var source = Bound(new Label { FontSize = 11 }, Label.TextProperty, new Binding(nameof(AnswerFileAnswerView.FileDisplayName)));
+                    source.SetBinding(IsVisibleProperty, new Binding(nameof(EditChecklistViewModel.ShowAnswerSource), source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestorBindingContext, typeof(EditChecklistViewModel))));
+                    return new Grid
+                    {
+                        ColumnDefinitions = { new ColumnDefinition(GridLength.Star), new ColumnDefinition(GridLength.Auto), new ColumnDefinition(GridLength.Auto) },
+                        ColumnSpacing = 6,
+                        Children = { new VerticalStackLayout { Children = { answer, scope, source } } },
+                    };
+                }, ("Edit", "EditAnswer", nameof(EditChecklistViewModel.EditAnswerCommand)), ("Delete", "DeleteAnswer", nameof(EditChecklistViewModel.DeleteAnswerCommand))),
+                fields,
+                new HorizontalStackLayout { Spacing = 6, Children = { save, cancel } },
+            },
+        };
+    }
+
+    // A list of the view model's items; each item's grid gets a button per command, which runs the
+    // view model's command on the item.
+    private static View ItemList(string itemsPath, Func<Grid> createItem, params (string Text, string Name, string Command)[] buttons)
+    {
+        var list = new VerticalStackLayout { Spacing = 2 };
+        BindableLayout.SetItemTemplate(list, new DataTemplate(() =>
+        {
+            var item = createItem();
+            for (int i = 0; i < buttons.Length; i++)
+            {
+                var button = new RadButton { Text = buttons[i].Text, AutomationId = buttons[i].Name };
+                button.SetBinding(Button.CommandProperty, new Binding(buttons[i].Command, source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestorBindingContext, typeof(EditChecklistViewModel))));
+                button.SetBinding(Button.CommandParameterProperty, new Binding("."));
+                item.Add(button, i + 1, 0);
+            }
+            return item;
+        }));
+        list.SetBinding(BindableLayout.ItemsSourceProperty, new Binding(itemsPath));
+        return list;
     }
 
     private static T Bound<T>(T view, BindableProperty property, BindingBase binding) where T : BindableObject
