@@ -1,6 +1,8 @@
 using ClosedXML.Excel;
 using CommunityToolkit.Mvvm.Messaging;
 using LlmServer;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Maui.Controls.Internals;
 using Microsoft.Maui.Storage;
 using STIGReviewer.Tests.Core;
 using STIGreviewerMAUI.Models;
@@ -156,6 +158,8 @@ public sealed class EditorAiTests : IDisposable
     {
         await _llm.TryAutoConnectAsync();
         var vm = await Open();
+        // The editor's AI alerts go to the shell's page.
+        TestPlatform.ShowInWindow(new Shell { Items = { new ContentPage() } }, new ServiceCollection().BuildServiceProvider(), _alerts.Answer);
         vm.FillFindingDetailsWithAiCommand.Execute(null);
         await Until(() => _alerts.Shown.Count == 1);
         Assert.Equal("AI Fill: AI is not connected. Open AI Settings to connect.", _alerts.Shown[0]);
@@ -207,6 +211,7 @@ public sealed class EditorAiTests : IDisposable
     {
         public List<string> Shown { get; } = new();
         public Task AlertAsync(string title, string message, string cancel) { Shown.Add(title + ": " + message); return Task.CompletedTask; }
+        public Task<bool> Answer(Page page, AlertArguments args) { Shown.Add(args.Title + ": " + args.Message); return Task.FromResult(false); }
         public Task<bool> ConfirmAsync(string title, string message, string accept, string cancel) => Task.FromResult(false);
         public Task<string?> PromptAsync(string title, string message, string accept, string cancel, string? placeholder, string initialValue) => Task.FromResult<string?>(null);
     }

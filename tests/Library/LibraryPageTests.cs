@@ -61,13 +61,7 @@ public class LibraryPageTests : IDisposable
     {
         _vm = ActivatorUtilities.CreateInstance<STIGLibraryViewModel>(_services, new PathPicker(picked), _dialogs, _dialogs);
         _page = new STIGLibraryPage(_vm);
-        var window = new Window(_page);
-        var app = new TestApp(window);
-        Application.Current = app;
-        var context = new MauiContext(new AlertServices(_services, _dialogs));
-        ((IApplication)app).CreateWindow(new ActivationState(context));
-        foreach (var element in new Element[] { app, window, _page })
-            element.Handler = new TestHandler(context);
+        TestPlatform.ShowInWindow(_page, _services, _dialogs.Answer);
     }
 
     private async Task AddLibraryAsync(params string[] dataFiles) =>
@@ -257,37 +251,5 @@ public class LibraryPageTests : IDisposable
         public Task<bool> ConfirmAsync(string title, string message, string accept, string cancel) => Answer(null!, new AlertArguments(title, message, accept, cancel));
         public Task<string?> PromptAsync(string title, string message, string accept, string cancel, string? placeholder, string initialValue) => throw new NotSupportedException();
         public Task<string?> PickFolderAsync(string title) => Task.FromResult(Folder);
-    }
-
-    private sealed class TestApp(Window window) : Application
-    {
-        protected override Window CreateWindow(IActivationState? activationState) => window;
-    }
-
-    /// <summary>The app's services plus the keyed alert answer MAUI's AlertManager looks up.</summary>
-    private sealed class AlertServices(IServiceProvider inner, Dialogs dialogs) : IKeyedServiceProvider
-    {
-        public object? GetService(Type serviceType) => inner.GetService(serviceType);
-        public object? GetKeyedService(Type serviceType, object? serviceKey) =>
-            Equals(serviceKey, "Microsoft.Maui.Controls.DisplayAlert") ? (Func<Page, AlertArguments, Task<bool>>)dialogs.Answer : null;
-        public object GetRequiredKeyedService(Type serviceType, object? serviceKey) => GetKeyedService(serviceType, serviceKey)!;
-    }
-
-    /// <summary>A handler with no platform view: it carries the MauiContext.</summary>
-    private sealed class TestHandler(IMauiContext context) : IViewHandler
-    {
-        public object? PlatformView => null;
-        public object? ContainerView => null;
-        public bool HasContainer { get; set; }
-        public IElement? VirtualView { get; private set; }
-        IView? IViewHandler.VirtualView => VirtualView as IView;
-        public IMauiContext? MauiContext => context;
-        public void SetMauiContext(IMauiContext mauiContext) { }
-        public void SetVirtualView(IElement view) => VirtualView = view;
-        public void UpdateValue(string property) { }
-        public void Invoke(string command, object? args) { }
-        public void DisconnectHandler() { }
-        public Size GetDesiredSize(double widthConstraint, double heightConstraint) => Size.Zero;
-        public void PlatformArrange(Rect frame) { }
     }
 }

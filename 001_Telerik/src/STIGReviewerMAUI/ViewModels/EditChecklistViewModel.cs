@@ -419,10 +419,11 @@ namespace STIGreviewerMAUI.ViewModels
 
 
         /// <summary>
-        /// Through the dialog service, which shows the alert on the UI thread, because callers may
-        /// reach this from background continuations.
+        /// Alerts are marshalled to the UI thread because callers may reach this from background
+        /// continuations.
         /// </summary>
-        private Task ShowAiAlertAsync(string message) => _dialogs.AlertAsync("AI Fill", message, "OK");
+        private static Task ShowAiAlertAsync(string message) =>
+            Helpers.UiThread.RunAsync(() => Shell.Current.DisplayAlertAsync("AI Fill", message, "OK"));
 
         private readonly IAnswerFileService _answerFileService;
         private readonly IDialogService _dialogs;

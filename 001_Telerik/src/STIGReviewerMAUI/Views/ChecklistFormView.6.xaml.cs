@@ -167,6 +167,7 @@ public partial class ChecklistFormView : ContentView
     public ChecklistFormView()
     {
         PerfLog.Mark($"ChecklistFormView.ctor START");
+        // Builds the XAML-defined controls; named elements are null before this.
         InitializeComponent();
         PerfLog.Mark($"ChecklistFormView.ctor InitializeComponent DONE");
 

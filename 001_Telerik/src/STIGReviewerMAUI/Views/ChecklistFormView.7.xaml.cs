@@ -10,8 +10,55 @@ using Telerik.Maui.Controls.DataGrid;
 
 namespace STIGreviewerMAUI.Views
 {
+    [global::Microsoft.Maui.Controls.Xaml.XamlFilePath("Views/ChecklistFormView.xaml")]
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ChecklistFormView : ContentView
     {
+        /// <summary>
+        /// Looks a converter up in this view's resources first, then in the application's. Returns
+        /// null when the key is missing or the resource is not an IValueConverter, so the binding
+        /// then passes the raw value through unconverted.
+        /// </summary>
+        private IValueConverter FindConverter(string key)
+        {
+            if (Resources.TryGetValue(key, out var value))
+                return value as IValueConverter;
+            if (Application.Current != null && Application.Current.Resources.TryGetValue(key, out value))
+                return value as IValueConverter;
+            return null;
+        }
+
+        /// <summary>
+        /// The cell's binding context is the classification value itself, so both the colours and
+        /// the text bind to "." and not to a property path.
+        /// </summary>
+        private DataTemplate CreateClassificationTemplate()
+        {
+            return new DataTemplate(() =>
+            {
+                var grid = new Grid
+                {
+                    Padding = new Thickness(8, 4)
+                };
+                // The converter lookup runs each time the template creates a cell, not once per
+                // template.
+                grid.SetBinding(VisualElement.BackgroundColorProperty,
+                    new Binding(".", converter: FindConverter("ClassificationBgConverter")));
+
+                var label = new Label
+                {
+                    FontAttributes = FontAttributes.Bold,
+                    VerticalOptions = LayoutOptions.Center
+                };
+                label.SetBinding(Label.TextProperty, new Binding("."));
+                label.SetBinding(Label.TextColorProperty,
+                    new Binding(".", converter: FindConverter("ClassificationFgConverter")));
+
+                grid.Children.Add(label);
+                return grid;
+            });
+        }
+
         private DataTemplate CreateHeaderCheckBoxTemplate()
         {
             return new DataTemplate(() =>
@@ -72,7 +119,7 @@ namespace STIGreviewerMAUI.Views
                     VerticalOptions = LayoutOptions.Center
                 };
                 border.SetBinding(VisualElement.BackgroundColorProperty,
-                    new Binding("Severity", converter: FindResource("SeverityToColorConverter") as IValueConverter));
+                    new Binding("Severity", converter: FindConverter("SeverityToColorConverter")));
 
                 var label = new Label
                 {
@@ -82,7 +129,7 @@ namespace STIGreviewerMAUI.Views
                 };
                 label.SetBinding(Label.TextProperty, new Binding("Severity"));
                 label.SetBinding(Label.TextColorProperty,
-                    new Binding("Severity", converter: FindResource("SeverityToTextColorConverter") as IValueConverter));
+                    new Binding("Severity", converter: FindConverter("SeverityToTextColorConverter")));
 
                 border.Content = label;
                 return border;
@@ -101,7 +148,7 @@ namespace STIGreviewerMAUI.Views
                 // The converter is there so an empty note yields a null tooltip instead of an
                 // empty one.
                 layout.SetBinding(ToolTipProperties.TextProperty,
-                    new Binding("NotesText", converter: FindResource("EmptyToNullConverter") as IValueConverter));
+                    new Binding("NotesText", converter: FindConverter("EmptyToNullConverter")));
 
                 var label = new Label
                 {
@@ -132,7 +179,7 @@ namespace STIGreviewerMAUI.Views
                 // The badge is hidden whenever IntToBoolConverter maps the count to false. The
                 // label's own text stays bound either way.
                 border.SetBinding(VisualElement.IsVisibleProperty,
-                    new Binding("AnswersCount", converter: FindResource("IntToBoolConverter") as IValueConverter));
+                    new Binding("AnswersCount", converter: FindConverter("IntToBoolConverter")));
 
                 var label = new Label
                 {

@@ -43,6 +43,11 @@ public partial class ImportCKLCKLBPopup : ContentView
         _selectedRows.Clear();
         _isExcelMode = isExcelMode;
 
+        if (!_isScapMode)
+        {
+            _isScapMode = false;
+        }
+
         _settings = IPlatformApplication.Current?.Services.GetService<ISettingsService>();
         _rawTable = sourceTable;
         _sourceTable = sourceTable;
