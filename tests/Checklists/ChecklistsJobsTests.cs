@@ -19,7 +19,7 @@ namespace STIGReviewer.Tests.Checklists;
 public class ChecklistsJobsTests : IDisposable
 {
     private readonly string _dir = Directory.CreateTempSubdirectory("h13-").FullName;
-    private readonly List<ChecklistsViewModel> _vms = [];
+    private readonly List<object> _vms = [];
 
     public ChecklistsJobsTests(CoreFixture fixture) => TestPlatform.Install();
 
@@ -47,17 +47,17 @@ public class ChecklistsJobsTests : IDisposable
     private static string Release2(string ckl) => ckl.Replace("Release: 3", "Release: 2");
 
     [Fact]
-    public async Task LoadCklAndCklb_RowsShowCompletionOpenFindingsAndNewerStig()
+    public async Task LoadCklAndCklb_RowsShowCompletionOpenFindingsAndNewerStigOnceInTheLibrary()
     {
         var services = Start();
-        var newer = ChecklistJobsTests.NewerXccdf();
-        services.GetRequiredService<STIGLibraryDataStore>().AddSTIGToLibrary(await XccdfParser.ParseFileAsync(newer), newer);
         var vm = services.GetRequiredService<ChecklistsViewModel>();
         _vms.Add(vm);
 
         await vm.LoadFilesAsync([Copy("Demo_HOST1.ckl"), Copy("Demo_HOST2.cklb")]);
-
         var ckl = vm.GridFiles.Single(f => f.Hostname == "HOST1");
+        Assert.False(ckl.UpdatedSTIGVersionAvailable);
+        await services.GetRequiredService<STIGLibraryViewModel>().AddSTIGFilesAsync([ChecklistJobsTests.NewerXccdf()]);
+
         Assert.Equal((75m, 1, 0, 1, true), (ckl.PercentComplete, ckl.OpenCatI, ckl.OpenCatII, ckl.OpenCatIII, ckl.UpdatedSTIGVersionAvailable));
         Assert.Equal(("Demo_STIG", "2", "3"), (ckl.STIGID, ckl.Version, ckl.Release));
         var cklb = vm.GridFiles.Single(f => f.Hostname == "HOST2");
@@ -116,15 +116,50 @@ public class ChecklistsJobsTests : IDisposable
     }
 
     [Fact]
-    public async Task ChecklistMadeElsewhere_IsLoadedFromItsMessage()
+    public async Task ChecklistMadeElsewhere_IsLoadedFromItsMessage_AndFollowsTheEditor()
     {
-        var vm = Vm(Start());
+        var services = Start();
+        var vm = Vm(services);
         var path = Copy("Demo_HOST1.ckl");
 
         WeakReferenceMessenger.Default.Send(new LoadNewChecklistMessage(path));
         await WaitFor(() => vm.GridFiles.Count == 1);
-
         Assert.Equal(path, vm.GridFiles.Single().FilenamePath);
+
+        var editor = services.GetRequiredService<EditChecklistViewModel>();
+        _vms.Add(editor);
+        await editor.LoadChecklistFileAsync(path);
+        editor.SelectedEditGridItem = editor.GridItems.Single(i => i.VulnID == "V-1001");
+        editor.SelectedStatus = "Not A Finding";
+        await WaitFor(() => vm.GridFiles.Single().OpenCatI == 0);
+        Assert.Equal((75m, 0, 1), (vm.GridFiles.Single().PercentComplete, vm.GridFiles.Single().OpenCatI, vm.GridFiles.Single().OpenCatIII));
+
+        await editor.ConvertToCklbAsync();
+        await WaitFor(() => vm.GridFiles.Count == 1);
+        Assert.Equal(Path.ChangeExtension(path, ".cklb"), vm.GridFiles.Single().FilenamePath);
+    }
+
+    [Fact]
+    public async Task StatusCards_FollowTheLoadedFilesAndTheBusinessRules()
+    {
+        var services = Start();
+        var vm = Vm(services);
+        await vm.LoadFilesAsync([Copy("Demo_HOST1.ckl"), Copy("Demo_HOST2.cklb")]);
+
+        // Review Items: the files' STIG is not in the library.
+        Assert.Equal("• Demo_STIG (Demo_HOST1.ckl)\n• Demo_STIG (Demo_HOST2.cklb)", vm.STIGLibraryMessage);
+        Assert.False(vm.HasMissingHostInfo || vm.HasSeverityOverrideIssues);
+
+        var rules = services.GetRequiredService<BusinessRulesViewModel>();
+        rules.RequireMACAddressInHostInfo = true;
+        rules.ReportSeverityOverrideAsIssue = true;
+        Assert.Equal("• Demo_HOST1.ckl: MAC address\n• Demo_HOST2.cklb: MAC address", vm.MissingHostInfoMessage);
+        Assert.Equal("• Demo_HOST2.cklb: 1 item(s)", vm.SeverityOverrideIssueMessage);
+
+        // The percent-complete rule is applied to the loaded files.
+        rules.RequireCompletedFindingDetailsInPercentComplete = true;
+        await WaitFor(() => vm.GridFiles.Count == 2 && vm.GridFiles.All(f => f.PercentComplete < 75m));
+        Assert.Equal([("HOST1", 25m), ("HOST2", 0m)], vm.GridFiles.Select(f => (f.Hostname, f.PercentComplete)).Order());
     }
 
     [Fact]

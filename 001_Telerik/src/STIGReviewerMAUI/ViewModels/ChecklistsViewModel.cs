@@ -30,6 +30,7 @@ public partial class ChecklistsViewModel : BaseViewModel
     private readonly ChecklistDataStore _dataStore;
     private readonly IChecklistStateService _stateService;
     private readonly STIGLibraryDataStore _library;
+    private readonly STIGLibraryFunctions _libraryFunctions;
     private readonly ISettingsService _settings;
     private readonly IEditableFilePicker _filePicker;
     private readonly IServiceProvider _services;
@@ -44,12 +45,13 @@ public partial class ChecklistsViewModel : BaseViewModel
     string statusMessage = string.Empty;
 
     public ChecklistsViewModel(IChecklistParserService parser, ChecklistDataStore dataStore, IChecklistStateService stateService,
-        STIGLibraryDataStore library, ISettingsService settings, IEditableFilePicker filePicker, IServiceProvider services)
+        STIGLibraryDataStore library, STIGLibraryFunctions libraryFunctions, ISettingsService settings, IEditableFilePicker filePicker, IServiceProvider services)
     {
         _parser = parser;
         _dataStore = dataStore;
         _stateService = stateService;
         _library = library;
+        _libraryFunctions = libraryFunctions;
         _settings = settings;
         _filePicker = filePicker;
         _services = services;
@@ -58,6 +60,14 @@ public partial class ChecklistsViewModel : BaseViewModel
         // Checklists made elsewhere (STIG Library, SCAP) come in here.
         WeakReferenceMessenger.Default.Register<ChecklistsViewModel, LoadNewChecklistMessage>(this,
             (vm, m) => _ = vm.LoadFilesAsync([m.FilePath]));
+        // The editor's saves, imports, STIG updates and conversions.
+        WeakReferenceMessenger.Default.Register<ChecklistsViewModel, ChecklistFileChangedMessage>(this,
+            (vm, m) => _ = vm.ApplyFileChangeAsync(m));
+        // STIGs added to or removed from the library, and changes on the Business Rules page.
+        WeakReferenceMessenger.Default.Register<ChecklistsViewModel, STIGLibraryChangedMessage>(this,
+            (vm, _) => vm.RefreshUpdatedSTIGVersions());
+        WeakReferenceMessenger.Default.Register<ChecklistsViewModel, BusinessRulesChangedMessage>(this,
+            (vm, m) => _ = vm.ApplyBusinessRuleAsync(m.SettingName));
     }
 
     public ObservableCollection<GridFileItem> GridFiles { get; } = new();
@@ -181,17 +191,20 @@ public partial class ChecklistsViewModel : BaseViewModel
         return Task.CompletedTask;
     }
 
+    /// <summary>Of rows with the same host and STIG ID, those below the highest version and release.</summary>
+    public List<GridFileItem> OlderSTIGVersions() => GridFiles
+        .GroupBy(f => (HostKey(f), StigKey(f)))
+        .SelectMany(g =>
+        {
+            var newest = g.Max(VersionOf);
+            return g.Where(f => VersionOf(f).CompareTo(newest) < 0);
+        })
+        .ToList();
+
     /// <summary>Of rows with the same host and STIG ID, keeps those of the highest version and release.</summary>
     public Task RemoveOlderSTIGVersionsAsync()
     {
-        RemoveItems(GridFiles
-            .GroupBy(f => (HostKey(f), StigKey(f)))
-            .SelectMany(g =>
-            {
-                var newest = g.Max(VersionOf);
-                return g.Where(f => VersionOf(f).CompareTo(newest) < 0);
-            })
-            .ToList());
+        RemoveItems(OlderSTIGVersions());
         return Task.CompletedTask;
     }
 
@@ -222,6 +235,56 @@ public partial class ChecklistsViewModel : BaseViewModel
         await LoadFilesAsync([path]);
     }
 
+    /// <summary>
+    /// A checklist's rows take the values the editor sends (those it reports); a checklist saved under
+    /// a new path is loaded in place of the old one.
+    /// </summary>
+    public async Task ApplyFileChangeAsync(ChecklistFileChangedMessage m)
+    {
+        var items = GridFiles.Where(f => string.Equals(f.FilenamePath, m.OldFilePath, StringComparison.OrdinalIgnoreCase)).ToList();
+        if (items.Count == 0) return;
+        if (m.NewFilePath != null)
+        {
+            RemoveItems(items);
+            await LoadFilesAsync([m.NewFilePath]);
+            return;
+        }
+        (string Column, object? Value)[] values = [("%Complete", m.PercentComplete), ("Severity Override Count", m.SeverityOverrideCount),
+            ("Open CAT I", m.OpenCatI), ("Open CAT II", m.OpenCatII), ("Open CAT III", m.OpenCatIII), ("Hostname", m.Hostname),
+            ("HostIP", m.HostIP), ("HostMAC", m.HostMAC), ("HostFQDN", m.HostFQDN), ("Target Comment", m.TargetComment),
+            ("Technology Area", m.TechnologyArea), ("Asset Type", m.AssetType), ("Is Web or Database", m.IsWebOrDatabase),
+            ("Web Site or DB Instance", m.WebSiteOrDBInstance), ("Classification", m.Classification)];
+        foreach (var item in items)
+        {
+            foreach (var (column, value) in values.Where(v => v.Value != null)) _rows[item][column] = value;
+            Fill(item, _rows[item]);
+        }
+        _stateService.SaveState(_dataStore._dtFiles);
+        RefreshStatus();
+    }
+
+    /// <summary>After the STIG library changed: each row's newer-version flag, as the parser sets it at load.</summary>
+    public void RefreshUpdatedSTIGVersions()
+    {
+        foreach (var (item, row) in _rows)
+        {
+            var (version, release) = VersionOf(item);
+            row["Updated STIG Version Available?"] = _libraryFunctions.IsNewestSTIGVersion(item.STIGID ?? string.Empty, version, release);
+            Fill(item, row);
+        }
+        _stateService.SaveState(_dataStore._dtFiles);
+        RefreshStatus();
+    }
+
+    /// <summary>After a business rule changed: the percent-complete rule reloads the files, any rule refreshes the cards.</summary>
+    public async Task ApplyBusinessRuleAsync(string settingName)
+    {
+        if (settingName == nameof(ISettingsService.RequireCompletedFindingDetailsInPercentComplete))
+            await LoadFilesAsync(GridFiles.Select(f => f.FilenamePath!).Distinct(StringComparer.OrdinalIgnoreCase).ToList(), replaceExisting: true);
+        else
+            RefreshStatus();
+    }
+
     /// <summary>Recomputes the status cards' findings and the duplicate-row colouring.</summary>
     public void RefreshStatus()
     {
@@ -229,9 +292,9 @@ public partial class ChecklistsViewModel : BaseViewModel
         STIGLibraryMessage = Lines(GridFiles.Where(f => !libraryIds.Contains(f.STIGID ?? "")), f => $"{f.STIGID} ({f.FileName})");
         OutdatedSTIGMessage = Lines(GridFiles.Where(f => f.UpdatedSTIGVersionAvailable), f => $"{f.FileName}: {f.STIGID} V{f.Version}R{f.Release}");
         MissingHostInfoMessage = Lines(GridFiles.Where(f => MissingHostInfo(f).Length > 0), f => $"{f.FileName}: {MissingHostInfo(f)}");
-        SeverityOverrideIssueMessage = _settings.UseSeverityOverride
-            ? string.Empty
-            : Lines(GridFiles.Where(f => f.SeverityOverrideCount > 0), f => $"{f.FileName}: {f.SeverityOverrideCount} item(s)");
+        SeverityOverrideIssueMessage = _settings.ReportSeverityOverrideAsIssue
+            ? Lines(GridFiles.Where(f => f.SeverityOverrideCount > 0), f => $"{f.FileName}: {f.SeverityOverrideCount} item(s)")
+            : string.Empty;
 
         var group = 0;
         foreach (var rows in GridFiles.GroupBy(f => (HostKey(f), StigKey(f), f.Version, f.Release)))
@@ -291,35 +354,39 @@ public partial class ChecklistsViewModel : BaseViewModel
         RefreshStatus();
     }
 
-    private static GridFileItem ToItem(DataRow r) => new()
+    private static GridFileItem ToItem(DataRow r) => Fill(new GridFileItem(), r);
+
+    /// <summary>Sets the grid row's fields from its files-table row.</summary>
+    private static GridFileItem Fill(GridFileItem item, DataRow r)
     {
-        PercentComplete = r.Field<decimal>("%Complete"),
-        UpdatedSTIGVersionAvailable = Text(r, "Updated STIG Version Available?") == "Yes",
-        Hostname = Text(r, "Hostname"),
-        HostIP = Text(r, "HostIP"),
-        HostMAC = Text(r, "HostMAC"),
-        HostFQDN = Text(r, "HostFQDN"),
-        WebSiteOrDBInstance = Text(r, "Web Site or DB Instance"),
-        TargetComment = Text(r, "Target Comment"),
-        AssetType = Text(r, "Asset Type"),
-        TechnologyArea = Text(r, "Technology Area"),
-        IsWebOrDatabase = bool.TryParse(Text(r, "Is Web or Database"), out var web) && web,
-        Title = Text(r, "Title"),
-        Version = Text(r, "Version"),
-        Release = Text(r, "Release"),
-        STIGReleaseDate = r["STIG Release Date"] is DateTime released ? released.ToString("dd MMM yyyy", CultureInfo.InvariantCulture) : null,
-        STIGID = Text(r, "STIGID"),
-        STIGFilename = Text(r, "STIGFilename"),
-        FileName = Text(r, "Filename"),
-        FilenamePath = Text(r, "Filename/Path"),
-        Classification = Text(r, "Classification"),
-        FileModifiedDate = r["File Modified Date"] is DateTime modified ? modified.ToString("yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture) : null,
-        SeverityOverrideCount = r.Field<int>("Severity Override Count"),
-        OpenCatI = r.Field<int>("Open CAT I"),
-        OpenCatII = r.Field<int>("Open CAT II"),
-        OpenCatIII = r.Field<int>("Open CAT III"),
-        IntegrityIssues = Text(r, "Integrity Issues"),
-    };
+        item.PercentComplete = r.Field<decimal>("%Complete");
+        item.UpdatedSTIGVersionAvailable = Text(r, "Updated STIG Version Available?") == "Yes";
+        item.Hostname = Text(r, "Hostname");
+        item.HostIP = Text(r, "HostIP");
+        item.HostMAC = Text(r, "HostMAC");
+        item.HostFQDN = Text(r, "HostFQDN");
+        item.WebSiteOrDBInstance = Text(r, "Web Site or DB Instance");
+        item.TargetComment = Text(r, "Target Comment");
+        item.AssetType = Text(r, "Asset Type");
+        item.TechnologyArea = Text(r, "Technology Area");
+        item.IsWebOrDatabase = bool.TryParse(Text(r, "Is Web or Database"), out var web) && web;
+        item.Title = Text(r, "Title");
+        item.Version = Text(r, "Version");
+        item.Release = Text(r, "Release");
+        item.STIGReleaseDate = r["STIG Release Date"] is DateTime released ? released.ToString("dd MMM yyyy", CultureInfo.InvariantCulture) : null;
+        item.STIGID = Text(r, "STIGID");
+        item.STIGFilename = Text(r, "STIGFilename");
+        item.FileName = Text(r, "Filename");
+        item.FilenamePath = Text(r, "Filename/Path");
+        item.Classification = Text(r, "Classification");
+        item.FileModifiedDate = r["File Modified Date"] is DateTime modified ? modified.ToString("yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture) : null;
+        item.SeverityOverrideCount = r.Field<int>("Severity Override Count");
+        item.OpenCatI = r.Field<int>("Open CAT I");
+        item.OpenCatII = r.Field<int>("Open CAT II");
+        item.OpenCatIII = r.Field<int>("Open CAT III");
+        item.IntegrityIssues = Text(r, "Integrity Issues");
+        return item;
+    }
 
     private static string? Text(DataRow r, string column) => r[column] is DBNull ? null : Convert.ToString(r[column], CultureInfo.InvariantCulture);
 

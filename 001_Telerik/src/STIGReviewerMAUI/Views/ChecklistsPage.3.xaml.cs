@@ -275,15 +275,8 @@ public partial class ChecklistsPage : ContentPage
     
     private async void OnRemoveOlderSTIGVersionsClicked(object? sender, EventArgs e)
     {
-        // This counts distinct (version, release) pairs per host and STIG, minus one. For example,
-        // three rows at V1R1, V1R1 and V2R1 give 2 pairs, so the count is 1, even though the
-        // unload may remove more than one row.
-        var olderVersionCount = _viewModel.GridFiles
-            .GroupBy(f => (
-                Hostname: (f.Hostname ?? string.Empty).Trim().ToUpperInvariant(),
-                StigId: (f.STIGID ?? string.Empty).Trim().ToUpperInvariant()))
-            .Where(g => g.Select(f => (f.Version, f.Release)).Distinct().Count() > 1)
-            .Sum(g => g.Select(f => (f.Version, f.Release)).Distinct().Count() - 1);
+        // The rows the unload removes.
+        var olderVersionCount = _viewModel.OlderSTIGVersions().Count;
 
         if (olderVersionCount == 0)
         {

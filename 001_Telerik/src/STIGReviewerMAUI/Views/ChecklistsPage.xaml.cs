@@ -23,7 +23,8 @@ public partial class ChecklistsPage : ContentPage
         _viewModel = viewModel;
         _services = services;
         BindingContext = viewModel;
-        viewModel.GridFiles.CollectionChanged += (_, _) => UpdateGridAggregates();
+        // Every change of the rows (added, removed or updated in place) ends in the status refresh.
+        viewModel.PropertyChanged += (_, e) => { if (e.PropertyName == nameof(ChecklistsViewModel.HasNoFiles)) UpdateGridAggregates(); };
     }
 
     private void OnHeaderCheckboxChanged(object? sender, IsCheckedChangedEventArgs e)
