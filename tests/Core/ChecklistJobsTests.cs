@@ -115,7 +115,7 @@ public class ChecklistJobsTests(CoreFixture fx)
     }
 
     [Fact]
-    public async Task CklbClassification_IsReadWhereItIsWritten()
+    public async Task Classification_IsReadFromCklAndWhereCklbWritesIt()
     {
         var path = CoreFixture.Copy("Demo_HOST2.cklb");
         Assert.Equal("CUI", (await Parser().ReadChecklistFileDataAsync(path)).PrimaryStig.Classification);
@@ -123,6 +123,7 @@ public class ChecklistJobsTests(CoreFixture fx)
         Assert.True(await new ChecklistSaveService().UpdateClassificationAsync(path, "SECRET"));
 
         Assert.Equal("SECRET", (await Parser().ReadChecklistFileDataAsync(path)).PrimaryStig.Classification);
+        Assert.Equal("CUI", (await Parser().ReadChecklistFileDataAsync(CoreFixture.Copy("Demo_HOST1.ckl"))).PrimaryStig.Classification);
     }
 
     [Fact]

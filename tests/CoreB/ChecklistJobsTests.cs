@@ -184,7 +184,7 @@ public class ChecklistJobsTests
         Assert.False(File.Exists(old));
 
         var updated = await Read(result.NewFilePath!);
-        Assert.Equal(("WEB01", 2f), (updated.Host.Hostname, updated.Stigs.Single().Release));
+        Assert.Equal(("WEB01", "CUI", 2f), (updated.Host.Hostname, updated.Host.Classification, updated.Stigs.Single().Release));
         Assert.Equal(
             [("V-2001", "SV-2001r2_rule", "NotAFinding", "checked", "ok by admin"), ("V-2002", "SV-2002r1_rule", "Open", "", "pending"), ("V-2003", "SV-2003r1_rule", "Not_Reviewed", "", "")],
             updated.Findings.Select(f => (f.VulnId, f.RuleId, f.Status, f.FindingDetails, f.Comments)));

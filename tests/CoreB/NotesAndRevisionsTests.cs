@@ -47,6 +47,9 @@ public class NotesAndRevisionsTests(CoreFixture fixture)
 
         Assert.Null(await notes.OpenAsync(CoreFixture.DataPath("Demo_HOST1.ckl")));
         Assert.False(string.IsNullOrEmpty(notes.LastOpenError));
+        // Another JSON file (a checklist) is not a notes file either.
+        Assert.Null(await notes.OpenAsync(CoreFixture.DataPath("Demo_HOST2.cklb")));
+        Assert.Equal("Not a notes file.", notes.LastOpenError);
         Assert.Empty(notes.LoadedFiles);
     }
 

@@ -1,5 +1,6 @@
 using System.Data;
 using ClosedXML.Excel;
+using Microsoft.Maui.ApplicationModel.DataTransfer;
 using Microsoft.Maui.Storage;
 using STIGReviewer.Tests.Core;
 using STIGReviewer.Tests.Pages;
@@ -20,6 +21,7 @@ public class EditorJobsTests(CoreFixture fx)
     private readonly FakeFiles _files = new();
     private readonly FakeDialogs _dialogs = new();
     private readonly STIGLibraryDataStore _library = new();
+    private readonly STIGRevisionsDataStore _revisions = new();
     private readonly string _path = CoreFixture.Copy("Demo_HOST1.ckl");
 
     private EditChecklistViewModel Vm(ISelectionDialogService? pick = null)
@@ -29,7 +31,7 @@ public class EditorJobsTests(CoreFixture fx)
         var parser = new ChecklistParserService(fx.ControlInfo, _settings, functions);
         var save = new ChecklistSaveService();
         return new EditChecklistViewModel(new LlmService(), new AiPromptStore(), new AnswerFileService(_settings), _dialogs, parser, save,
-            new RevisionStatusService(new STIGRevisionsDataStore()), new STIGRevisionsDataStore(), functions,
+            new RevisionStatusService(_revisions), _revisions, functions,
             new ChecklistUpdateService(parser, save, new STIGParserService(fx.ControlInfo), functions), new TelerikExcelFindingsReader(),
             new ExcelFindingsImportFlow(new TelerikExcelFindingsReader(), pick ?? new ScriptedPicks()), new ScapXmlReader(),
             new TelerikPoamPopupService(_settings), new ConvertChecklistService(), _settings, new NotesService(_settings), _files,
@@ -85,19 +87,36 @@ public class EditorJobsTests(CoreFixture fx)
     private static IEnumerable<Element> Descendants(Element e) =>
         new[] { e }.Concat(((IVisualTreeElement)e).GetVisualChildren().OfType<Element>().SelectMany(Descendants));
 
+    private static Button ActionButton(Page page, string text) => Descendants(page).OfType<Button>().Single(b => b.Text == text);
+
+    // The value the page's findings grid shows in the column under that header for the finding.
+    private static object? Cell(Page page, EditChecklistViewModel vm, string header, string vulnId) =>
+        Descendants(page).OfType<RadDataGrid>().Single().Columns.Single(c => c.HeaderText == header).GetValueForInstance(vm.GridItems.Single(i => i.VulnID == vulnId));
+
     [Fact]
     public async Task Open_ThroughThePage_FillsGridHostAndFormSelection()
     {
+        await new STIGRevisionsLoader(_revisions, _settings).LoadAsync(CoreFixture.DataPath("stig_revisions.json"));
         var vm = Vm();
         var page = new STIGreviewerMAUI.Views.EditChecklistPage(vm, _dialogs);
         await page.LoadAsync(_path);
         Assert.Equal(4, vm.GridItems.Count);
         Assert.Equal(("HOST1", "V-1001", "Open"), (vm.Hostname, vm.SelectedVulnID, vm.SelectedStatus));
+        Assert.Equal(("Check text updated.", ""), (Cell(page, vm, "Revised?", "V-1001"), Cell(page, vm, "Revised?", "V-1003")));
+        Assert.Equal((false, true), (ActionButton(page, "Update STIG").IsVisible, ActionButton(page, "Convert to CKLB").IsVisible));
 
         var grid = Descendants(page).OfType<RadDataGrid>().Single();
         grid.SelectItem(vm.GridItems.Single(i => i.VulnID == "V-1002"));
         Assert.Equal(("V-1002", "Not A Finding"), (vm.SelectedVulnID, vm.SelectedStatus));
         Assert.Equal(1, vm.SelectedCount);
+
+        // Copy Fields saves the chosen fields; Copy Findings copies the selected finding with them.
+        ActionButton(page, "Copy Fields").SendClicked();
+        var selector = RadPopup.OpenPopups.Select(p => p.Content).OfType<STIGreviewerMAUI.Views.CopyFieldSelectorView>().Last();
+        foreach (var field in selector.CopyFields) field.IsIncluded = field.FieldName is "VulnID" or "Title" or "Revisions";
+        Descendants(selector).OfType<RadButton>().Single(b => b.Text == "Save").SendClicked();
+        ActionButton(page, "Copy Findings").SendClicked();
+        Assert.Equal("VulnID: V-1002\nTitle: Accounts must be reviewed.\nRevisions: New rule.", await Clipboard.Default.GetTextAsync());
     }
 
     [Fact]
@@ -111,7 +130,8 @@ public class EditorJobsTests(CoreFixture fx)
         vm.SelectedSeverityOverride = "CAT III";
         var f = await WaitOnDisk("V-1004", f => f.Comments == "ok" && f.FindingDetails != "" && f.SeverityOverride != "");
         Assert.Equal(("NotAFinding", "checked by hand", "ok", "CAT III"), (f.Status, f.FindingDetails, f.Comments, f.SeverityOverride));
-        Assert.Equal("Not A Finding", vm.GridItems.Single(i => i.VulnID == "V-1004").Status);
+        var row = vm.GridItems.Single(i => i.VulnID == "V-1004");
+        Assert.Equal(("Not A Finding", "CAT III (CAT II)"), (row.Status, row.Severity));
     }
 
     [Fact]
@@ -177,6 +197,10 @@ public class EditorJobsTests(CoreFixture fx)
         Assert.Equal(3, n);
         Assert.Equal("NotAFinding", (await OnDisk("V-1003")).Status);
         Assert.Equal("Open", (await OnDisk("V-1002")).Status);
+
+        var notes = Path.Combine(Path.GetDirectoryName(_path)!, "notes.txt");
+        File.WriteAllText(notes, "not a checklist");
+        Assert.StartsWith("Unsupported File", (await Assert.ThrowsAsync<InvalidOperationException>(() => vm.ImportChecklistResultsAsync(notes))).Message);
     }
 
     [Fact]
@@ -233,9 +257,13 @@ public class EditorJobsTests(CoreFixture fx)
         }
         try
         {
-            var vm = await Open();
+            var vm = Vm();
+            var page = new STIGreviewerMAUI.Views.EditChecklistPage(vm, _dialogs);
+            await page.LoadAsync(_path);
             Assert.True(await vm.ImportPoamAsync(xlsx));
             Assert.True(vm.IsSelectedItemInPOAM);
+            Assert.StartsWith("Yes", (string?)Cell(page, vm, "In eMASS POA&M?", "V-1001"));
+            Assert.Equal("No", Cell(page, vm, "In eMASS POA&M?", "V-1002"));
 
             var shown = vm.ShowSelectedPoamEntryAsync();
             var popup = RadPopup.OpenPopups.Last(p => Descendants(p.Content!).OfType<STIGreviewerMAUI.Views.PoamEntryPopupView>().Any());

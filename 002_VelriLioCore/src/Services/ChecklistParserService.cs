@@ -736,6 +736,8 @@ namespace VelriLio.Core.Services
         {
             var istigs = doc.Root?.Element("STIGS")?.Elements("iSTIG") ?? Enumerable.Empty<XElement>();
             var results = new List<ChecklistStigInfo>();
+            // Every STIG block in the file shares the asset's classification.
+            var classification = doc.Root?.Element("ASSET")?.Element("MARKING")?.Value ?? "";
             foreach (var istig in istigs)
             {
                 var stigInfo = istig.Element("STIG_INFO");
@@ -753,7 +755,8 @@ namespace VelriLio.Core.Services
                     Version = versionNum,
                     Release = releaseNum,
                     ReleaseDate = releaseDate,
-                    StigFilename = stigFilename
+                    StigFilename = stigFilename,
+                    Classification = classification
                 });
             }
 

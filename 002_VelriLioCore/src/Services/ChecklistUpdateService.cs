@@ -172,6 +172,7 @@ public sealed class ChecklistUpdateService : IChecklistUpdateService
                 ["host_iswebordatabasestig"] = string.Equals(oldHost.IsWebOrDatabase, "true", StringComparison.OrdinalIgnoreCase),
                 ["host_webdbsite"] = oldHost.WebDBSite ?? "",
                 ["host_webdbinstance"] = oldHost.WebDBInstance ?? "",
+                ["host_classification"] = oldHost.Classification ?? "",
             };
 
             // Host fields are saved before findings are carried over, so the new checklist already

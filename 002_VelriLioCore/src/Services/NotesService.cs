@@ -2,6 +2,7 @@ using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
+using System.Text.Json.Nodes;
 using System.Text.Json.Serialization;
 using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Extensions.Logging;
@@ -75,12 +76,15 @@ public sealed class NotesService : INotesService
 
         try
         {
-            NotesFileDocument? doc;
+            JsonNode? node;
             using (SecurityScopedFileAccess.BeginFolderAccess(Path.GetDirectoryName(filePath) ?? string.Empty))
             {
                 await using var stream = File.OpenRead(filePath);
-                doc = await JsonSerializer.DeserializeAsync<NotesFileDocument>(stream, JsonOptions);
+                node = await JsonNode.ParseAsync(stream, new JsonNodeOptions { PropertyNameCaseInsensitive = true });
             }
+            // Only a document with NotesByStigId is a notes file: any other JSON (a .cklb) would be
+            // overwritten by the next note saved to it.
+            var doc = (node as JsonObject)?["NotesByStigId"] is JsonObject ? node.Deserialize<NotesFileDocument>(JsonOptions) : null;
             if (doc is null)
             {
                 LastOpenError = "Not a notes file.";

@@ -12,7 +12,7 @@ public interface IFileService
     /// <summary>Returns the picked file, or null when the user cancels.</summary>
     Task<FileResult?> PickFileAsync(string title, Dictionary<DevicePlatform, IEnumerable<string>> types);
 
-    /// <summary>Writes <paramref name="content"/> where the user chooses; returns the full path, or null when cancelled.</summary>
+    /// <summary>Writes <paramref name="content"/> where the user chooses; returns the full path, or null when cancelled. A failed write throws.</summary>
     Task<string?> SaveFileAsync(string suggestedName, string title, Dictionary<DevicePlatform, IEnumerable<string>> types, Stream content);
 }
 
@@ -34,6 +34,7 @@ public sealed class FileService : IFileService
     public async Task<string?> SaveFileAsync(string suggestedName, string title, Dictionary<DevicePlatform, IEnumerable<string>> types, Stream content)
     {
         var result = await _fileSaver.SaveAsync(suggestedName, content);
+        if (result.Exception is not (null or OperationCanceledException)) result.EnsureSuccess();
         return result.IsSuccessful ? result.FilePath : null;
     }
 }

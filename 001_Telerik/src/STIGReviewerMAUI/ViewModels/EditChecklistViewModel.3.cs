@@ -189,12 +189,43 @@ public partial class EditChecklistViewModel
         return updates.Count;
     }
 
+    /// <summary>
+    /// Copies the findings to the clipboard with the fields saved in Copy Fields, in the selector's
+    /// order: one "Label: value" line per field, a blank line between findings.
+    /// </summary>
+    public async Task<int> CopyFindingsToClipboardAsync(IEnumerable<string> vulnIds)
+    {
+        var p = STIGreviewerMAUI.Views.CopyFieldSelectorView.GetSavedPreferences();
+        var findings = ResolveItems(vulnIds).Select(i => string.Join(Environment.NewLine, new (bool Include, string Label, string? Value)[]
+        {
+            (p.IncludeVulnID, "VulnID", i.VulnID), (p.IncludeRuleID, "Rule ID", i.RuleID), (p.IncludeControl, "Control", i.Control),
+            (p.IncludeSTIGID, "STIG ID", i.STIGID), (p.IncludeSeverity, "Severity", i.Severity), (p.IncludeCCI, "CCI", i.CCI),
+            (p.IncludeTitle, "Title", i.Title), (p.IncludeDiscussion, "Discussion", i.Discussion), (p.IncludeCheck, "Check", i.Check),
+            (p.IncludeFix, "Fix", i.Fix), (p.IncludeRevisions, "Revisions", i.Revised), (p.IncludeReferences, "References", i.Reference),
+            (p.IncludeFindingDetails, "Finding Details", i.FindingDetails), (p.IncludeComments, "Comments", i.Comments),
+        }.Where(f => f.Include).Select(f => $"{f.Label}: {f.Value}"))).ToList();
+        if (findings.Count == 0) return 0;
+        await Clipboard.Default.SetTextAsync(string.Join(Environment.NewLine + Environment.NewLine, findings));
+        SaveStatus = $"Copied {findings.Count} finding(s)";
+        return findings.Count;
+    }
+
     /// <summary>Picks a .ckl/.cklb (unless given) and imports its results through the import popup.</summary>
     public async Task<int> ImportChecklistResultsAsync(string? sourcePath = null)
     {
         sourcePath ??= (await _fileService.PickFileAsync("Import CKL / CKLB", ChecklistFileTypes()))?.FullPath;
         if (string.IsNullOrEmpty(sourcePath)) return 0;
+        if (Path.GetExtension(sourcePath).ToLowerInvariant() is not (".ckl" or ".cklb"))
+        {
+            await _dialogs.AlertAsync("Unsupported File", "Only .ckl and .cklb files are supported.", "OK");
+            return 0;
+        }
         var table = await _checklistParserService.ParseChecklistFileAsync(sourcePath);
+        if (table.Rows.Count == 0)
+        {
+            await _dialogs.AlertAsync("No Results", "No findings with a Rule Version were found in the selected file.", "OK");
+            return 0;
+        }
         var importHost = table.Rows.Count > 0 && table.Columns.Contains("Hostname") ? table.Rows[0]["Hostname"]?.ToString() ?? "" : "";
         return await ImportThroughPopupAsync(table, importHost, ExcelVulnIdType.RuleVersion, false, false, null);
     }

@@ -774,7 +774,7 @@ namespace STIGreviewerMAUI.ViewModels
                 case "Status": if (item != null) item.Status = value; if (row != null) row.Status = value; break;
                 case "FindingDetails": if (item != null) item.FindingDetails = value; if (row != null) row.FindingDetails = value; break;
                 case "Comments": if (item != null) item.Comments = value; if (row != null) row.FindingComments = value; break;
-                case "SeverityOverride": if (item != null) item.SeverityOverride = value; break;
+                case "SeverityOverride": if (item != null) { item.SeverityOverride = value; if (row != null) row.Severity = item.Severity; } break;
                 case "SeverityJustification": if (item != null) item.SeverityJustification = value; break;
                 case "FindingDetailsClassification": if (item != null) item.FindingDetailsClassification = value; break;
                 case "CommentsClassification": if (item != null) item.CommentsClassification = value; break;

@@ -48,6 +48,8 @@ public partial class ChecklistFormView : ContentView
         checklistGrid.Columns.Add(new DataGridTextColumn { PropertyName = "Title", HeaderText = "Title", Width = 260 });
         checklistGrid.Columns.Add(new DataGridTemplateColumn { HeaderText = "Notes", Width = 160, CellContentTemplate = CreateNotesTemplate() });
         checklistGrid.Columns.Add(new DataGridTemplateColumn { HeaderText = "Answers", Width = 70, CellContentTemplate = CreateAnswersCountTemplate() });
+        checklistGrid.Columns.Add(new DataGridTextColumn { PropertyName = "Revision", HeaderText = "Revised?", Width = 160 });
+        checklistGrid.Columns.Add(new DataGridTextColumn { PropertyName = "IneMassPOAM", HeaderText = "In eMASS POA&M?", Width = 120 });
         checklistGrid.GroupHeaderTemplate = new DataTemplate(() =>
         {
             var label = new Label { FontAttributes = FontAttributes.Bold };
@@ -130,6 +132,11 @@ public partial class ChecklistFormView : ContentView
         LoadWhenExpanded(compactComments, "ChecklistFormView.CompactComments",
             () => Bound(new RadEditor { AutoSize = Telerik.Maui.Controls.EditorAutoSizeOption.TextChanges }, RadInputView.TextProperty, CreateCommentsBinding()), CommentsExpander);
         form.Add(CommentsExpander);
+        var commentsClassification = new RadComboBox { Placeholder = "Classification", AutomationId = "CommentsClassification" };
+        commentsClassification.SetBinding(RadComboBox.ItemsSourceProperty, CreateClassificationOptionsBinding());
+        commentsClassification.SetBinding(RadComboBox.SelectedItemProperty, new Binding(nameof(EditChecklistViewModel.CommentsClassification)));
+        commentsClassification.SetBinding(IsVisibleProperty, CreateShowResultClassificationBinding());
+        form.Add(commentsClassification);
 
         // ── Sections the user can hide ────────────────────────────────────
         form.Add(Section("Notes", fjx(ext), NotesBody(ext)));

@@ -43,11 +43,12 @@ public partial class EditChecklistPage : ContentPage
         HostField("Web/DB Instance", nameof(EditChecklistViewModel.WebdbInstance));
 
         var actions = new FlexLayout { Wrap = Microsoft.Maui.Layouts.FlexWrap.Wrap };
-        void Action(string text, Func<Task> run)
+        Button Action(string text, Func<Task> run)
         {
             var button = new Button { Text = text, Margin = new Thickness(0, 0, 6, 6) };
             button.Clicked += async (_, _) => await RunAsync(run);
             actions.Add(button);
+            return button;
         }
         Action("Import CKL/CKLB", () => _vm.ImportChecklistResultsAsync());
         Action("Import Excel", () => _vm.ImportExcelFindingsAsync());
@@ -58,12 +59,15 @@ public partial class EditChecklistPage : ContentPage
         Action("Export Word", () => ((CommunityToolkit.Mvvm.Input.IAsyncRelayCommand)_vm.ExportWordCommand).ExecuteAsync(null));
         Action("Bulk Update", ShowBulkUpdateAsync);
         Action("Copy Fields", ShowCopyFieldSelectorAsync);
+        Action("Copy Findings", () => _vm.CopyFindingsToClipboardAsync(_form.GetSelectedVulnIds()));
         Action("Open Answer File", () => ((CommunityToolkit.Mvvm.Input.IAsyncRelayCommand)_vm.OpenAnswerFileCommand).ExecuteAsync(null));
         Action("New Answer File", _vm.NewAnswerFileManualAsync);
         Action("Open Notes", () => ((CommunityToolkit.Mvvm.Input.IAsyncRelayCommand)_vm.OpenNotesFileCommand).ExecuteAsync(null));
         Action("New Notes", () => ((CommunityToolkit.Mvvm.Input.IAsyncRelayCommand)_vm.NewNotesFileCommand).ExecuteAsync(null));
-        Action("Update STIG", () => _vm.UpdateChecklistToNewestStigAsync());
-        Action("Convert to CKLB", () => _vm.ConvertToCklbAsync());
+        Action("Update STIG", () => _vm.UpdateChecklistToNewestStigAsync())
+            .SetBinding(IsVisibleProperty, new Binding(nameof(EditChecklistViewModel.IsUpdateChecklistVisible)));
+        Action("Convert to CKLB", () => _vm.ConvertToCklbAsync())
+            .SetBinding(IsVisibleProperty, new Binding(nameof(EditChecklistViewModel.IsCKLFile)));
 
         var status = new Label { FontAttributes = FontAttributes.Bold, AutomationId = "SaveStatus" };
         status.SetBinding(Label.TextProperty, new Binding(nameof(EditChecklistViewModel.SaveStatus)));
