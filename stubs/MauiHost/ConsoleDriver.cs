@@ -1,27 +1,32 @@
 // Platform stand-in (stubs/MauiHost): the console driver. Prints the page that is shown and carries out
-// the commands show, tap, type, check, select, go, back, quit. Controls of other libraries (the Telerik
-// stand-ins) are read by duck typing on common member names, so the host references none of them.
+// the commands show, tap, type, check, select, go, back, wait, drop, filter, group, menu, key, quit. Controls
+// of other libraries (the Telerik stand-ins) are read by duck typing on common member names, so the host
+// references none of them.
 using System.Collections;
 using System.Data;
+using System.Globalization;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
 using System.Windows.Input;
 
 namespace MauiHost;
 
 public sealed partial class MauiHostPlatform
 {
-    static readonly string[] Commands = ["show", "tap", "type", "check", "select", "go", "back", "quit"];
+    static readonly string[] Commands = ["show", "tap", "type", "check", "select", "go", "back", "wait", "drop", "filter", "group", "menu", "key", "quit"];
     const int MaxItems = 30;
     object? _shown;
 
-    static bool IsCommand(string line) => Commands.Contains(line.Split(' ', 2)[0].ToLowerInvariant());
+    static bool IsCommand(string line) => Commands.Contains(line.TrimStart().Split(' ', 2)[0].ToLowerInvariant());
 
+    /// <summary>Carries out a command line; a name of several words is quoted, text after it is taken as typed ("\n" a new line).</summary>
     void Command(string line)
     {
-        var parts = line.Split(' ', 2, StringSplitOptions.TrimEntries);
-        string verb = parts[0].ToLowerInvariant(), rest = parts.Length > 1 ? parts[1] : "";
-        string first = rest.Split(' ', 2)[0], tail = rest.Length > first.Length ? rest[first.Length..].Trim() : "";
+        var parts = line.TrimStart().Split(' ', 2);
+        string verb = parts[0].ToLowerInvariant(), rest = parts.Length > 1 ? parts[1].Trim() : "";
+        var (first, tail) = Split(parts.Length > 1 ? parts[1] : "");
+        var (column, text) = Split(tail);
         switch (verb)
         {
             case "show": OnMain(() => Report(true)); break;
@@ -30,12 +35,45 @@ public sealed partial class MauiHostPlatform
             case "go": Act(rest, () => Go(rest)); break;
             case "tap": Act(rest, () => Find(rest, e => Tappable(e) is not null) is { } e && Tap(Tappable(e)!) && Done($"tapped {rest}")); break;
             case "type":
-                Act(rest, () => Find(first, IsEntry) is { } entry
-                    && Set(entry, "Text", tail) && Done($"typed into {first}"));
+                Act(rest, () => Find(first, e => IsEntry(e) || IsNumber(e), siblings: true) is { } entry
+                    && (IsEntry(entry) ? Set(entry, "Text", tail.Replace("\\n", "\n")) : Set(entry, "Value", double.Parse(tail, CultureInfo.InvariantCulture)))
+                    && Done($"typed into {first}"));
                 break;
             case "check": Act(rest, () => Find(rest, IsCheckable, siblings: true) is { } box && Toggle(box) && Done($"{rest}: {(Checked(box) == true ? "checked" : "unchecked")}")); break;
-            case "select": Act(rest, () => Find(first, e => (e is Picker || Prop(e, "ItemsSource") is not null) && Select(e, tail)) is not null); break;
+            case "select": Act(rest, () => Find(first, e => Match(e, tail) is not null, siblings: true) is { } list && Select(list, tail)); break;
+            case "wait": Wait(rest); break;
+            case "drop": Act(rest, () => Drop(first, tail)); break;
+            case "filter": Act(rest, () => Find(first, IsGrid) is { } grid && Filter(grid, column, text)); break;
+            case "group": Act(rest, () => Find(first, IsGrid) is { } grid && Group(grid, tail.Trim())); break;
+            case "menu": Act(rest, () => Find(first, e => ContextMenu(e) is not null) is { } owner && Menu(ContextMenu(owner)!, tail.Trim())); break;
+            case "key": Act(rest, () => Find(first, e => Accelerated(e, tail) is not null) is { } owner && Tap(Accelerated(owner, tail)!) && Done($"pressed {tail.Trim()}")); break;
         }
+    }
+
+    /// <summary>The first word (or "quoted words") and the text after the one space that follows it.</summary>
+    static (string First, string Tail) Split(string text)
+    {
+        text = text.TrimStart();
+        var quoted = text.StartsWith('"') && text.IndexOf('"', 1) > 0;
+        var end = quoted ? text.IndexOf('"', 1) + 1 : text.IndexOf(' ') is var space and >= 0 ? space : text.Length;
+        var tail = text[end..];
+        return (text[..end].Trim('"'), tail.StartsWith(' ') ? tail[1..] : tail);
+    }
+
+    /// <summary>The words (or "quoted words") of a text.</summary>
+    static IEnumerable<string> Words(string text)
+    {
+        for (var (word, rest) = Split(text); word.Length > 0; (word, rest) = Split(rest)) yield return word;
+    }
+
+    /// <summary>Waits the given seconds, or until the app is idle: the dispatcher quiet and no timer (a delayed save, a delayed dispatch) pending.</summary>
+    void Wait(string seconds)
+    {
+        var timed = double.TryParse(seconds, NumberStyles.Float, CultureInfo.InvariantCulture, out var s);
+        var end = DateTime.UtcNow + (timed ? TimeSpan.FromSeconds(s) : WaitLimit);
+        while (!Stopping && DateTime.UtcNow < end && (timed || _questions.IsEmpty && (!_dispatcher.IsIdle(TimeSpan.FromMilliseconds(300)) || Timer.ActiveCount > 0)))
+            Thread.Sleep(50);
+        if (!timed && DateTime.UtcNow >= end) _out.WriteLine("[host] still busy after the wait limit");
     }
 
     /// <summary>Retries a command until its target shows up (the page may still be loading) or the wait limit passes.</summary>
@@ -99,18 +137,27 @@ public sealed partial class MauiHostPlatform
     static IEnumerable<string> FlyoutTitles(Shell shell) =>
         shell.Items.Where(i => i.FlyoutItemIsVisible).SelectMany(i => i.Items.Count > 1 || i is not FlyoutItem ? [i.Title] : i.Items.Select(s => s.Title ?? i.Title));
 
-    /// <summary>The visible elements under a root, depth first; controls that show items are not entered.</summary>
+    /// <summary>
+    /// The visible elements under a root, depth first. Controls that show items are entered only where the items are views
+    /// (see <see cref="ItemViews"/>); each item's first control that can be checked or tapped is named "item &lt;n&gt;".
+    /// </summary>
     static IEnumerable<(Element Element, int Depth)> Walk(Element root, int depth, Dictionary<object, string> names)
     {
         if (root is VisualElement { IsVisible: false }) yield break;
         if (!root.GetType().Assembly.GetName().Name!.StartsWith("Microsoft.Maui")) CollectNames(root, names);
         var shown = Describe(root, names) is not null;
         yield return (root, depth);
-        if (root is Button or Picker or ItemsView || IsEntry(root) || Prop(root, "ItemsSource") is not null && !DrawsItems(root)) yield break;
-        var children = root is RadioButton ? [] : ((IVisualTreeElement)root).GetVisualChildren().OfType<Element>();
-        if (!children.Any() && Prop(root, "Content") is PropertyInfo c && c.GetValue(root) is Element content) children = [content];
-        foreach (var child in children)
+        var items = ItemViews(root)?.ToList();
+        if (root is Button or Picker || IsEntry(root) || IsNumber(root) || Prop(root, "ItemsSource") is not null && items is null) yield break;
+        for (int i = 0; i < items?.Count; i++) names[CellTarget(items[i])] = $"item {i + 1}";
+        foreach (var child in items ?? (root is RadioButton ? [] : Children(root)))
             foreach (var item in Walk(child, shown ? depth + 1 : depth, names)) yield return item;
+    }
+
+    static IEnumerable<Element> Children(Element e)
+    {
+        var children = ((IVisualTreeElement)e).GetVisualChildren().OfType<Element>();
+        return !children.Any() && Value(e, "Content") is Element content ? [content] : children;
     }
 
     /// <summary>Names of the controls a page or view keeps in fields (x:Name makes one).</summary>
@@ -140,15 +187,27 @@ public sealed partial class MauiHostPlatform
         }
         if (IsEntry(e))
             return $"{e.GetType().Name} {name}: \"{Value(e, "Text")}\"{(Value(e, "Text") is null or "" ? $" ({Value(e, "Placeholder")})" : "")}";
+        if (IsNumber(e)) return $"{e.GetType().Name} {name}: {Value(e, "Value")}";
         if (IsCheckable(e)) return $"[{(Checked(e) switch { true => "x", false => " ", null => "-" })}] {name ?? Text(e) ?? e.GetType().Name}";
-        if (Value(e, "ItemsSource") is IEnumerable items) return DrawsItems(e) ? $"list {name ?? e.GetType().Name} ({items.Cast<object>().Count()} items)" : DescribeItems(e, name, items);
+        if (Value(e, "ItemsSource") is IEnumerable items) return ItemViews(e) is not null ? $"list {name ?? e.GetType().Name} ({items.Cast<object>().Count()} items)" : DescribeItems(e, name, items);
         if (Value(e, "Command") is ICommand || e.GetType().GetEvent("Clicked") is not null) return Text(e) is { } t ? $"[{t}]{tag}" : name is null ? null : $"[{name}]";
         return Value(e, "Text") is string text && text.Length > 0 ? $"\"{Clip(text)}\"{tag}" : null;
     }
 
-    /// <summary>An items control that draws its items itself (one view per item in its content layout): its views are walked, not its items listed.</summary>
-    static bool DrawsItems(Element e) =>
-        Value(e, "Content") is Layout { Children.Count: > 0 } panel && Value(e, "ItemsSource") is IEnumerable items && panel.Children.Count == items.Cast<object>().Count();
+    /// <summary>
+    /// The views of a list's items, walked instead of its items being listed: those of an items control that draws its items
+    /// itself (one view per item in its content layout), or an ItemsView's (CollectionView's) ItemTemplate made per item as the
+    /// platform would, with the item as BindingContext (kept per item, at most <see cref="MaxItems"/>). Null for other lists.
+    /// </summary>
+    static IEnumerable<Element>? ItemViews(Element e)
+    {
+        if (Value(e, "Content") is Layout { Children.Count: > 0 } panel && Value(e, "ItemsSource") is IEnumerable items && panel.Children.Count == items.Cast<object>().Count())
+            return panel.Children.OfType<Element>();
+        if (e is not ItemsView { ItemTemplate: { } template, ItemsSource: { } source } list) return null;
+        var views = CellViews.GetOrCreateValue(list);
+        return source.OfType<object>().Take(MaxItems)
+            .Select(i => views.GetValue(i, _ => Realize(template is DataTemplateSelector selector ? selector.SelectTemplate(i, list) : template, list, i)));
+    }
 
     /// <summary>Long texts on one line, cut short.</summary>
     static string? Clip(string? text) =>
@@ -202,10 +261,9 @@ public sealed partial class MauiHostPlatform
     }
 
     /// <summary>The control in a realized cell that check or tap acts on: the first that can be checked or tapped.</summary>
-    static Element CellTarget(View view) => Descendants(view).FirstOrDefault(x => IsCheckable(x) || Tappable(x) == x) ?? view;
+    static Element CellTarget(Element view) => Descendants(view).FirstOrDefault(x => IsCheckable(x) || Tappable(x) == x) ?? view;
 
-    static IEnumerable<Element> Descendants(Element e) =>
-        ((IVisualTreeElement)e).GetVisualChildren().OfType<Element>().SelectMany(Descendants).Prepend(e);
+    static IEnumerable<Element> Descendants(Element e) => Children(e).SelectMany(Descendants).Prepend(e);
 
     static string CellText(View view, string name)
     {
@@ -223,26 +281,44 @@ public sealed partial class MauiHostPlatform
 
     // ---- finding and acting ----
 
-    /// <summary>The first visible element of the shown page (or an open popup) named so, or whose text is so, that fits.</summary>
+    /// <summary>
+    /// The first visible element of the shown page (or an open popup) that fits and is named so, or whose text, placeholder
+    /// or type name is so; with <paramref name="siblings"/> also the first under a label's parent so named (the control next
+    /// to its label); then one whose text holds the target. "&lt;target&gt;#&lt;n&gt;" takes the n-th of these.
+    /// </summary>
     Element? Find(string target, Func<Element, bool> fits, bool siblings = false)
     {
         AttachTree(Window!);
         var names = new Dictionary<object, string>(ReferenceEqualityComparer.Instance);
         var all = new List<Element>();
-        foreach (var root in OpenPopups().Reverse().Append<Element>(ShownPage()!).Where(r => r is not null))
+        var popups = OpenPopups().Reverse().ToList();
+        // A modal popup keeps the user from what lies under it.
+        var modal = popups.Count > 0 && Value(popups[0], "IsModal") is true;
+        foreach (var root in modal ? popups.Take(1) : popups.Append<Element>(ShownPage()!).Where(r => r is not null))
             all.AddRange(Walk(root, 0, names).Select(w => w.Element));
-        if (ShownPage() is { } page) all.AddRange(page.ToolbarItems);
+        if (!modal && ShownPage() is { } page) all.AddRange(page.ToolbarItems);
         foreach (var grid in all.Where(e => Value(e, "Columns") is IEnumerable && Value(e, "ItemsSource") is IEnumerable).ToList())
             foreach (var cell in Cells(grid, Rows(grid, (IEnumerable)Value(grid, "ItemsSource")!)))
-                if (names.TryAdd(CellTarget(cell.View), cell.Name)) all.Add(CellTarget(cell.View));
-        bool Named(Element e) => Same(NameOf(e, names), target) || Same(Text(e), target) || (e is Picker p && Same(p.Title, target)) || Same(ToolTipProperties.GetText(e)?.ToString(), target) || Same(e.GetType().Name, target);
-        return all.FirstOrDefault(e => Named(e) && fits(e))
-            ?? (siblings ? all.Where(Named).Select(e => e.Parent is IVisualTreeElement p ? p.GetVisualChildren().OfType<Element>().FirstOrDefault(fits) : null).FirstOrDefault(e => e is not null) : null)
-            ?? all.FirstOrDefault(e => Text(e) is { } t && t.Contains(target, StringComparison.OrdinalIgnoreCase) && fits(e));
+            {
+                names[CellTarget(cell.View)] = cell.Name;
+                all.Add(CellTarget(cell.View));
+            }
+        var ordinal = Regex.Match(target, @"^(.*\S)#(\d+)$");
+        if (ordinal.Success) target = ordinal.Groups[1].Value;
+        var shown = all.ToHashSet();
+        bool Named(Element e) => Same(NameOf(e, names), target) || Same(Text(e)?.TrimEnd(':'), target.TrimEnd(':')) || Same(Value(e, "Placeholder") as string, target)
+            || (e is Picker p && Same(p.Title, target)) || Same(ToolTipProperties.GetText(e)?.ToString(), target) || Same(e.GetType().Name, target);
+        return all.Where(e => Named(e) && fits(e))
+            .Concat(siblings ? all.Where(Named).SelectMany(e => e.Parent is { } p ? Descendants(p).Where(x => shown.Contains(x) && fits(x)).Take(1) : []) : [])
+            .Concat(all.Where(e => Text(e) is { } t && t.Contains(target, StringComparison.OrdinalIgnoreCase) && fits(e)))
+            .Distinct().ElementAtOrDefault(ordinal.Success ? int.Parse(ordinal.Groups[2].Value) - 1 : 0);
     }
 
     /// <summary>Text entries: InputView, and other controls with a settable Text and a Placeholder.</summary>
     static bool IsEntry(Element e) => e is InputView || Prop(e, "Placeholder") is not null && Prop(e, "Text") is { CanWrite: true };
+
+    /// <summary>Number inputs: a settable double Value (RadNumericInput).</summary>
+    static bool IsNumber(Element e) => Prop(e, "Value") is { CanWrite: true } p && (p.PropertyType == typeof(double) || p.PropertyType == typeof(double?));
 
     /// <summary>The text a control shows; for an icon button its tooltip or semantic description.</summary>
     static string? Text(Element e)
@@ -296,24 +372,111 @@ public sealed partial class MauiHostPlatform
 
     static bool Toggle(Element e) => e is Switch s ? (s.IsToggled = !s.IsToggled) || true : Set(e, "IsChecked", e is RadioButton || Checked(e) != true);
 
-    bool Select(Element list, string item)
+    /// <summary>The item of a list (a picker's index) that <paramref name="item"/> names; null when the control is no list or lacks it.</summary>
+    static object? Match(Element list, string item)
     {
-        if (list is Picker picker)
-        {
-            var index = picker.Items.ToList().FindIndex(i => Same(i, item));
-            if (index < 0) return false;
-            picker.SelectedIndex = index;
-            return Done($"selected {item}");
-        }
-        var items = Rows(list, (IEnumerable)Value(list, "ItemsSource")!);
+        if (list is Picker picker) return picker.Items.ToList().FindIndex(i => Same(i, item)) is var index and >= 0 ? index : null;
+        if (Value(list, "ItemsSource") is not IEnumerable source) return null;
+        var items = Rows(list, source);
         var columns = (Value(list, "Columns") as IEnumerable)?.Cast<object>().Select(c => Value(c, "PropertyName") as string).OfType<string>().ToList() ?? [];
         bool Fits(object? row, bool exact) => row is not null && (columns.Select(c => Value(row, c)?.ToString()).Append(ItemText(list, row)).Append(row.ToString())
             .Any(t => exact ? Same(t, item) : t?.Contains(item, StringComparison.OrdinalIgnoreCase) == true));
-        var match = items.FirstOrDefault(r => Fits(r, true)) ?? items.FirstOrDefault(r => Fits(r, false));
-        if (match is null) return false;
-        if (list.GetType().GetMethod("SelectItem", [typeof(object)]) is { } selectItem) selectItem.Invoke(list, [match]);
+        return items.FirstOrDefault(r => Fits(r, true)) ?? items.FirstOrDefault(r => Fits(r, false));
+    }
+
+    bool Select(Element list, string item)
+    {
+        var match = Match(list, item);
+        if (list is Picker picker) picker.SelectedIndex = (int)match!;
+        else if (list.GetType().GetMethod("SelectItem", [typeof(object)]) is { } selectItem) selectItem.Invoke(list, [match]);
         else Set(list, "SelectedItem", match);
         return Done($"selected {item}");
+    }
+
+    /// <summary>
+    /// A file drop as the platform delivers it: DragOver, then Drop, on the drop target of the control (or its nearest parent
+    /// with one) or of the page so titled, with the paths in the DataPackage's "FilePaths" property.
+    /// </summary>
+    bool Drop(string target, string paths)
+    {
+        var root = ShownPage() is { } page && Same(page.Title, target) ? page : Find(target, _ => true);
+        if (root is null || Up(root).Concat(Descendants(root)).OfType<View>().SelectMany(v => v.GestureRecognizers.OfType<DropGestureRecognizer>())
+            .FirstOrDefault(d => d.AllowDrop) is not { } drop) return false;
+        var data = new DataPackage();
+        data.Properties["FilePaths"] = Words(paths).Select(Path.GetFullPath).ToList();
+        drop.SendDragOver(new DragEventArgs(data));
+        typeof(DropGestureRecognizer).GetMethod("SendDrop", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(drop, [new DropEventArgs(data.View)]);
+        return Done($"dropped on {target}");
+    }
+
+    static bool IsGrid(Element e) => Value(e, "FilterDescriptors") is IList && Value(e, "GroupDescriptors") is IList;
+
+    /// <summary>A grid's bound column by header or property name.</summary>
+    static object? Column(Element grid, string header) => (Value(grid, "Columns") as IEnumerable)?.Cast<object>()
+        .FirstOrDefault(c => Value(c, "PropertyName") is string p && (Same(p, header) || Same(Value(c, "HeaderText") as string, header)));
+
+    /// <summary>A grid descriptor of the grid's own library (Telerik.Maui.Controls.Data) for a column's property.</summary>
+    static object Descriptor(Element grid, string type, object column)
+    {
+        var descriptor = Activator.CreateInstance(grid.GetType().Assembly.GetType("Telerik.Maui.Controls.Data." + type, true)!)!;
+        Set(descriptor, "PropertyName", Value(column, "PropertyName"));
+        return descriptor;
+    }
+
+    /// <summary>
+    /// What a column's filter UI does: resets the column's filter (the grid's ResetColumnFilterState command), then, with
+    /// text, adds a TextFilterDescriptor (Contains) for it.
+    /// </summary>
+    bool Filter(Element grid, string header, string text)
+    {
+        if (Column(grid, header) is not { } column) return false;
+        var service = Value(grid, "CommandService")!;
+        var execute = service.GetType().GetMethod("ExecuteCommand")!;
+        execute.Invoke(service, [Enum.Parse(execute.GetParameters()[0].ParameterType, "ResetColumnFilterState"), grid.GetType().GetMethod("CreateFilterTapContext")!.Invoke(grid, [column])]);
+        if (text.Length == 0) return Done($"filter on {header} reset");
+        var descriptor = Descriptor(grid, "TextFilterDescriptor", column);
+        Set(descriptor, "Value", text);
+        ((IList)Value(grid, "FilterDescriptors")!).Add(descriptor);
+        return Done($"filtered {header}: {text}");
+    }
+
+    /// <summary>What the grid's grouping panel does: a column dropped on it adds a PropertyGroupDescriptor; with no column each group is closed.</summary>
+    bool Group(Element grid, string header)
+    {
+        var groups = (IList)Value(grid, "GroupDescriptors")!;
+        if (header.Length == 0)
+        {
+            while (groups.Count > 0) groups.RemoveAt(groups.Count - 1);
+            return Done("groups closed");
+        }
+        if (Column(grid, header) is not { } column) return false;
+        groups.Add(Descriptor(grid, "PropertyGroupDescriptor", column));
+        return Done($"grouped by {header}");
+    }
+
+    /// <summary>The context menu a right click on the control opens: its own or its nearest parent's.</summary>
+    static MenuFlyout? ContextMenu(Element e) => Up(e).Select(FlyoutBase.GetContextFlyout).OfType<MenuFlyout>().FirstOrDefault();
+
+    static IEnumerable<MenuItem> MenuItems(IEnumerable<IMenuElement> items) =>
+        items.OfType<MenuItem>().SelectMany(i => i is MenuFlyoutSubItem sub ? MenuItems(sub).Prepend(i) : [i]);
+
+    /// <summary>Activates the menu's item so named; with no item, prints the items.</summary>
+    bool Menu(MenuFlyout menu, string item) => item.Length == 0 ? Done("menu: " + string.Join(" | ", MenuItems(menu).Select(m => m.Text)))
+        : MenuItems(menu).FirstOrDefault(m => Same(m.Text, item)) is { } found && Tap(found) && Done($"menu {item}");
+
+    /// <summary>The context menu item whose keyboard accelerator the keys ("Ctrl+Shift+C") press.</summary>
+    static MenuItem? Accelerated(Element e, string keys)
+    {
+        var parts = keys.Trim().Split('+', StringSplitOptions.TrimEntries);
+        var modifiers = parts[..^1].Aggregate(KeyboardAcceleratorModifiers.None, (m, p) => m | Enum.Parse<KeyboardAcceleratorModifiers>(p, true));
+        return ContextMenu(e) is { } menu
+            ? MenuItems(menu).OfType<MenuFlyoutItem>().FirstOrDefault(i => i.KeyboardAccelerators.Any(a => a.Modifiers == modifiers && Same(a.Key, parts[^1])))
+            : null;
+    }
+
+    static IEnumerable<Element> Up(Element e)
+    {
+        for (Element? x = e; x is not null; x = x.Parent) yield return x;
     }
 
     bool Go(string title)

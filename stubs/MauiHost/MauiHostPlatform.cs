@@ -182,13 +182,13 @@ public sealed partial class MauiHostPlatform : IPlatformApplication
             {
                 if (_echo) _out.WriteLine("> " + line);
                 if (_questions.TryDequeue(out var answer)) { _dispatcher.Dispatch(() => answer(line)); continue; }
-                line = line.Trim();
-                if (line.Length == 0) continue;
+                if (line.Trim().Length == 0) continue;
                 if (!IsCommand(line))
                 {
                     // An answer given before its question showed up: wait for the question.
-                    if (WaitFor(() => !_questions.IsEmpty) && _questions.TryDequeue(out answer)) _dispatcher.Dispatch(() => answer(line));
-                    else _out.WriteLine($"[host] unknown command: {line}");
+                    var early = line.Trim();
+                    if (WaitFor(() => !_questions.IsEmpty) && _questions.TryDequeue(out answer)) _dispatcher.Dispatch(() => answer(early));
+                    else _out.WriteLine($"[host] unknown command: {early}");
                     continue;
                 }
                 try { Command(line); }

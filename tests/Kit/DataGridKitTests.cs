@@ -1,3 +1,4 @@
+using System.Collections.ObjectModel;
 using ClosedXML.Excel;
 using Microsoft.Maui.Controls;
 using Telerik.Maui.Controls;
@@ -31,7 +32,7 @@ public class DataGridKitTests
         var grid = new RadDataGrid
         {
             AutoGenerateColumns = false,
-            ItemsSource = new List<Finding>
+            ItemsSource = new ObservableCollection<Finding>
             {
                 new("web1", "Open", "high", 3), new("web2", "Open", "low", 1), new("db1", "NotAFinding", "high", 2),
                 new("db2", "Open", "medium", 5), new("app1", "Not_Reviewed", "low", 4),
@@ -150,6 +151,11 @@ public class DataGridKitTests
         var grid = NewGrid();
         var summary = new GridSummary();
         summary.Attach(grid);
+        var rows = (ObservableCollection<Finding>)grid.ItemsSource!;
+        // A row that leaves the source leaves the grid's selection.
+        grid.SelectItem(rows[0]);
+        rows.RemoveAt(0);
+        Assert.Equal("Selected: 0", summary.SelectedCountText);
         summary.ReportSelection(2);
         // The STIG Library page detaches and attaches the summary whenever its rows change.
         summary.Detach();

@@ -197,12 +197,30 @@ public class RadDataGrid : ContentView
         if (AutoGenerateColumns && Columns.Count == 0 && (newSource as IEnumerable)?.Cast<object?>().FirstOrDefault(i => i is not null) is { } first)
             foreach (PropertyDescriptor p in TypeDescriptor.GetProperties(first))
                 Columns.Add(new DataGridTextColumn { PropertyName = p.Name, HeaderText = p.Name });
+        DropGoneSelection();
         Invalidate();
     }
 
-    void OnSourceChanged(object? sender, NotifyCollectionChangedEventArgs e) => Invalidate();
+    void OnSourceChanged(object? sender, NotifyCollectionChangedEventArgs e)
+    {
+        if (e.Action != NotifyCollectionChangedAction.Add) DropGoneSelection();
+        Invalidate();
+    }
 
-    void OnSourceListChanged(object? sender, ListChangedEventArgs e) => Invalidate();
+    void OnSourceListChanged(object? sender, ListChangedEventArgs e)
+    {
+        if (e.ListChangedType is ListChangedType.ItemDeleted or ListChangedType.Reset) DropGoneSelection();
+        Invalidate();
+    }
+
+    /// <summary>Selected rows and cells whose items left the source are no longer selected.</summary>
+    void DropGoneSelection()
+    {
+        if (SelectedItems.Count == 0 && SelectedCells.Count == 0) return;
+        var source = (ItemsSource as IEnumerable)?.Cast<object?>().ToHashSet() ?? [];
+        foreach (var item in SelectedItems.Where(i => !source.Contains(i)).ToList()) SelectedItems.Remove(item);
+        foreach (var cell in SelectedCells.Where(c => !source.Contains(c.Item)).ToList()) SelectedCells.Remove(cell);
+    }
 
     void OnSearchSettingsChanged(object? sender, PropertyChangedEventArgs e) => Invalidate();
 
