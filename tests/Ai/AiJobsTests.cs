@@ -1,9 +1,7 @@
-using CommunityToolkit.Mvvm.Messaging;
 using LlmServer;
 using STIGreviewerMAUI.Models;
 using STIGreviewerMAUI.Services;
 using STIGreviewerMAUI.ViewModels;
-using VelriLio.Core.Messages;
 using VelriLio.Core.Models;
 using VelriLio.Core.Services;
 
@@ -17,45 +15,6 @@ public class AiJobsTests
 
     private static LlmConnectionSettings Local(int port) =>
         new() { Provider = LlmProvider.Local, Endpoint = $"http://127.0.0.1:{port}/v1", ModelId = "stand-in" };
-
-    [Fact]
-    public async Task Connecting_to_a_local_server_sends_rendered_prompts_and_announces_the_state()
-    {
-        var port = TestPlatform.FreePort();
-        using var server = ChatServer.Start(port);
-        var llm = new LlmService();
-        var changes = 0;
-        var recipient = new object();
-        WeakReferenceMessenger.Default.Register<object, AiStateChangedMessage>(recipient, (_, _) => changes++);
-        try
-        {
-            Assert.True(await llm.ConnectAsync(Local(port)));
-            Assert.True(llm.IsReady);
-            Assert.Equal(1, changes);
-
-            // The editor's path: a built-in prompt rendered for a finding, then sent.
-            var item = new GridItemModel { VulnID = "V-2001", Title = "Passwords must be 15 characters", Check = "grep minlen" };
-            var prompt = new AiPromptStore().FindById("builtin-open-finding")!;
-            var answer = await llm.SendPromptAsync(AiPromptRenderer.Render(prompt.Template, item));
-            Assert.StartsWith("Summary of ", answer);
-            Assert.Contains("Passwords must be 15 characters", answer);
-
-            llm.Disconnect();
-            Assert.False(llm.IsReady);
-            Assert.Equal(2, changes);
-        }
-        finally { WeakReferenceMessenger.Default.UnregisterAll(recipient); }
-    }
-
-    [Fact]
-    public async Task With_no_provider_configured_the_service_says_so_and_is_not_ready()
-    {
-        var llm = new LlmService();
-        await llm.TryAutoConnectAsync();
-        Assert.False(llm.IsReady);
-        Assert.Contains("No AI provider configured", llm.StatusText);
-        await Assert.ThrowsAsync<InvalidOperationException>(() => llm.SendPromptAsync("hi"));
-    }
 
     [Fact]
     public async Task A_server_that_does_not_answer_leaves_the_service_not_ready()
@@ -96,6 +55,8 @@ public class AiJobsTests
         Assert.True(vm.IsReady);
         Assert.True(llm.IsReady);
         Assert.Equal($"http://127.0.0.1:{port}/v1", new LlmService().LoadSettings().Endpoint);
+        vm.DisconnectCommand.Execute(null);
+        Assert.False(llm.IsReady || vm.IsReady);
 
         vm.OpenPrompt = vm.Prompts.Single(p => p.Id == "builtin-not-applicable");
         vm.AutoFillOnStatus = true;

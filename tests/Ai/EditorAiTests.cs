@@ -1,5 +1,3 @@
-using ClosedXML.Excel;
-using CommunityToolkit.Mvvm.Messaging;
 using LlmServer;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.Controls.Internals;
@@ -10,7 +8,6 @@ using STIGreviewerMAUI.Services;
 using STIGreviewerMAUI.ViewModels;
 using VelriLio.Core.DataStores;
 using VelriLio.Core.Helpers;
-using VelriLio.Core.Messages;
 using VelriLio.Core.Models;
 using VelriLio.Core.Services;
 
@@ -18,7 +15,7 @@ namespace STIGReviewer.Tests.Ai;
 
 /// <summary>
 /// The editor's AI jobs through EditChecklistViewModel, as EditChecklistPage joins it, on a copy of Demo_HOST1.ckl,
-/// with LlmService connected to the LlmServer stand-in; and the editor following revisions and reference files.
+/// with LlmService connected to the LlmServer stand-in.
 /// </summary>
 [Collection("Core")]
 public sealed class EditorAiTests : IDisposable
@@ -86,6 +83,8 @@ public sealed class EditorAiTests : IDisposable
         Assert.Equal(vm.FindingDetails, vm.GridItems.Single(i => i.VulnID == "V-1002").FindingDetails);
         for (int i = 0; i < 50 && (await OnDisk("V-1002")).FindingDetails != vm.FindingDetails; i++) await Task.Delay(100);
         Assert.Equal(vm.FindingDetails, (await OnDisk("V-1002")).FindingDetails);
+        _llm.Disconnect();
+        Assert.Equal((2, false), (ready, vm.IsAiReady));
     }
 
     [Fact]
@@ -157,6 +156,7 @@ public sealed class EditorAiTests : IDisposable
     public async Task NoProviderConfigured_TheEditorSaysSo()
     {
         await _llm.TryAutoConnectAsync();
+        Assert.Contains("No AI provider configured", _llm.StatusText);
         var vm = await Open();
         // The editor's AI alerts go to the shell's page.
         TestPlatform.ShowInWindow(new Shell { Items = { new ContentPage() } }, new ServiceCollection().BuildServiceProvider(), _alerts.Answer);
@@ -165,45 +165,6 @@ public sealed class EditorAiTests : IDisposable
         Assert.Equal("AI Fill: AI is not connected. Open AI Settings to connect.", _alerts.Shown[0]);
         Assert.Equal("minlen not set", vm.FindingDetails);
         await Assert.ThrowsAsync<InvalidOperationException>(() => vm.BulkFillWithAiAsync(["V-1001"], false, false, "builtin-open-finding", []));
-    }
-
-    [Fact]
-    public async Task RevisionsLoaded_MarksTheOpenChecklistsRevisedRules()
-    {
-        var vm = await Open();
-        Assert.Equal("", vm.GridItems[0].Revision);
-        await new STIGRevisionsLoader(_revisions, _settings).LoadAsync(CoreFixture.Copy("stig_revisions.json"));
-
-        WeakReferenceMessenger.Default.Send(new STIGRevisionsChangedMessage(STIGRevisionsChangeType.Loaded));
-
-        await Until(() => vm.SelectedRevisionText == "Check text updated.");
-        Assert.Equal(["Check text updated.", "New rule.", "", ""], vm.GridItems.Select(i => i.Revision));
-    }
-
-    [Fact]
-    public async Task ReferenceFilesChanged_MarksTheFindingsOnTheLoadedPOAM()
-    {
-        var vm = await Open();
-        Assert.Equal("No eMASS POA&M loaded", vm.GridItems[0].IneMassPOAM);
-        var path = Path.Combine(Directory.CreateTempSubdirectory("h16-poam").FullName, "poam.xlsx");
-        using (var book = new XLWorkbook())
-        {
-            var sheet = book.AddWorksheet("POA&M");
-            string[][] rows = [["ID", "POA&M Item ID", "Security Checks", "Devices Affected", "POA&M Status"], ["1", "100", "V-1001", "HOST1", "Ongoing"]];
-            for (var r = 0; r < rows.Length; r++)
-                for (var c = 0; c < rows[r].Length; c++) sheet.Cell(r + 1, c + 1).Value = rows[r][c];
-            book.SaveAs(path);
-        }
-        Assert.True((await new eMASSPOAMLoader().LoadPOAMFileFromPath(path)).Success);
-        try
-        {
-            WeakReferenceMessenger.Default.Send(new ReferenceFilesChangedMessage(ReferenceFilesChangeType.Added, 1));
-
-            await Until(() => vm.IsSelectedItemInPOAM);
-            Assert.StartsWith("Yes", vm.GridItems[0].IneMassPOAM);
-            Assert.Equal("No", vm.GridItems[1].IneMassPOAM);
-        }
-        finally { await eMASSPOAMLoader.ClearPOAMData(); }
     }
 
     /// <summary>Keeps each alert as "title: message".</summary>

@@ -61,7 +61,8 @@ public class ChecklistsJobsTests : IDisposable
         Assert.Equal((75m, 1, 0, 1, true), (ckl.PercentComplete, ckl.OpenCatI, ckl.OpenCatII, ckl.OpenCatIII, ckl.UpdatedSTIGVersionAvailable));
         Assert.Equal(("Demo_STIG", "2", "3"), (ckl.STIGID, ckl.Version, ckl.Release));
         var cklb = vm.GridFiles.Single(f => f.Hostname == "HOST2");
-        Assert.Equal((100m, 1, 0, 1), (cklb.PercentComplete, cklb.OpenCatI, cklb.OpenCatII, cklb.OpenCatIII));
+        // V-1002 is medium with a "low" override: it counts as CAT III.
+        Assert.Equal((100m, 1, 0, 1, "Demo_STIG", "3"), (cklb.PercentComplete, cklb.OpenCatI, cklb.OpenCatII, cklb.OpenCatIII, cklb.STIGID, cklb.Release));
         Assert.True(vm.HasOutdatedSTIGs);
         Assert.Contains("Demo_HOST1.ckl: Demo_STIG V2R3", vm.OutdatedSTIGMessage);
         // The library holds only V2R4 of Demo_STIG, so no STIG is missing from it.

@@ -84,7 +84,8 @@ public class ChecklistsPageTests
             "tap Combine", output, "tap Apply", "OK");
 
         Assert.Contains("[alert] Combine Complete", console);
-        var combined = Assert.Single(Directory.GetFiles(output));
+        var combined = Path.Combine(output, "HOST1_Multiple_STIGs.ckl");
+        Assert.Equal([combined], Directory.GetFiles(output));
         Assert.Equal([combined, combined], Vm(Page()).GridFiles.Select(f => f.FilenamePath));
         Assert.Equal(["Alpha_STIG", "Beta_STIG"], Vm(Page()).GridFiles.Select(f => f.STIGID).Order());
         Assert.False(File.Exists(alpha) || File.Exists(beta));
@@ -171,7 +172,7 @@ public class ChecklistsPageTests
 
         Assert.Contains("[alert] STIG Added", console);
         Assert.Equal(["Beta_STIG", "Demo_STIG"], Vm(Page()).GridFiles.Select(f => f.STIGID).Order());
-        Assert.All(Vm(Page()).GridFiles, f => Assert.Equal(ckl, f.FilenamePath));
+        Assert.All(Vm(Page()).GridFiles, f => Assert.Equal((ckl, "HOST1"), (f.FilenamePath, f.Hostname)));
     }
 
     [Fact]

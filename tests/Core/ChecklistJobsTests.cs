@@ -10,8 +10,8 @@ namespace STIGReviewer.Tests.Core;
 [Collection("Core")]
 public class ChecklistJobsTests(CoreFixture fx)
 {
-    private ChecklistParserService Parser(STIGLibraryDataStore? library = null) =>
-        new(fx.ControlInfo, FakeSettings.Create(), new STIGLibraryFunctions(library ?? new STIGLibraryDataStore()));
+    private ChecklistParserService Parser() =>
+        new(fx.ControlInfo, FakeSettings.Create(), new STIGLibraryFunctions(new STIGLibraryDataStore()));
 
     /// <summary>A V2R4 copy of the demo benchmark, as a newer release in the library.</summary>
     internal static string NewerXccdf()
@@ -19,52 +19,6 @@ public class ChecklistJobsTests(CoreFixture fx)
         var path = Path.Combine(Directory.CreateTempSubdirectory("h1-lib").FullName, "U_Demo_STIG_V2R4_Manual-xccdf.xml");
         File.WriteAllText(path, File.ReadAllText(CoreFixture.DataPath("U_Demo_STIG_V2R3_Manual-xccdf.xml")).Replace("Release: 3", "Release: 4"));
         return path;
-    }
-
-    private static DataRow Row(DataTable files, string host) =>
-        files.AsEnumerable().Single(r => (string)r["Hostname"] == host);
-
-    [Fact]
-    public async Task LoadFiles_FillsCompletionOpenCountsAndNewerStigFlag()
-    {
-        var library = new STIGLibraryDataStore();
-        var newer = NewerXccdf();
-        library.AddSTIGToLibrary(await XccdfParser.ParseFileAsync(newer), newer);
-        var store = new ChecklistDataStore();
-
-        var result = await Parser(library).ParseAndLoadFilesAsync(
-            [CoreFixture.Copy("Demo_HOST1.ckl"), CoreFixture.Copy("Demo_HOST2.cklb")], store);
-
-        Assert.True(result.Success);
-        Assert.Equal(2, result.LoadedFiles.Count);
-        var ckl = Row(store._dtFiles, "HOST1");
-        Assert.Equal(75m, ckl["%Complete"]);
-        Assert.Equal((1, 0, 1), ((int)ckl["Open CAT I"], (int)ckl["Open CAT II"], (int)ckl["Open CAT III"]));
-        Assert.Equal("Yes", ckl["Updated STIG Version Available?"]);
-        var cklb = Row(store._dtFiles, "HOST2");
-        Assert.Equal(100m, cklb["%Complete"]);
-        // V-1002 is medium with a "low" override: it counts as CAT III.
-        Assert.Equal((1, 0, 1), ((int)cklb["Open CAT I"], (int)cklb["Open CAT II"], (int)cklb["Open CAT III"]));
-        Assert.Equal("Demo_STIG", cklb["STIGID"]);
-        Assert.Equal(3f, cklb["Release"]);
-    }
-
-    [Fact]
-    public async Task ParseChecklist_FillsGridWithDisplayValuesAndControlData()
-    {
-        var grid = await Parser().ParseChecklistFileAsync(CoreFixture.Copy("Demo_HOST1.ckl"));
-
-        Assert.Equal(4, grid.Rows.Count);
-        var row = grid.AsEnumerable().Single(r => (string)r["VulnID"] == "V-1001");
-        Assert.Equal("CAT I", row["Severity"]);
-        Assert.Equal("Open", row["Status"]);
-        Assert.Equal("DEMO-00-000100", row["STIGID"]);
-        Assert.Equal("CM", row["Control Family"]);
-        Assert.Equal("CM-6", row["Control"]);
-        Assert.Equal("CM-06b.", row["AP"]);
-        Assert.Equal("CM-6.1 (iv)", row["rev4AP"]);
-        Assert.Equal("Demo Security Technical Implementation Guide V2R3", row["Source"]);
-        Assert.Equal("Not Reviewed", grid.AsEnumerable().Single(r => (string)r["VulnID"] == "V-1004")["Status"]);
     }
 
     [Theory]

@@ -1,4 +1,3 @@
-using System.IO.Compression;
 using System.Xml.Linq;
 using VelriLio.Core.DataStores;
 using VelriLio.Core.Services;
@@ -30,27 +29,6 @@ public class LibraryJobsTests(CoreFixture fx)
         var row = library.STIGLibraryTable.Rows.Find(path)!;
         Assert.Equal(("Demo_STIG", "2", "3"), ((string)row["STIGID"], (string)row["Version"], (string)row["Release"]));
         Assert.Equal(new DateTime(2024, 1, 24), row["STIG Release Date"]);
-    }
-
-    [Fact]
-    public async Task ParseZip_ReadsEachBenchmarkAndTheLibraryFindsTheOlderRelease()
-    {
-        var zip = Path.Combine(Directory.CreateTempSubdirectory("h1-zip").FullName, "stigs.zip");
-        using (var archive = ZipFile.Open(zip, ZipArchiveMode.Create))
-        {
-            archive.CreateEntryFromFile(CoreFixture.DataPath("U_Demo_STIG_V2R3_Manual-xccdf.xml"), "U_Demo_STIG_V2R3_Manual-xccdf.xml");
-            archive.CreateEntryFromFile(ChecklistJobsTests.NewerXccdf(), "U_Demo_STIG_V2R4_Manual-xccdf.xml");
-            archive.CreateEntry("readme.txt");
-        }
-        var library = new STIGLibraryDataStore();
-
-        var benchmarks = await new STIGParserService(fx.ControlInfo).ParseSTIGZipAsync(zip);
-        foreach (var (b, i) in benchmarks.Select((b, i) => (b, i)))
-            library.AddSTIGToLibrary(b, $"/lib/{i}.xml");
-
-        Assert.Equal(["Release: 3 Benchmark Date: 24 Jan 2024", "Release: 4 Benchmark Date: 24 Jan 2024"], benchmarks.Select(b => b.ReleaseInfo));
-        Assert.Equal(2, library.STIGLibraryTable.Rows.Count);
-        Assert.Equal("3", Assert.Single(library.GetOutdatedSTIGs()).Release);
     }
 
     [Fact]

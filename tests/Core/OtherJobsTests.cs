@@ -1,34 +1,12 @@
-using System.Data;
-using VelriLio.Core.DataStores;
 using VelriLio.Core.Models;
 using VelriLio.Core.Services;
 
 namespace STIGReviewer.Tests.Core;
 
-/// <summary>Answer files, AI prompts, command extraction and the STIG revisions file.</summary>
+/// <summary>AI prompts, command extraction and the notes file check.</summary>
 [Collection("Core")]
 public class OtherJobsTests
 {
-    private static AnswerEntry Answer(string index, string comment) =>
-        new("DEFAULT", index, "Open", "", "", "", "", "", "", "NotAFinding", comment, "", "");
-
-    [Fact]
-    public async Task AnswerFile_CreateAddSaveAndReopen()
-    {
-        var path = Path.Combine(Directory.CreateTempSubdirectory("h1-ans").FullName, "demo.xml");
-        var settings = FakeSettings.Create();
-        var service = new AnswerFileService(settings);
-        service.RegisterLoaded(path, AnswerFileService.CreateDocument("Demo_STIG"));
-
-        Assert.True(await service.AddOrUpdateAnswerAsync(path, "V-1001", "SV-1001r1_rule", Answer("1", "Set by policy")));
-        Assert.False(await service.AddOrUpdateAnswerAsync(path, "V-1001", "SV-1001r1_rule", Answer("1", "again")));
-
-        var reopened = new AnswerFileService(settings);
-        await reopened.InitializeAsync();
-        var view = Assert.Single(reopened.GetAnswers("V-1001", "SV-1001r1_rule"));
-        Assert.Equal(("V-1001", "1", "Open", "Set by policy"), (view.VulnId, view.Answer.Index, view.Answer.ExpectedStatus, view.Answer.ValidTrueComment));
-    }
-
     [Fact]
     public void AiPrompt_RendersTokensOfTheRowAndKeepsUnknownOnes()
     {
@@ -65,17 +43,15 @@ public class OtherJobsTests
     }
 
     [Fact]
-    public async Task RevisionsFile_LoadsOneRowPerItemAndRemembersThePath()
+    public async Task Notes_OpenNonNotesFile_ReportsError()
     {
-        var store = new STIGRevisionsDataStore();
-        var settings = FakeSettings.Create();
-        var path = CoreFixture.DataPath("stig_revisions.json");
+        var notes = new NotesService(FakeSettings.Create());
 
-        await new STIGRevisionsLoader(store, settings).LoadAsync(path);
-
-        Assert.Equal(("Q1", "2024"), (store.Quarter, store.Year));
-        Assert.Equal(["DEMO-00-000100", "DEMO-00-000200"], store.STIGRevisionsTable.AsEnumerable().Select(r => (string)r["STIGID"]));
-        Assert.Equal((1, 2, 3), ((int)store.STIGRevisionsTable.Rows[0]["Quarter"], (int)store.STIGRevisionsTable.Rows[0]["Version"], (int)store.STIGRevisionsTable.Rows[0]["Release"]));
-        Assert.Equal(path, settings.STIGRevisionsFilePath);
+        Assert.Null(await notes.OpenAsync(CoreFixture.DataPath("Demo_HOST1.ckl")));
+        Assert.False(string.IsNullOrEmpty(notes.LastOpenError));
+        // Another JSON file (a checklist) is not a notes file either.
+        Assert.Null(await notes.OpenAsync(CoreFixture.DataPath("Demo_HOST2.cklb")));
+        Assert.Equal("Not a notes file.", notes.LastOpenError);
+        Assert.Empty(notes.LoadedFiles);
     }
 }

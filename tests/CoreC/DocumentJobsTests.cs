@@ -1,4 +1,3 @@
-using System.Data;
 using System.Text;
 using ClosedXML.Excel;
 using DocumentFormat.OpenXml.Packaging;
@@ -14,7 +13,7 @@ using W = DocumentFormat.OpenXml.Wordprocessing;
 
 namespace STIGReviewer.Tests.CoreC;
 
-/// <summary>Narrative PDF/DOCX reports, the Excel findings import and the eMASS POA&amp;M import.</summary>
+/// <summary>Narrative PDF/DOCX reports and the Excel findings import.</summary>
 [Collection("Core")]
 public class DocumentJobsTests(CoreFixture fx)
 {
@@ -173,46 +172,5 @@ public class DocumentJobsTests(CoreFixture fx)
 
         Assert.Null(await new ExcelFindingsImportFlow(new TelerikExcelFindingsReader(), dialogs).ImportAsync(FindingsWorkbook()));
         Assert.Equal(["Select Worksheet"], dialogs.Asked);
-    }
-
-    [Fact]
-    public async Task PoamImport_MarksFindingsOnThePoam()
-    {
-        var path = Path.Combine(Directory.CreateTempSubdirectory("h5-poam").FullName, "poam.xlsx");
-        using (var book = new XLWorkbook())
-        {
-            var ws = book.AddWorksheet("POA&M");
-            ws.Cell(1, 1).Value = "UNCLASSIFIED";
-            ws.Cell(2, 2).Value = "System: Demo";
-            string[][] rows =
-            [
-                ["", "Control Vulnerability Description", "Security Checks", "Devices Affected"],
-                ["1", "Passwords too short", "V-1001", "HOST1, HOST2"],
-                ["", "Banner missing", "SV-1003r1_rule", "HOST9"],
-            ];
-            for (var r = 0; r < rows.Length; r++)
-                for (var c = 0; c < rows[r].Length; c++)
-                    ws.Cell(r + 3, c + 1).Value = rows[r][c];
-            book.SaveAs(path);
-        }
-
-        try
-        {
-            var result = await new eMASSPOAMLoader().LoadPOAMFileFromPath(path);
-
-            Assert.True(result.Success, result.ErrorMessage);
-            Assert.Equal(2, result.RecordCount);
-            // A blank ID is filled from the row above.
-            Assert.Equal(["1", "1"], ReferenceDataStore._dteMASSPOAM.AsEnumerable().Select(r => r["ID"]));
-            var grid = await Parser().ParseChecklistFileAsync(CoreFixture.Copy("Demo_HOST1.ckl"));
-            string OnPoam(string vulnId) => (string)grid.AsEnumerable().Single(r => (string)r["VulnID"] == vulnId)["In eMASS POA&M?"];
-            Assert.Equal("Yes", OnPoam("V-1001"));
-            Assert.Equal("Yes (Hostname not in Devices Affected)", OnPoam("V-1003"));
-            Assert.Equal("No", OnPoam("V-1002"));
-        }
-        finally
-        {
-            await eMASSPOAMLoader.ClearPOAMData();
-        }
     }
 }

@@ -102,6 +102,11 @@ public class EditorJobsTests(CoreFixture fx)
         await page.LoadAsync(_path);
         Assert.Equal(4, vm.GridItems.Count);
         Assert.Equal(("HOST1", "V-1001", "Open"), (vm.Hostname, vm.SelectedVulnID, vm.SelectedStatus));
+        // Display values, and the control data of each finding's CCI.
+        var (v1, v2) = (vm.GridItems[0], vm.GridItems[1]);
+        Assert.Equal(("CAT I", "DEMO-00-000100", "CM", "CM-6", "CM-06b.", "CM-6.1 (iv)", "Demo Security Technical Implementation Guide V2R3"),
+            (v1.Severity, v1.STIGID, v1.ControlFamily, v1.Control, v1.AP, v1.Rev4AP, v1.Source));
+        Assert.Equal(("AC", "AC-02(01)", "Not Reviewed"), (v2.ControlFamily, v2.AP, vm.GridItems[3].Status));
         Assert.Equal(("Check text updated.", ""), (Cell(page, vm, "Revised?", "V-1001"), Cell(page, vm, "Revised?", "V-1003")));
         Assert.Equal((false, true), (ActionButton(page, "Update STIG").IsVisible, ActionButton(page, "Convert to CKLB").IsVisible));
 
@@ -159,7 +164,13 @@ public class EditorJobsTests(CoreFixture fx)
         vm.NewNoteText = "edited";
         await vm.AddOrSaveNoteAsync();
         Assert.Equal("edited", vm.SelectedNotes.Single().Note.Text);
-        Assert.Contains("edited", File.ReadAllText(vm.ActiveNotesFile!.FilePath));
+
+        // Another editor opens the saved file; STIG ids compare without case.
+        var file = _files.Picked = vm.ActiveNotesFile!.FilePath;
+        File.WriteAllText(file, File.ReadAllText(file).Replace("DEMO-00-000100", "demo-00-000100"));
+        var other = await Open();
+        await ((CommunityToolkit.Mvvm.Input.IAsyncRelayCommand)other.OpenNotesFileCommand).ExecuteAsync(null);
+        Assert.Equal("edited", other.SelectedNotes.Single().Note.Text);
 
         await vm.CopyNotesToFieldAsync(["V-1001"], new CopyNotesEventArgs { ToComments = true, Mode = "Replace" });
         Assert.Equal("edited", (await OnDisk("V-1001")).Comments);
@@ -180,13 +191,25 @@ public class EditorJobsTests(CoreFixture fx)
         vm.DraftExpectedStatus = "NR";
         vm.DraftValidTrueStatus = "NotAFinding";
         vm.DraftValidTrueComment = "answered";
-        await ((CommunityToolkit.Mvvm.Input.IAsyncRelayCommand)vm.AddOrSaveAnswerCommand).ExecuteAsync(null);
+        var add = (CommunityToolkit.Mvvm.Input.IAsyncRelayCommand)vm.AddOrSaveAnswerCommand;
+        await add.ExecuteAsync(null);
         Assert.Single(vm.SelectedAnswers);
+        // An index the key already holds is refused.
+        vm.DraftAnswerIndex = "1";
+        Assert.StartsWith("Couldn't save answer", (await Assert.ThrowsAsync<InvalidOperationException>(() => add.ExecuteAsync(null))).Message);
 
         var (applied, skipped) = await vm.BulkApplyAnswersAsync(["V-1004"], "DEFAULT", "Append", false);
         Assert.Equal((1, 0), (applied, skipped));
         var f = await OnDisk("V-1004");
         Assert.Equal(("NotAFinding", "answered"), (f.Status, f.Comments));
+
+        // Another editor opens the saved file.
+        _files.Picked = vm.ActiveAnswerFile!.FilePath;
+        var other = await Open();
+        await ((CommunityToolkit.Mvvm.Input.IAsyncRelayCommand)other.OpenAnswerFileCommand).ExecuteAsync(null);
+        Select(other, "V-1004");
+        var view = other.SelectedAnswers.Single();
+        Assert.Equal(("V-1004", "1", "NR", "answered"), (view.VulnId, view.Answer.Index, view.Answer.ExpectedStatus, view.Answer.ValidTrueComment));
     }
 
     [Fact]
@@ -249,7 +272,14 @@ public class EditorJobsTests(CoreFixture fx)
         using (var wb = new XLWorkbook())
         {
             var ws = wb.AddWorksheet("POA&M");
-            string[][] rows = [["", "Control Vulnerability Description", "Security Checks", "Devices Affected"], ["7", "Passwords too short", "V-1001", "HOST1"]];
+            ws.Cell(1, 1).Value = "UNCLASSIFIED";
+            ws.Cell(2, 2).Value = "System: Demo";
+            string[][] rows =
+            [
+                ["", "Control Vulnerability Description", "Security Checks", "Devices Affected"],
+                ["1", "Passwords too short", "V-1001", "HOST1, HOST2"],
+                ["", "Banner missing", "SV-1003r1_rule", "HOST9"],
+            ];
             for (var r = 0; r < rows.Length; r++)
                 for (var c = 0; c < rows[r].Length; c++)
                     ws.Cell(r + 3, c + 1).Value = rows[r][c];
@@ -262,12 +292,16 @@ public class EditorJobsTests(CoreFixture fx)
             await page.LoadAsync(_path);
             Assert.True(await vm.ImportPoamAsync(xlsx));
             Assert.True(vm.IsSelectedItemInPOAM);
-            Assert.StartsWith("Yes", (string?)Cell(page, vm, "In eMASS POA&M?", "V-1001"));
+            Assert.Equal("Yes", Cell(page, vm, "In eMASS POA&M?", "V-1001"));
+            Assert.Equal("Yes (Hostname not in Devices Affected)", Cell(page, vm, "In eMASS POA&M?", "V-1003"));
             Assert.Equal("No", Cell(page, vm, "In eMASS POA&M?", "V-1002"));
 
+            // V-1003's entry takes its blank ID from the row above.
+            Select(vm, "V-1003");
             var shown = vm.ShowSelectedPoamEntryAsync();
             var popup = RadPopup.OpenPopups.Last(p => Descendants(p.Content!).OfType<STIGreviewerMAUI.Views.PoamEntryPopupView>().Any());
-            Assert.Contains(Descendants(popup.Content!).OfType<Label>(), l => l.Text == "Passwords too short");
+            var entry = Descendants(popup.Content!).OfType<STIGreviewerMAUI.Views.PoamEntryPopupView>().Single();
+            Assert.Equal(["ID", "1", "Control Vulnerability Description", "Banner missing"], Descendants(entry).OfType<Label>().Select(l => l.Text).Take(4));
             Descendants(popup.Content!).OfType<Button>().Single(b => b.Text == "Close").SendClicked();
             await shown;
             Assert.DoesNotContain(popup, RadPopup.OpenPopups);
@@ -315,12 +349,14 @@ public class EditorJobsTests(CoreFixture fx)
         Assert.Equal(("HOST1", "10.1.1.1"), (host.Hostname, host.HostIP));
     }
 
-    /// <summary>Saves into a temp folder and picks nothing.</summary>
+    /// <summary>Saves into a temp folder and picks <see cref="Picked"/>.</summary>
     private sealed class FakeFiles : IFileService
     {
         private readonly string _dir = Directory.CreateTempSubdirectory("h12-saved").FullName;
         public List<string> Saved { get; } = new();
-        public Task<FileResult?> PickFileAsync(string title, Dictionary<DevicePlatform, IEnumerable<string>> types) => Task.FromResult<FileResult?>(null);
+        public string? Picked;
+        public Task<FileResult?> PickFileAsync(string title, Dictionary<DevicePlatform, IEnumerable<string>> types) =>
+            Task.FromResult(Picked == null ? null : new FileResult(Picked));
         public async Task<string?> SaveFileAsync(string suggestedName, string title, Dictionary<DevicePlatform, IEnumerable<string>> types, Stream content)
         {
             var path = Path.Combine(_dir, suggestedName);

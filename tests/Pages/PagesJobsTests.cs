@@ -1,6 +1,6 @@
-using System.Data;
 using ClosedXML.Excel;
 using CommunityToolkit.Mvvm.Messaging;
+using Microsoft.Extensions.DependencyInjection;
 using STIGReviewer.Tests.Core;
 using STIGreviewerMAUI;
 using STIGreviewerMAUI.Services;
@@ -16,7 +16,8 @@ namespace STIGReviewer.Tests.Pages;
 
 /// <summary>
 /// The jobs of the Business Rules, Theme Settings, STIG Revisions, Reference Files and SCAP to
-/// Checklist pages, through their view models (or page) and the services MauiProgram registers.
+/// Checklist pages, through their view models (or page) and the services MauiProgram registers;
+/// an editor open meanwhile follows the revisions and the POA&amp;M.
 /// </summary>
 [Collection("Core")]
 public class PagesJobsTests
@@ -81,20 +82,21 @@ public class PagesJobsTests
     public async Task STIGRevisions_LoadKeepsPathSendsMessageAndMarksRevisedRules()
     {
         Listen<STIGRevisionsChangedMessage>();
-        var store = new STIGRevisionsDataStore();
+        var services = MauiProgram.CreateMauiApp().Services;
+        var editor = await Editor(services);
         var path = CoreFixture.Copy("stig_revisions.json");
-        var vm = new STIGRevisionsViewModel(new STIGRevisionsLoader(store, _settings), store, _settings, new PathPicker(path));
+        var vm = ActivatorUtilities.CreateInstance<STIGRevisionsViewModel>(services, new PathPicker(path));
 
         await vm.LoadRevisionsFileCommand.ExecuteAsync(null);
 
         Assert.Equal(path, _settings.STIGRevisionsFilePath);
-        Assert.Equal(2, vm.Revisions.Count);
+        var first = vm.Revisions[0];
+        Assert.Equal((2, 1, 2, 3), (vm.Revisions.Count, (int)first["Quarter"], (int)first["Version"], (int)first["Release"]));
         var message = Assert.IsType<STIGRevisionsChangedMessage>(Assert.Single(_messages));
         Assert.Equal((STIGRevisionsChangeType.Loaded, "Q1", "2024"), (message.ChangeType, message.Quarter, message.Year));
-        var parser = new ChecklistParserService(_fixture.ControlInfo, _settings, new STIGLibraryFunctions(new STIGLibraryDataStore()));
-        var grid = await parser.ParseChecklistFileAsync(CoreFixture.Copy("Demo_HOST1.ckl"));
-        new RevisionStatusService(store).ApplyRevisionStatus(grid);
-        Assert.Equal("Check text updated.", grid.Rows.Cast<DataRow>().First(r => (string)r["STIGID"] == "DEMO-00-000100")["Revised?"]);
+        // The open editor marks its revised rules.
+        await Until(() => editor.SelectedRevisionText == "Check text updated.");
+        Assert.Equal(["Check text updated.", "New rule.", "", ""], editor.GridItems.Select(i => i.Revision));
 
         vm.ClearRevisionsCommand.Execute(null);
         Assert.Equal(string.Empty, _settings.STIGRevisionsFilePath);
@@ -106,12 +108,15 @@ public class PagesJobsTests
     public async Task ReferenceFiles_POAMLoadFeedsPOAMMarksAndRemoveClearsThem()
     {
         Listen<ReferenceFilesChangedMessage>();
+        var editor = await Editor(MauiProgram.CreateMauiApp().Services);
         var path = Workbook("POA&M");
         var state = new ReferenceFileStateService();
 
         await new ReferenceFilesViewModel(state, new eMASSPOAMLoader(), new PathPicker(path)).LoadPOAMFileCommand.ExecuteAsync(null);
 
-        Assert.NotEqual("No eMASS POA&M loaded", ChecklistParserService.GetPOAMStatus("HOST1", "V-1001", "SV-1001r1_rule", "DEMO-00-000100"));
+        // The open editor marks the findings on the POA&M.
+        await Until(() => editor.IsSelectedItemInPOAM);
+        Assert.Equal("No", editor.GridItems[1].IneMassPOAM);
         // A new page (transient view model) lists the file from the state service.
         var vm = new ReferenceFilesViewModel(state, new eMASSPOAMLoader(), new PathPicker());
         var file = Assert.Single(vm.ReferenceFiles);
@@ -122,7 +127,7 @@ public class PagesJobsTests
 
         Assert.True(vm.HasNoFiles);
         Assert.False(state.HasLoadedFiles);
-        Assert.Equal("No eMASS POA&M loaded", ChecklistParserService.GetPOAMStatus("HOST1", "V-1001", "SV-1001r1_rule", "DEMO-00-000100"));
+        await Until(() => editor.GridItems[0].IneMassPOAM == "No eMASS POA&M loaded");
         Assert.Equal([ReferenceFilesChangeType.Added, ReferenceFilesChangeType.Cleared], _messages.Cast<ReferenceFilesChangedMessage>().Select(m => m.ChangeType));
         WeakReferenceMessenger.Default.UnregisterAll(this);
     }
@@ -151,6 +156,20 @@ public class PagesJobsTests
         Assert.Equal("Not A Finding", TranslationService.NormalizeStatusToDisplay(findings["V-1002"].Status));
         Assert.Equal(created, Assert.IsType<LoadNewChecklistMessage>(Assert.Single(_messages)).FilePath);
         WeakReferenceMessenger.Default.UnregisterAll(this);
+    }
+
+    /// <summary>Demo_HOST1.ckl open in an editor of <paramref name="services"/> (its first finding selected).</summary>
+    private static async Task<EditChecklistViewModel> Editor(IServiceProvider services)
+    {
+        var editor = services.GetRequiredService<EditChecklistViewModel>();
+        await editor.LoadChecklistFileAsync(CoreFixture.Copy("Demo_HOST1.ckl"));
+        return editor;
+    }
+
+    private static async Task Until(Func<bool> done)
+    {
+        for (int i = 0; i < 100 && !done(); i++) await Task.Delay(50);
+        Assert.True(done());
     }
 
     /// <summary>A small eMASS POA&amp;M workbook: one row for V-1001 on HOST1, on a sheet of the given name.</summary>

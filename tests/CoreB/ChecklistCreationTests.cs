@@ -12,7 +12,7 @@ namespace STIGReviewer.Tests.CoreB;
 /// joined as MauiProgram registers them over a STIG library in the fixture's temp app data.
 /// </summary>
 [Collection("Core")]
-public class ChecklistJobsTests
+public class ChecklistCreationTests
 {
     private const string Alpha = "B_Alpha_V1R1-xccdf.xml", Beta = "B_Beta_V1R1-xccdf.xml", Demo = "U_Demo_STIG_V2R3_Manual-xccdf.xml";
     private static readonly Dictionary<string, string> Host = new() { ["Hostname"] = "WEB01", ["IPAddress"] = "10.1.1.1", ["Classification"] = "CUI" };
@@ -24,7 +24,7 @@ public class ChecklistJobsTests
     private readonly ChecklistSaveService _save = new();
     private readonly string _dir = Directory.CreateTempSubdirectory("h2-out").FullName;
 
-    public ChecklistJobsTests(CoreFixture fixture)
+    public ChecklistCreationTests(CoreFixture fixture)
     {
         _libraryFunctions = new STIGLibraryFunctions(_library);
         _parser = new ChecklistParserService(fixture.ControlInfo, FakeSettings.Create(), _libraryFunctions);
@@ -118,17 +118,14 @@ public class ChecklistJobsTests
     }
 
     [Fact]
-    public async Task CombineTwoChecklistsOfOneHost_SameFormatAndMixed()
+    public async Task CombineCklAndCklbOfOneHost_MakesOneCklb()
     {
+        // Checklists of one format are combined on the Checklists page (ChecklistsPageTests).
         await _stigParser.GenerateCKLAsync(Alpha, Out("alpha.ckl"), Host);
-        await _stigParser.GenerateCKLAsync(Beta, Out("beta.ckl"), Host);
         await _stigParser.GenerateCKLBAsync(Path.Combine(filePathFunctions.stiglibPath(), Demo), Out("demo.cklb"), Host);
-        var combine = new CombineChecklistsService();
 
-        await combine.CombineFilesAsync(await Rows(Out("alpha.ckl"), Out("beta.ckl")), _dir);
-        Assert.Equal(["Alpha_STIG", "Beta_STIG"], (await Read(Out("WEB01_Multiple_STIGs.ckl"))).Stigs.Select(s => s.StigId));
+        await new CombineChecklistsService().CombineFilesAsync(await Rows(Out("alpha.ckl"), Out("demo.cklb")), _dir);
 
-        await combine.CombineFilesAsync(await Rows(Out("alpha.ckl"), Out("demo.cklb")), _dir);
         var mixed = await Read(Out("WEB01_Multiple_STIGs.cklb"));
         Assert.Equal(["Alpha_STIG", "Demo_STIG"], mixed.Stigs.Select(s => s.StigId).Order());
         Assert.Equal("WEB01", mixed.Host.Hostname);
@@ -192,38 +189,21 @@ public class ChecklistJobsTests
     }
 
     [Fact]
-    public async Task AddStigToChecklist_InPlaceAndAsCopy_SkipsDuplicate()
+    public async Task AddStigToChecklist_AsCopy_SkipsDuplicate()
     {
+        // Adding in place is the Checklists page's Add STIG (ChecklistsPageTests).
         var ckl = Out("web.ckl");
         await _stigParser.GenerateCKLAsync(Alpha, ckl, Host);
         var beta = _library.STIGLibraryItems.Single(i => i.STIGId == "Beta_STIG");
-        var target = new GridFileItem { FilenamePath = ckl };
         var service = new ChecklistStigAddService();
 
-        var copy = await service.AddStigAsync(target, beta, saveAsCopy: true);
+        var copy = await service.AddStigAsync(new GridFileItem { FilenamePath = ckl }, beta, saveAsCopy: true);
         Assert.True(copy.Success, copy.Message);
         Assert.Equal(Out("web_with_Beta_STIG.ckl"), copy.OutputPath);
         Assert.Equal(["Alpha_STIG", "Beta_STIG"], (await Read(copy.OutputPath!)).Stigs.Select(s => s.StigId));
         Assert.Single((await Read(ckl)).Stigs);
 
-        Assert.True((await service.AddStigAsync(target, beta, saveAsCopy: false)).Success);
-        var inPlace = await Read(ckl);
-        Assert.Equal(["Alpha_STIG", "Beta_STIG"], inPlace.Stigs.Select(s => s.StigId));
-        Assert.Equal("WEB01", inPlace.Host.Hostname);
-
-        Assert.False((await service.AddStigAsync(target, beta, saveAsCopy: false)).Success);
-        Assert.Equal(2, (await Read(ckl)).Stigs.Count);
-    }
-
-    [Fact]
-    public async Task ParseChecklist_CciLookupFillsFamilyControlAndAp()
-    {
-        await _stigParser.GenerateCKLAsync(Alpha, Out("web.ckl"), Host);
-
-        var grid = await _parser.ParseChecklistFileAsync(Out("web.ckl"));
-
-        var rows = grid.Rows.Cast<DataRow>().ToDictionary(r => (string)r["VulnID"]);
-        Assert.Equal(("CM", "CM-6", "CM-06b.", "CM-6.1 (iv)"), ((string)rows["V-2001"]["Control Family"], (string)rows["V-2001"]["Control"], (string)rows["V-2001"]["AP"], (string)rows["V-2001"]["rev4AP"]));
-        Assert.Equal(("AC", "AC-02(01)"), ((string)rows["V-2002"]["Control Family"], (string)rows["V-2002"]["AP"]));
+        Assert.False((await service.AddStigAsync(new GridFileItem { FilenamePath = copy.OutputPath! }, beta, saveAsCopy: false)).Success);
+        Assert.Equal(2, (await Read(copy.OutputPath!)).Stigs.Count);
     }
 }
