@@ -132,12 +132,13 @@ public sealed class EditorAiTests : IDisposable
             Assert.Contains("Summary of ", (await OnDisk(id)).Comments);
         Assert.Equal((await OnDisk("V-1001")).Comments, vm.Comments);
 
-        // One at a time, then Cancel at once: the queued findings are never sent.
+        // One at a time, and Cancel as the first is done: the queued findings are never sent.
         Preferences.Set(EditChecklistViewModel.BulkConcurrencyKey, 1);
-        var run = vm.BulkFillWithAiAsync(["V-1001", "V-1002", "V-1004"], toComments: false, toNotes: false, "builtin-open-finding", []);
-        Assert.True(vm.IsBulkAiFilling);
-        vm.CancelAiFillCommand.Execute(null);
-        Assert.True((await run).Filled < 3);
+        vm.PropertyChanged += (_, e) =>
+        {
+            if (e.PropertyName == nameof(vm.AiProgressText) && vm.AiProgressText == "Generating 1 of 3..." && vm.IsBulkAiFilling) vm.CancelAiFillCommand.Execute(null);
+        };
+        Assert.Equal(1, (await vm.BulkFillWithAiAsync(["V-1001", "V-1002", "V-1004"], toComments: false, toNotes: false, "builtin-open-finding", [])).Filled);
         Assert.False(vm.IsAiFilling);
         Assert.True(string.IsNullOrEmpty((await OnDisk("V-1004")).FindingDetails));
     }
