@@ -51,12 +51,11 @@ public static class FileSaver
     }
 }
 
-public record Folder(string Path, string Name);
+public record Folder(string Path);
 
 public record FolderPickerResult(Folder? Folder, Exception? Exception)
 {
     public bool IsSuccessful => Exception is null;
-    public void EnsureSuccess() { if (Exception is not null) throw Exception; }
 }
 
 public interface IFolderPicker
@@ -86,7 +85,7 @@ public static class FolderPicker
             var full = Path.GetFullPath(path);
             if (!Directory.Exists(full))
                 return new FolderPickerResult(null, new DirectoryNotFoundException($"Folder not found: {full}"));
-            return new FolderPickerResult(new Folder(full, new DirectoryInfo(full).Name), null);
+            return new FolderPickerResult(new Folder(full), null);
         }
     }
 }

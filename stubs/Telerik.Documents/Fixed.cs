@@ -186,8 +186,7 @@ namespace Telerik.Documents.Extensibility
     /// <summary>Font request handed to <see cref="FontsProviderBase.GetFontData"/>.</summary>
     public sealed class FontProperties
     {
-        public FontProperties(string fontFamilyName, bool isBold) { FontFamilyName = fontFamilyName; IsBold = isBold; }
-        public string FontFamilyName { get; }
+        public FontProperties(bool isBold) { IsBold = isBold; }
         public bool IsBold { get; }
     }
 
@@ -237,8 +236,7 @@ namespace Telerik.Documents.Fixed.FormatProviders.Pdf
 
             public byte[] GetFont(string faceName)
             {
-                var parts = faceName.Split('|');
-                return FixedExtensibilityManager.FontsProvider?.GetFontData(new FontProperties(parts[0], parts.Length > 1))
+                return FixedExtensibilityManager.FontsProvider?.GetFontData(new FontProperties(faceName.EndsWith("|Bold")))
                     ?? throw new InvalidOperationException("No font data for " + faceName + "; set FixedExtensibilityManager.FontsProvider.");
             }
         }

@@ -91,7 +91,7 @@ public class EditorJobsTests(CoreFixture fx)
 
     // The value the page's findings grid shows in the column under that header for the finding.
     private static object? Cell(Page page, EditChecklistViewModel vm, string header, string vulnId) =>
-        Descendants(page).OfType<RadDataGrid>().Single().Columns.Single(c => c.HeaderText == header).GetValueForInstance(vm.GridItems.Single(i => i.VulnID == vulnId));
+        vm.GridItems.Where(i => i.VulnID == vulnId).Select(i => i.GetType().GetProperty(((Telerik.Maui.Controls.DataGrid.DataGridTypedColumn)Descendants(page).OfType<RadDataGrid>().Single().Columns.Single(c => c.HeaderText == header)).PropertyName!)!.GetValue(i)).Single();
 
     [Fact]
     public async Task Open_ThroughThePage_FillsGridHostAndFormSelection()

@@ -5,7 +5,7 @@ namespace Telerik.Maui.Controls;
 public class RadCheckBox : ContentView
 {
     public static readonly BindableProperty IsCheckedProperty = Bp.Of<RadCheckBox, bool?>(nameof(IsChecked), false, BindingMode.TwoWay,
-        (b, o, n) => ((RadCheckBox)b).IsCheckedChanged?.Invoke(b, new IsCheckedChangedEventArgs((bool?)o, (bool?)n)));
+        (b, o, n) => ((RadCheckBox)b).IsCheckedChanged?.Invoke(b, new IsCheckedChangedEventArgs((bool?)n)));
     public static readonly BindableProperty CheckedColorProperty = Bp.Of<RadCheckBox, Color?>(nameof(CheckedColor));
     public static readonly BindableProperty CheckedSymbolColorProperty = Bp.Of<RadCheckBox, Color?>(nameof(CheckedSymbolColor));
     public static readonly BindableProperty UncheckedColorProperty = Bp.Of<RadCheckBox, Color?>(nameof(UncheckedColor));
@@ -31,8 +31,7 @@ public class RadCheckBox : ContentView
 
 public class IsCheckedChangedEventArgs : EventArgs
 {
-    public IsCheckedChangedEventArgs(bool? oldValue, bool? newValue) { OldValue = oldValue; NewValue = newValue; }
+    public IsCheckedChangedEventArgs(bool? newValue) { NewValue = newValue; }
 
-    public bool? OldValue { get; }
     public bool? NewValue { get; }
 }

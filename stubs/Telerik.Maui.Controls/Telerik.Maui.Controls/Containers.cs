@@ -64,7 +64,6 @@ public class RadTabView : ContentView
         (b, o, n) => ((RadTabView)b).OnSelectedItemChanged());
     public static readonly BindableProperty SelectedIndexProperty = Bp.Of<RadTabView, int>(nameof(SelectedIndex), -1, BindingMode.TwoWay,
         (b, o, n) => ((RadTabView)b).OnSelectedIndexChanged((int)n));
-    public static readonly BindableProperty HeaderPositionProperty = Bp.Of<RadTabView, TabViewHeaderPosition>(nameof(HeaderPosition));
     public static readonly BindableProperty ActualHeaderPositionProperty = Bp.Of<RadTabView, TabViewHeaderPosition>(nameof(ActualHeaderPosition));
     public static readonly BindableProperty ContentStyleProperty = Bp.Of<RadTabView, Style?>(nameof(ContentStyle));
     public static readonly BindableProperty HeaderStyleProperty = Bp.Of<RadTabView, Style?>(nameof(HeaderStyle));
@@ -87,7 +86,6 @@ public class RadTabView : ContentView
     public ObservableCollection<TabViewItem> Items { get; } = new();
     public TabViewItem? SelectedItem { get => (TabViewItem?)GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
     public int SelectedIndex { get => (int)GetValue(SelectedIndexProperty); set => SetValue(SelectedIndexProperty, value); }
-    public TabViewHeaderPosition HeaderPosition { get => (TabViewHeaderPosition)GetValue(HeaderPositionProperty); set => SetValue(HeaderPositionProperty, value); }
     public TabViewHeaderPosition ActualHeaderPosition => (TabViewHeaderPosition)GetValue(ActualHeaderPositionProperty);
     public Style? ContentStyle { get => (Style?)GetValue(ContentStyleProperty); set => SetValue(ContentStyleProperty, value); }
     public Style? HeaderStyle { get => (Style?)GetValue(HeaderStyleProperty); set => SetValue(HeaderStyleProperty, value); }

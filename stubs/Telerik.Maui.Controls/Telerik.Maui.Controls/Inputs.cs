@@ -43,7 +43,7 @@ public class RadInputView : ContentView
     public event EventHandler<TextChangedEventArgs>? TextChanged;
 }
 
-/// <summary>Single-line text input; ReturnCommand runs on Completed.</summary>
+/// <summary>Single-line text input.</summary>
 public class RadEntry : RadInputView
 {
     public static readonly BindableProperty HorizontalTextAlignmentProperty = Bp.Of<RadEntry, TextAlignment>(nameof(HorizontalTextAlignment));
@@ -61,15 +61,6 @@ public class RadEntry : RadInputView
     public ICommand? ReturnCommand { get => (ICommand?)GetValue(ReturnCommandProperty); set => SetValue(ReturnCommandProperty, value); }
     public ReturnType ReturnType { get => (ReturnType)GetValue(ReturnTypeProperty); set => SetValue(ReturnTypeProperty, value); }
     public string? ValidationErrorMessage { get => (string?)GetValue(ValidationErrorMessageProperty); set => SetValue(ValidationErrorMessageProperty, value); }
-
-    public event EventHandler? Completed;
-
-    /// <summary>What the return key does: raises Completed and runs ReturnCommand.</summary>
-    public void SendCompleted()
-    {
-        Completed?.Invoke(this, EventArgs.Empty);
-        if (ReturnCommand?.CanExecute(Text) == true) ReturnCommand.Execute(Text);
-    }
 }
 
 /// <summary>How the editor grows with its text.</summary>
@@ -90,8 +81,7 @@ public class RadNumericInput : ContentView
     public static readonly BindableProperty MaximumProperty = Bp.Of<RadNumericInput, double>(nameof(Maximum), double.MaxValue);
     public static readonly BindableProperty StepProperty = Bp.Of<RadNumericInput, double>(nameof(Step), 1d);
     public static readonly BindableProperty ValueProperty = BindableProperty.Create(nameof(Value), typeof(double?), typeof(RadNumericInput), null, BindingMode.TwoWay,
-        coerceValue: (b, v) => v is double d ? Math.Clamp(d, ((RadNumericInput)b).Minimum, ((RadNumericInput)b).Maximum) : v,
-        propertyChanged: (b, o, n) => ((RadNumericInput)b).ValueChanged?.Invoke(b, EventArgs.Empty));
+        coerceValue: (b, v) => v is double d ? Math.Clamp(d, ((RadNumericInput)b).Minimum, ((RadNumericInput)b).Maximum) : v);
     public static readonly BindableProperty BorderBrushProperty = Bp.Of<RadNumericInput, Brush?>(nameof(BorderBrush));
     public static readonly BindableProperty BorderThicknessProperty = Bp.Of<RadNumericInput, Thickness>(nameof(BorderThickness));
     public static readonly BindableProperty CornerRadiusProperty = Bp.Of<RadNumericInput, CornerRadius>(nameof(CornerRadius));
@@ -109,8 +99,6 @@ public class RadNumericInput : ContentView
     public Style? DecreaseButtonStyle { get => (Style?)GetValue(DecreaseButtonStyleProperty); set => SetValue(DecreaseButtonStyleProperty, value); }
     public Style? IncreaseButtonStyle { get => (Style?)GetValue(IncreaseButtonStyleProperty); set => SetValue(IncreaseButtonStyleProperty, value); }
     public Style? TextInputStyle { get => (Style?)GetValue(TextInputStyleProperty); set => SetValue(TextInputStyleProperty, value); }
-
-    public event EventHandler? ValueChanged;
 }
 
 /// <summary>Drop-down selector: SelectedItem and SelectedIndex follow each other and raise SelectionChanged.</summary>
@@ -119,7 +107,7 @@ public class RadComboBox : ContentView
     public static readonly BindableProperty ItemsSourceProperty = Bp.Of<RadComboBox, IEnumerable?>(nameof(ItemsSource), null, BindingMode.OneWay,
         (b, o, n) => ((RadComboBox)b).OnItemsSourceChanged());
     public static readonly BindableProperty SelectedItemProperty = Bp.Of<RadComboBox, object?>(nameof(SelectedItem), null, BindingMode.TwoWay,
-        (b, o, n) => ((RadComboBox)b).OnSelectedItemChanged(o, n));
+        (b, o, n) => ((RadComboBox)b).OnSelectedItemChanged(n));
     public static readonly BindableProperty SelectedIndexProperty = Bp.Of<RadComboBox, int>(nameof(SelectedIndex), -1, BindingMode.TwoWay,
         (b, o, n) => ((RadComboBox)b).OnSelectedIndexChanged((int)n));
     public static readonly BindableProperty ItemTemplateProperty = Bp.Of<RadComboBox, DataTemplate?>(nameof(ItemTemplate));
@@ -127,8 +115,8 @@ public class RadComboBox : ContentView
     public static readonly BindableProperty TokenTemplateProperty = Bp.Of<RadComboBox, DataTemplate?>(nameof(TokenTemplate));
     public static readonly BindableProperty ShowMoreTemplateProperty = Bp.Of<RadComboBox, DataTemplate?>(nameof(ShowMoreTemplate));
     public static readonly BindableProperty NoResultsTemplateProperty = Bp.Of<RadComboBox, DataTemplate?>(nameof(NoResultsTemplate));
-    public static readonly BindableProperty IsClearButtonVisibleProperty = Bp.Of<RadComboBox, bool>(nameof(IsClearButtonVisible), true);
-    public static readonly BindableProperty IsFilteringEnabledProperty = Bp.Of<RadComboBox, bool>(nameof(IsFilteringEnabled));
+    public static readonly BindableProperty IsClearButtonVisibleProperty = Bp.Of<RadComboBox, bool>("IsClearButtonVisible", true);
+    public static readonly BindableProperty IsFilteringEnabledProperty = Bp.Of<RadComboBox, bool>("IsFilteringEnabled");
     public static readonly BindableProperty TextColorProperty = Bp.Of<RadComboBox, Color?>(nameof(TextColor));
     public static readonly BindableProperty PlaceholderColorProperty = Bp.Of<RadComboBox, Color?>(nameof(PlaceholderColor));
     public static readonly BindableProperty HighlightTextColorProperty = Bp.Of<RadComboBox, Color?>(nameof(HighlightTextColor));
@@ -154,8 +142,6 @@ public class RadComboBox : ContentView
     public DataTemplate? TokenTemplate { get => (DataTemplate?)GetValue(TokenTemplateProperty); set => SetValue(TokenTemplateProperty, value); }
     public DataTemplate? ShowMoreTemplate { get => (DataTemplate?)GetValue(ShowMoreTemplateProperty); set => SetValue(ShowMoreTemplateProperty, value); }
     public DataTemplate? NoResultsTemplate { get => (DataTemplate?)GetValue(NoResultsTemplateProperty); set => SetValue(NoResultsTemplateProperty, value); }
-    public bool IsClearButtonVisible { get => (bool)GetValue(IsClearButtonVisibleProperty); set => SetValue(IsClearButtonVisibleProperty, value); }
-    public bool IsFilteringEnabled { get => (bool)GetValue(IsFilteringEnabledProperty); set => SetValue(IsFilteringEnabledProperty, value); }
     public Color? TextColor { get => (Color?)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
     public Color? PlaceholderColor { get => (Color?)GetValue(PlaceholderColorProperty); set => SetValue(PlaceholderColorProperty, value); }
     public Color? HighlightTextColor { get => (Color?)GetValue(HighlightTextColorProperty); set => SetValue(HighlightTextColorProperty, value); }
@@ -176,13 +162,6 @@ public class RadComboBox : ContentView
     /// <summary>The items of ItemsSource as a list.</summary>
     public List<object?> Items => ItemsSource?.Cast<object?>().ToList() ?? new List<object?>();
 
-    /// <summary>The text shown for an item: its DisplayMemberPath value, else its ToString().</summary>
-    public string? GetDisplayText(object? item)
-    {
-        if (item is null || string.IsNullOrEmpty(DisplayMemberPath) || DisplayMemberPath == ".") return item?.ToString();
-        return item.GetType().GetProperty(DisplayMemberPath)?.GetValue(item)?.ToString();
-    }
-
     bool _syncing;
 
     void OnItemsSourceChanged()
@@ -191,12 +170,10 @@ public class RadComboBox : ContentView
         else if (SelectedIndex >= 0) OnSelectedIndexChanged(SelectedIndex);
     }
 
-    void OnSelectedItemChanged(object? oldItem, object? newItem)
+    void OnSelectedItemChanged(object? newItem)
     {
         Sync(() => SelectedIndex = IndexOf(newItem));
-        SelectionChanged?.Invoke(this, new ComboBoxSelectionChangedEventArgs(
-            oldItem is null ? Array.Empty<object>() : new[] { oldItem },
-            newItem is null ? Array.Empty<object>() : new[] { newItem }));
+        SelectionChanged?.Invoke(this, new ComboBoxSelectionChangedEventArgs(newItem is null ? Array.Empty<object>() : new[] { newItem }));
     }
 
     void OnSelectedIndexChanged(int index)
@@ -222,12 +199,7 @@ public class RadComboBox : ContentView
 
 public class ComboBoxSelectionChangedEventArgs : EventArgs
 {
-    public ComboBoxSelectionChangedEventArgs(IList<object> removedItems, IList<object> addedItems)
-    {
-        RemovedItems = removedItems;
-        AddedItems = addedItems;
-    }
+    public ComboBoxSelectionChangedEventArgs(IList<object> addedItems) => AddedItems = addedItems;
 
     public IList<object> AddedItems { get; }
-    public IList<object> RemovedItems { get; }
 }

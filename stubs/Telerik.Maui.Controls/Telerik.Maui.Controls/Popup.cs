@@ -3,13 +3,13 @@ using System.Collections.ObjectModel;
 
 namespace Telerik.Maui.Controls;
 
-public enum PlacementMode { Top, Bottom, Left, Right, Center, Floating }
+public enum PlacementMode { Top, Bottom, Left, Right, Center }
 
-public enum PopupAnimationType { None, Fade, Zoom, Slide }
+public enum PopupAnimationType { None, Fade, Slide }
 
 /// <summary>
 /// Popup that shows its Content while IsOpen. Open popups are listed in <see cref="OpenPopups"/>
-/// (the host draws them over the page); Opened and Closed follow IsOpen.
+/// (the host draws them over the page).
 /// </summary>
 [ContentProperty(nameof(Content))]
 public class RadPopup : Element
@@ -28,7 +28,6 @@ public class RadPopup : Element
     public static readonly BindableProperty PopupProperty = BindableProperty.CreateAttached("Popup", typeof(RadPopup), typeof(RadPopup), null,
         propertyChanged: (b, o, n) => { if (n is RadPopup p && p.PlacementTarget is null) p.PlacementTarget = b as VisualElement; });
 
-    public static RadPopup? GetPopup(BindableObject target) => (RadPopup?)target.GetValue(PopupProperty);
     public static void SetPopup(BindableObject target, RadPopup? popup) => target.SetValue(PopupProperty, popup);
 
     public bool IsOpen { get => (bool)GetValue(IsOpenProperty); set => SetValue(IsOpenProperty, value); }
@@ -41,9 +40,6 @@ public class RadPopup : Element
     public Color? OutsideBackgroundColor { get; set; }
     public PopupAnimationType AnimationType { get; set; } = PopupAnimationType.Fade;
     public int AnimationDuration { get; set; } = 300;
-
-    public event EventHandler? Opened;
-    public event EventHandler? Closed;
 
     void OnContentChanged(View? oldContent, View? newContent)
     {
@@ -60,12 +56,10 @@ public class RadPopup : Element
             if (Parent is null) Parent = (Element?)PlacementTarget ?? Application.Current;
             if (!IsSet(BindingContextProperty) && PlacementTarget is not null) SetInheritedBindingContext(this, PlacementTarget.BindingContext);
             if (!_openPopups.Contains(this)) _openPopups.Add(this);
-            Opened?.Invoke(this, EventArgs.Empty);
         }
         else
         {
             _openPopups.Remove(this);
-            Closed?.Invoke(this, EventArgs.Empty);
         }
     }
 }

@@ -137,17 +137,6 @@ public class GroupToolbarItem : ToolbarItem
     }
 }
 
-/// <summary>Switch shown inside a toolbar item's template.</summary>
-public class ToolbarSwitch : ContentView
-{
-    public static readonly BindableProperty IsCheckedProperty = Bp.Of<ToolbarSwitch, bool>(nameof(IsChecked), false, BindingMode.TwoWay);
-
-    public bool IsChecked { get => (bool)GetValue(IsCheckedProperty); set => SetValue(IsCheckedProperty, value); }
-    public string? Text { get; set; }
-    public string? InteractionType { get; set; }
-    public string? ViewMode { get; set; }
-}
-
 /// <summary>Toolbar: shows one view per item, in order, and keeps them in step with Items.</summary>
 [ContentProperty(nameof(Items))]
 public class RadToolbar : RadBorderContentView

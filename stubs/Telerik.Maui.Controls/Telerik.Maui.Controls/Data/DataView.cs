@@ -19,12 +19,11 @@ namespace Telerik.Maui.Controls.Data
     /// <summary>One group of the data view.</summary>
     public sealed class DataGroup : IDataGroup
     {
-        internal DataGroup(object? key, IDataGroup? parent, int level) { Key = key; ParentGroup = parent; Level = level; }
+        internal DataGroup(object? key, IDataGroup? parent) { Key = key; ParentGroup = parent; }
 
         public object? Key { get; }
         public IReadOnlyList<object> ChildItems => Items;
         public IDataGroup? ParentGroup { get; }
-        public int Level { get; }
         public bool IsExpanded { get; internal set; }
         public List<object> Items { get; } = new();
 
@@ -37,12 +36,10 @@ namespace Telerik.Maui.Controls.Data
     /// </summary>
     public sealed class DataViewCollection
     {
-        readonly List<DataGroup> _groups = new();
-
         internal DataViewCollection(IEnumerable<object> source, IReadOnlyList<FilterDescriptorBase> filters, IReadOnlyList<SortDescriptorBase> sorts,
-            IReadOnlyList<GroupDescriptorBase> groups, Func<object, bool>? search, bool expandGroups)
+            IReadOnlyList<GroupDescriptorBase> groups, bool expandGroups)
         {
-            var rows = source.Where(i => filters.All(f => f.PassesFilter(i)) && (search is null || search(i))).ToList();
+            var rows = source.Where(i => filters.All(f => f.PassesFilter(i))).ToList();
             if (sorts.Count > 0)
                 rows = rows.Order(Comparer<object>.Create((x, y) =>
                 {
@@ -88,9 +85,8 @@ namespace Telerik.Maui.Controls.Data
 
             DataGroup Add(object? key)
             {
-                var g = new DataGroup(key, parent, level) { IsExpanded = expand };
+                var g = new DataGroup(key, parent) { IsExpanded = expand };
                 result.Add(g);
-                _groups.Add(g);
                 return g;
             }
         }
@@ -114,11 +110,5 @@ namespace Telerik.Maui.Controls.Data
         public bool GetIsExpanded(IDataGroup group) => group is DataGroup g && g.IsExpanded;
 
         public void ExpandGroup(IDataGroup group) { if (group is DataGroup g) g.IsExpanded = true; }
-
-        public void CollapseGroup(IDataGroup group) { if (group is DataGroup g) g.IsExpanded = false; }
-
-        public void ExpandAll() => _groups.ForEach(g => g.IsExpanded = true);
-
-        public void CollapseAll() => _groups.ForEach(g => g.IsExpanded = false);
     }
 }

@@ -41,9 +41,6 @@ public abstract class DataGridColumn : Element
 
     /// <summary>The grid the column belongs to (set when it is added to RadDataGrid.Columns).</summary>
     public RadDataGrid? DataGrid { get; internal set; }
-
-    /// <summary>The value this column shows for an item.</summary>
-    public virtual object? GetValueForInstance(object item) => null;
 }
 
 /// <summary>Column bound to a property of the row item.</summary>
@@ -54,15 +51,6 @@ public abstract class DataGridTypedColumn : DataGridColumn
 
     public string? PropertyName { get => (string?)GetValue(PropertyNameProperty); set => SetValue(PropertyNameProperty, value); }
     public string? CellContentFormat { get => (string?)GetValue(CellContentFormatProperty); set => SetValue(CellContentFormatProperty, value); }
-
-    public override object? GetValueForInstance(object item) => DataDescriptor.ValueOf(item, PropertyName);
-
-    /// <summary>The text of the cell: the value through CellContentFormat ("{0:d}") when set.</summary>
-    public string? GetCellText(object item)
-    {
-        var value = GetValueForInstance(item);
-        return string.IsNullOrEmpty(CellContentFormat) ? value?.ToString() : string.Format(CellContentFormat, value);
-    }
 }
 
 public class DataGridTextColumn : DataGridTypedColumn

@@ -13,9 +13,9 @@ public enum DataGridUserGroupMode { Auto, Enabled, Disabled }
 public enum DataGridUserSortMode { None, Single, Multiple }
 public enum DataGridSearchPanelVisibilityMode { Hidden, AlwaysVisible, ShownWhenSearchIsActive }
 public enum DataGridSearchTrigger { TextChanged, Completed }
-public enum DataGridSearchTextMatchMode { Contains, StartsWith, WholeWord }
+public enum DataGridSearchTextMatchMode { Contains, StartsWith }
 public enum GridLinesVisibility { None, Horizontal, Vertical, Both }
-public enum DataGridCommandId { CellTap, CellDoubleTap, ResetColumnFilterState }
+public enum DataGridCommandId { CellTap, ResetColumnFilterState }
 
 /// <summary>A cell: its row item and its column.</summary>
 public sealed class DataGridCellInfo
@@ -31,9 +31,8 @@ public sealed class DataGridCellInfo
 
 public class CurrentCellChangedEventArgs : EventArgs
 {
-    public CurrentCellChangedEventArgs(DataGridCellInfo? oldCell, DataGridCellInfo? newCell) { OldCurrentCell = oldCell; NewCurrentCell = newCell; }
+    public CurrentCellChangedEventArgs(DataGridCellInfo? newCell) { NewCurrentCell = newCell; }
 
-    public DataGridCellInfo? OldCurrentCell { get; }
     public DataGridCellInfo? NewCurrentCell { get; }
 }
 
@@ -117,30 +116,16 @@ public sealed class DataGridCommandService
     }
 }
 
-/// <summary>Search panel settings; with ApplyFilter the rows that don't match SearchText are hidden.</summary>
+/// <summary>Search panel settings.</summary>
 public class DataGridSearchSettings : BindableObject
 {
-    public static readonly BindableProperty SearchTextProperty = Bp.Of<DataGridSearchSettings, string?>(nameof(SearchText), null, BindingMode.TwoWay);
     public static readonly BindableProperty ApplyFilterProperty = Bp.Of<DataGridSearchSettings, bool>(nameof(ApplyFilter));
     public static readonly BindableProperty TextMatchModeProperty = Bp.Of<DataGridSearchSettings, DataGridSearchTextMatchMode>(nameof(TextMatchMode));
 
-    public string? SearchText { get => (string?)GetValue(SearchTextProperty); set => SetValue(SearchTextProperty, value); }
     public bool ApplyFilter { get => (bool)GetValue(ApplyFilterProperty); set => SetValue(ApplyFilterProperty, value); }
     public DataGridSearchTextMatchMode TextMatchMode { get => (DataGridSearchTextMatchMode)GetValue(TextMatchModeProperty); set => SetValue(TextMatchModeProperty, value); }
     public DataGridSearchPanelVisibilityMode SearchPanelVisibilityMode { get; set; }
     public DataGridSearchTrigger SearchTrigger { get; set; }
-
-    internal bool Matches(string? text)
-    {
-        if (string.IsNullOrEmpty(text)) return false;
-        var wanted = SearchText!;
-        return TextMatchMode switch
-        {
-            DataGridSearchTextMatchMode.StartsWith => text.StartsWith(wanted, StringComparison.CurrentCultureIgnoreCase),
-            DataGridSearchTextMatchMode.WholeWord => text.Split(' ', '\t', '\n', ',', '.', ';').Any(w => string.Equals(w, wanted, StringComparison.CurrentCultureIgnoreCase)),
-            _ => text.Contains(wanted, StringComparison.CurrentCultureIgnoreCase),
-        };
-    }
 }
 
 /// <summary>Binding context of a group header.</summary>

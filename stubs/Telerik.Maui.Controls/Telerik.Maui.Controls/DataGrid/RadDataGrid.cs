@@ -1,6 +1,6 @@
 // Stand-in for Telerik UI for MAUI (not served here): the data grid. It applies its filter, sort and
-// group descriptors (and the search filter) to ItemsSource in GetDataView(), keeps its selection and
-// current cell, and routes cell taps through its commands.
+// group descriptors to ItemsSource in GetDataView(), keeps its selection and current cell, and routes
+// cell taps through its commands.
 using System.Collections;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
@@ -12,9 +12,6 @@ namespace Telerik.Maui.Controls;
 
 public class DataBindingCompleteEventArgs : EventArgs
 {
-    public DataBindingCompleteEventArgs(DataViewCollection dataView) => DataView = dataView;
-
-    public DataViewCollection DataView { get; }
 }
 
 public class RadDataGrid : ContentView
@@ -23,19 +20,17 @@ public class RadDataGrid : ContentView
         (b, o, n) => ((RadDataGrid)b).OnItemsSourceChanged(o, n));
     public static readonly BindableProperty SelectionModeProperty = Bp.Of<RadDataGrid, DataGridSelectionMode>(nameof(SelectionMode), DataGridSelectionMode.Single);
     public static readonly BindableProperty SelectionUnitProperty = Bp.Of<RadDataGrid, DataGridSelectionUnit>(nameof(SelectionUnit));
-    public static readonly BindableProperty GroupingPanelItemTemplateProperty = Bp.Of<RadDataGrid, DataTemplate?>(nameof(GroupingPanelItemTemplate));
+    public static readonly BindableProperty GroupingPanelItemTemplateProperty = Bp.Of<RadDataGrid, DataTemplate?>("GroupingPanelItemTemplate");
     public static readonly BindableProperty RowDetailsTemplateProperty = Bp.Of<RadDataGrid, DataTemplate?>(nameof(RowDetailsTemplate));
 
     DataViewCollection? _view;
     bool _dirty = true;
     bool _completePending;
-    DataGridSearchSettings _searchSettings = new();
     DataGridCellInfo? _currentCell;
 
     public RadDataGrid()
     {
         CommandService = new DataGridCommandService(this);
-        _searchSettings.PropertyChanged += OnSearchSettingsChanged;
         Columns.CollectionChanged += (_, e) =>
         {
             foreach (var c in e.OldItems?.OfType<DataGridColumn>() ?? []) { c.DataGrid = null; c.Parent = null; }
@@ -52,7 +47,6 @@ public class RadDataGrid : ContentView
     public object? ItemsSource { get => GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
     public DataGridSelectionMode SelectionMode { get => (DataGridSelectionMode)GetValue(SelectionModeProperty); set => SetValue(SelectionModeProperty, value); }
     public DataGridSelectionUnit SelectionUnit { get => (DataGridSelectionUnit)GetValue(SelectionUnitProperty); set => SetValue(SelectionUnitProperty, value); }
-    public DataTemplate? GroupingPanelItemTemplate { get => (DataTemplate?)GetValue(GroupingPanelItemTemplateProperty); set => SetValue(GroupingPanelItemTemplateProperty, value); }
     /// <summary>Template of the details shown under a row (this grid draws no rows, so it is only kept).</summary>
     public DataTemplate? RowDetailsTemplate { get => (DataTemplate?)GetValue(RowDetailsTemplateProperty); set => SetValue(RowDetailsTemplateProperty, value); }
 
@@ -68,17 +62,7 @@ public class RadDataGrid : ContentView
     /// <summary>Selected cells (SelectionUnit Cell).</summary>
     public ObservableCollection<DataGridCellInfo> SelectedCells { get; } = new();
 
-    public DataGridSearchSettings SearchSettings
-    {
-        get => _searchSettings;
-        set
-        {
-            _searchSettings.PropertyChanged -= OnSearchSettingsChanged;
-            _searchSettings = value ?? new DataGridSearchSettings();
-            _searchSettings.PropertyChanged += OnSearchSettingsChanged;
-            Invalidate();
-        }
-    }
+    public DataGridSearchSettings SearchSettings { get; set; } = new();
 
     public DataGridCellInfo? CurrentCell => _currentCell;
     public bool AutoExpandGroups { get; set; } = true;
@@ -102,23 +86,17 @@ public class RadDataGrid : ContentView
     public event EventHandler<CurrentCellChangedEventArgs>? CurrentCellChanged;
     public event EventHandler<DataGridSelectionChangedEventArgs>? SelectionChanged;
 
-    /// <summary>The items after filters, search, sorts and groups; processed again when anything changed.</summary>
+    /// <summary>The items after filters, sorts and groups; processed again when anything changed.</summary>
     public DataViewCollection GetDataView()
     {
         if (_dirty || _view is null)
         {
             _dirty = false;
             var source = (ItemsSource as IEnumerable)?.Cast<object?>().Where(i => i is not null).Select(i => i!) ?? [];
-            var search = _searchSettings is { ApplyFilter: true, SearchText.Length: > 0 } s
-                ? item => Columns.OfType<DataGridTypedColumn>().Any(c => s.Matches(c.GetCellText(item)))
-                : (Func<object, bool>?)null;
-            _view = new DataViewCollection(source, FilterDescriptors.ToList(), SortDescriptors.ToList(), GroupDescriptors.ToList(), search, AutoExpandGroups);
+            _view = new DataViewCollection(source, FilterDescriptors.ToList(), SortDescriptors.ToList(), GroupDescriptors.ToList(), AutoExpandGroups);
         }
         return _view;
     }
-
-    /// <summary>What a user's tap on a cell does: the CellTap commands of <see cref="Commands"/>, else the default (current cell and selection).</summary>
-    public void TapCell(DataGridCellInfo cell) => CommandService.ExecuteCommand(DataGridCommandId.CellTap, cell);
 
     public void SelectCell(DataGridCellInfo cell)
     {
@@ -167,18 +145,15 @@ public class RadDataGrid : ContentView
     {
         var name = (column as DataGridTypedColumn)?.PropertyName;
         if (string.IsNullOrEmpty(name)) return;
-        bool Targets(FilterDescriptorBase d) => d is TextFilterDescriptor t ? t.PropertyName == name
-            : d is CompositeFilterDescriptor c && c.Descriptors.Count > 0 && c.Descriptors.All(Targets);
-        foreach (var d in FilterDescriptors.Where(Targets).ToList()) FilterDescriptors.Remove(d);
+        foreach (var d in FilterDescriptors.Where(d => d is TextFilterDescriptor t && t.PropertyName == name).ToList()) FilterDescriptors.Remove(d);
     }
 
     void SetCurrentCell(DataGridCellInfo? cell)
     {
         if (Equals(_currentCell, cell)) return;
-        var old = _currentCell;
         _currentCell = cell;
         OnPropertyChanged(nameof(CurrentCell));
-        CurrentCellChanged?.Invoke(this, new CurrentCellChangedEventArgs(old, cell));
+        CurrentCellChanged?.Invoke(this, new CurrentCellChangedEventArgs(cell));
     }
 
     void OnSelectionChanged(object? sender, NotifyCollectionChangedEventArgs e)
@@ -222,8 +197,6 @@ public class RadDataGrid : ContentView
         foreach (var cell in SelectedCells.Where(c => !source.Contains(c.Item)).ToList()) SelectedCells.Remove(cell);
     }
 
-    void OnSearchSettingsChanged(object? sender, PropertyChangedEventArgs e) => Invalidate();
-
     void OnDescriptorsChanged(object? sender, NotifyCollectionChangedEventArgs e)
     {
         foreach (var d in e.OldItems?.OfType<INotifyPropertyChanged>() ?? []) d.PropertyChanged -= OnDescriptorPropertyChanged;
@@ -247,6 +220,6 @@ public class RadDataGrid : ContentView
     void Complete()
     {
         _completePending = false;
-        DataBindingComplete?.Invoke(this, new DataBindingCompleteEventArgs(GetDataView()));
+        DataBindingComplete?.Invoke(this, new DataBindingCompleteEventArgs());
     }
 }

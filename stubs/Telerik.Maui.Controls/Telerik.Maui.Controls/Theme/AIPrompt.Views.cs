@@ -4,8 +4,7 @@ namespace Telerik.Maui.Controls.AIPrompt;
 
 public class AIPromptCommandGroupView : ContentView
 {
-    public static readonly BindableProperty ExpanderStyleProperty = Bp.Of<AIPromptCommandGroupView, Style?>(nameof(ExpanderStyle));
-    public Style? ExpanderStyle { get => (Style?)GetValue(ExpanderStyleProperty); set => SetValue(ExpanderStyleProperty, value); }
+    public static readonly BindableProperty ExpanderStyleProperty = Bp.Of<AIPromptCommandGroupView, Style?>("ExpanderStyle");
 }
 
 public class AIPromptCommandItemView : ContentView
@@ -34,18 +33,12 @@ public class AIPromptInputView : ContentView
 
 public class AIPromptOutputItemView : ContentView
 {
-    public static readonly BindableProperty CopyButtonStyleProperty = Bp.Of<AIPromptOutputItemView, Style?>(nameof(CopyButtonStyle));
-    public Style? CopyButtonStyle { get => (Style?)GetValue(CopyButtonStyleProperty); set => SetValue(CopyButtonStyleProperty, value); }
-    public static readonly BindableProperty InputTextLabelStyleProperty = Bp.Of<AIPromptOutputItemView, Style?>(nameof(InputTextLabelStyle));
-    public Style? InputTextLabelStyle { get => (Style?)GetValue(InputTextLabelStyleProperty); set => SetValue(InputTextLabelStyleProperty, value); }
-    public static readonly BindableProperty RatingStyleProperty = Bp.Of<AIPromptOutputItemView, Style?>(nameof(RatingStyle));
-    public Style? RatingStyle { get => (Style?)GetValue(RatingStyleProperty); set => SetValue(RatingStyleProperty, value); }
-    public static readonly BindableProperty ResponseTextLabelStyleProperty = Bp.Of<AIPromptOutputItemView, Style?>(nameof(ResponseTextLabelStyle));
-    public Style? ResponseTextLabelStyle { get => (Style?)GetValue(ResponseTextLabelStyleProperty); set => SetValue(ResponseTextLabelStyleProperty, value); }
-    public static readonly BindableProperty RetryButtonStyleProperty = Bp.Of<AIPromptOutputItemView, Style?>(nameof(RetryButtonStyle));
-    public Style? RetryButtonStyle { get => (Style?)GetValue(RetryButtonStyleProperty); set => SetValue(RetryButtonStyleProperty, value); }
-    public static readonly BindableProperty TitleLabelStyleProperty = Bp.Of<AIPromptOutputItemView, Style?>(nameof(TitleLabelStyle));
-    public Style? TitleLabelStyle { get => (Style?)GetValue(TitleLabelStyleProperty); set => SetValue(TitleLabelStyleProperty, value); }
+    public static readonly BindableProperty CopyButtonStyleProperty = Bp.Of<AIPromptOutputItemView, Style?>("CopyButtonStyle");
+    public static readonly BindableProperty InputTextLabelStyleProperty = Bp.Of<AIPromptOutputItemView, Style?>("InputTextLabelStyle");
+    public static readonly BindableProperty RatingStyleProperty = Bp.Of<AIPromptOutputItemView, Style?>("RatingStyle");
+    public static readonly BindableProperty ResponseTextLabelStyleProperty = Bp.Of<AIPromptOutputItemView, Style?>("ResponseTextLabelStyle");
+    public static readonly BindableProperty RetryButtonStyleProperty = Bp.Of<AIPromptOutputItemView, Style?>("RetryButtonStyle");
+    public static readonly BindableProperty TitleLabelStyleProperty = Bp.Of<AIPromptOutputItemView, Style?>("TitleLabelStyle");
 }
 
 public class AIPromptOutputView : ContentView
@@ -56,8 +49,7 @@ public class AIPromptOutputView : ContentView
 
 public class AIPromptPopupContentView : ContentView
 {
-    public static readonly BindableProperty ClosePopupButtonStyleProperty = Bp.Of<AIPromptPopupContentView, Style?>(nameof(ClosePopupButtonStyle));
-    public Style? ClosePopupButtonStyle { get => (Style?)GetValue(ClosePopupButtonStyleProperty); set => SetValue(ClosePopupButtonStyleProperty, value); }
+    public static readonly BindableProperty ClosePopupButtonStyleProperty = Bp.Of<AIPromptPopupContentView, Style?>("ClosePopupButtonStyle");
 }
 
 public class AIPromptRatingView : ContentView

@@ -273,28 +273,19 @@ public class OverflowMenuButtonToolbarItemView : DropDownButtonToolbarItemView
 
 public class RadAIPrompt : ContentView
 {
-    public static readonly BindableProperty CommandGroupStyleProperty = Bp.Of<RadAIPrompt, Style?>(nameof(CommandGroupStyle));
-    public Style? CommandGroupStyle { get => (Style?)GetValue(CommandGroupStyleProperty); set => SetValue(CommandGroupStyleProperty, value); }
-    public static readonly BindableProperty CommandStyleProperty = Bp.Of<RadAIPrompt, Style?>(nameof(CommandStyle));
-    public Style? CommandStyle { get => (Style?)GetValue(CommandStyleProperty); set => SetValue(CommandStyleProperty, value); }
-    public static readonly BindableProperty InputButtonStyleProperty = Bp.Of<RadAIPrompt, Style?>(nameof(InputButtonStyle));
-    public Style? InputButtonStyle { get => (Style?)GetValue(InputButtonStyleProperty); set => SetValue(InputButtonStyleProperty, value); }
-    public static readonly BindableProperty InputEditorStyleProperty = Bp.Of<RadAIPrompt, Style?>(nameof(InputEditorStyle));
-    public Style? InputEditorStyle { get => (Style?)GetValue(InputEditorStyleProperty); set => SetValue(InputEditorStyleProperty, value); }
-    public static readonly BindableProperty OutputItemStyleProperty = Bp.Of<RadAIPrompt, Style?>(nameof(OutputItemStyle));
-    public Style? OutputItemStyle { get => (Style?)GetValue(OutputItemStyleProperty); set => SetValue(OutputItemStyleProperty, value); }
-    public static readonly BindableProperty SuggestionStyleProperty = Bp.Of<RadAIPrompt, Style?>(nameof(SuggestionStyle));
-    public Style? SuggestionStyle { get => (Style?)GetValue(SuggestionStyleProperty); set => SetValue(SuggestionStyleProperty, value); }
-    public static readonly BindableProperty SuggestionsExpanderStyleProperty = Bp.Of<RadAIPrompt, Style?>(nameof(SuggestionsExpanderStyle));
-    public Style? SuggestionsExpanderStyle { get => (Style?)GetValue(SuggestionsExpanderStyleProperty); set => SetValue(SuggestionsExpanderStyleProperty, value); }
-    public static readonly BindableProperty TabViewStyleProperty = Bp.Of<RadAIPrompt, Style?>(nameof(TabViewStyle));
-    public Style? TabViewStyle { get => (Style?)GetValue(TabViewStyleProperty); set => SetValue(TabViewStyleProperty, value); }
+    public static readonly BindableProperty CommandGroupStyleProperty = Bp.Of<RadAIPrompt, Style?>("CommandGroupStyle");
+    public static readonly BindableProperty CommandStyleProperty = Bp.Of<RadAIPrompt, Style?>("CommandStyle");
+    public static readonly BindableProperty InputButtonStyleProperty = Bp.Of<RadAIPrompt, Style?>("InputButtonStyle");
+    public static readonly BindableProperty InputEditorStyleProperty = Bp.Of<RadAIPrompt, Style?>("InputEditorStyle");
+    public static readonly BindableProperty OutputItemStyleProperty = Bp.Of<RadAIPrompt, Style?>("OutputItemStyle");
+    public static readonly BindableProperty SuggestionStyleProperty = Bp.Of<RadAIPrompt, Style?>("SuggestionStyle");
+    public static readonly BindableProperty SuggestionsExpanderStyleProperty = Bp.Of<RadAIPrompt, Style?>("SuggestionsExpanderStyle");
+    public static readonly BindableProperty TabViewStyleProperty = Bp.Of<RadAIPrompt, Style?>("TabViewStyle");
 }
 
 public class RadAIPromptButton : RadButton
 {
-    public static readonly BindableProperty PopupContentViewStyleProperty = Bp.Of<RadAIPromptButton, Style?>(nameof(PopupContentViewStyle));
-    public Style? PopupContentViewStyle { get => (Style?)GetValue(PopupContentViewStyleProperty); set => SetValue(PopupContentViewStyleProperty, value); }
+    public static readonly BindableProperty PopupContentViewStyleProperty = Bp.Of<RadAIPromptButton, Style?>("PopupContentViewStyle");
 }
 
 public class RadAccordion : ContentView
@@ -409,8 +400,7 @@ public class RadCollectionView : ContentView
     public DataTemplate? ItemTemplate { get => (DataTemplate?)GetValue(ItemTemplateProperty); set => SetValue(ItemTemplateProperty, value); }
     public static readonly BindableProperty ItemViewStyleProperty = Bp.Of<RadCollectionView, Style?>(nameof(ItemViewStyle));
     public Style? ItemViewStyle { get => (Style?)GetValue(ItemViewStyleProperty); set => SetValue(ItemViewStyleProperty, value); }
-    public static readonly BindableProperty ItemsLayoutProperty = Bp.Of<RadCollectionView, object?>(nameof(ItemsLayout));
-    public object? ItemsLayout { get => GetValue(ItemsLayoutProperty); set => SetValue(ItemsLayoutProperty, value); }
+    public static readonly BindableProperty ItemsLayoutProperty = Bp.Of<RadCollectionView, object?>("ItemsLayout");
     public static readonly BindableProperty ItemsSourceProperty = Bp.Of<RadCollectionView, System.Collections.IEnumerable?>(nameof(ItemsSource));
     public System.Collections.IEnumerable? ItemsSource { get => (System.Collections.IEnumerable?)GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
     public static readonly BindableProperty ManualLoadOnDemandTemplateProperty = Bp.Of<RadCollectionView, DataTemplate?>(nameof(ManualLoadOnDemandTemplate));
@@ -493,20 +483,16 @@ public class RadDataPager : ContentView
 
 public class RadDropDownButton : RadTemplatedButton
 {
-    public static readonly BindableProperty DropDownAnimationProperty = Bp.Of<RadDropDownButton, object?>(nameof(DropDownAnimation));
-    public object? DropDownAnimation { get => GetValue(DropDownAnimationProperty); set => SetValue(DropDownAnimationProperty, value); }
+    public static readonly BindableProperty DropDownAnimationProperty = Bp.Of<RadDropDownButton, object?>("DropDownAnimation");
     public static readonly BindableProperty DropDownBackgroundColorProperty = Bp.Of<RadDropDownButton, Color?>(nameof(DropDownBackgroundColor));
     public Color? DropDownBackgroundColor { get => (Color?)GetValue(DropDownBackgroundColorProperty); set => SetValue(DropDownBackgroundColorProperty, value); }
     public static readonly BindableProperty DropDownBorderThicknessProperty = Bp.Of<RadDropDownButton, Thickness>(nameof(DropDownBorderThickness));
     public Thickness DropDownBorderThickness { get => (Thickness)GetValue(DropDownBorderThicknessProperty); set => SetValue(DropDownBorderThicknessProperty, value); }
-    public static readonly BindableProperty DropDownContentPaddingProperty = Bp.Of<RadDropDownButton, Thickness>(nameof(DropDownContentPadding));
-    public Thickness DropDownContentPadding { get => (Thickness)GetValue(DropDownContentPaddingProperty); set => SetValue(DropDownContentPaddingProperty, value); }
+    public static readonly BindableProperty DropDownContentPaddingProperty = Bp.Of<RadDropDownButton, Thickness>("DropDownContentPadding");
     public static readonly BindableProperty DropDownCornerRadiusProperty = Bp.Of<RadDropDownButton, CornerRadius>(nameof(DropDownCornerRadius));
     public CornerRadius DropDownCornerRadius { get => (CornerRadius)GetValue(DropDownCornerRadiusProperty); set => SetValue(DropDownCornerRadiusProperty, value); }
-    public static readonly BindableProperty DropDownPlacementProperty = Bp.Of<RadDropDownButton, object?>(nameof(DropDownPlacement));
-    public object? DropDownPlacement { get => GetValue(DropDownPlacementProperty); set => SetValue(DropDownPlacementProperty, value); }
-    public static readonly BindableProperty DropDownVerticalOffsetProperty = Bp.Of<RadDropDownButton, double>(nameof(DropDownVerticalOffset));
-    public double DropDownVerticalOffset { get => (double)GetValue(DropDownVerticalOffsetProperty); set => SetValue(DropDownVerticalOffsetProperty, value); }
+    public static readonly BindableProperty DropDownPlacementProperty = Bp.Of<RadDropDownButton, object?>("DropDownPlacement");
+    public static readonly BindableProperty DropDownVerticalOffsetProperty = Bp.Of<RadDropDownButton, double>("DropDownVerticalOffset");
     public static readonly BindableProperty IsDropDownIndicatorVisibleProperty = Bp.Of<RadDropDownButton, bool>(nameof(IsDropDownIndicatorVisible));
     public bool IsDropDownIndicatorVisible { get => (bool)GetValue(IsDropDownIndicatorVisibleProperty); set => SetValue(IsDropDownIndicatorVisibleProperty, value); }
 }
@@ -607,22 +593,16 @@ public class RadPromptInput : RadBorderContentView
 {
     public static readonly BindableProperty DisplayModeProperty = Bp.Of<RadPromptInput, PromptInputDisplayMode>(nameof(DisplayMode));
     public PromptInputDisplayMode DisplayMode { get => (PromptInputDisplayMode)GetValue(DisplayModeProperty); set => SetValue(DisplayModeProperty, value); }
-    public static readonly BindableProperty IsMoreButtonVisibleProperty = Bp.Of<RadPromptInput, bool>(nameof(IsMoreButtonVisible));
-    public bool IsMoreButtonVisible { get => (bool)GetValue(IsMoreButtonVisibleProperty); set => SetValue(IsMoreButtonVisibleProperty, value); }
+    public static readonly BindableProperty IsMoreButtonVisibleProperty = Bp.Of<RadPromptInput, bool>("IsMoreButtonVisible");
     public static readonly BindableProperty IsSpeechToTextButtonVisibleProperty = Bp.Of<RadPromptInput, bool>(nameof(IsSpeechToTextButtonVisible));
     public bool IsSpeechToTextButtonVisible { get => (bool)GetValue(IsSpeechToTextButtonVisibleProperty); set => SetValue(IsSpeechToTextButtonVisibleProperty, value); }
-    public static readonly BindableProperty MoreButtonActionItemViewStyleProperty = Bp.Of<RadPromptInput, Style?>(nameof(MoreButtonActionItemViewStyle));
-    public Style? MoreButtonActionItemViewStyle { get => (Style?)GetValue(MoreButtonActionItemViewStyleProperty); set => SetValue(MoreButtonActionItemViewStyleProperty, value); }
-    public static readonly BindableProperty MoreButtonStyleProperty = Bp.Of<RadPromptInput, Style?>(nameof(MoreButtonStyle));
-    public Style? MoreButtonStyle { get => (Style?)GetValue(MoreButtonStyleProperty); set => SetValue(MoreButtonStyleProperty, value); }
+    public static readonly BindableProperty MoreButtonActionItemViewStyleProperty = Bp.Of<RadPromptInput, Style?>("MoreButtonActionItemViewStyle");
+    public static readonly BindableProperty MoreButtonStyleProperty = Bp.Of<RadPromptInput, Style?>("MoreButtonStyle");
     public static readonly BindableProperty PlaceholderColorProperty = Bp.Of<RadPromptInput, Color?>(nameof(PlaceholderColor));
     public Color? PlaceholderColor { get => (Color?)GetValue(PlaceholderColorProperty); set => SetValue(PlaceholderColorProperty, value); }
-    public static readonly BindableProperty SendButtonStyleProperty = Bp.Of<RadPromptInput, Style?>(nameof(SendButtonStyle));
-    public Style? SendButtonStyle { get => (Style?)GetValue(SendButtonStyleProperty); set => SetValue(SendButtonStyleProperty, value); }
-    public static readonly BindableProperty SendMessageButtonImageProperty = Bp.Of<RadPromptInput, ImageSource?>(nameof(SendMessageButtonImage));
-    public ImageSource? SendMessageButtonImage { get => (ImageSource?)GetValue(SendMessageButtonImageProperty); set => SetValue(SendMessageButtonImageProperty, value); }
-    public static readonly BindableProperty SpeechToTextButtonStyleProperty = Bp.Of<RadPromptInput, Style?>(nameof(SpeechToTextButtonStyle));
-    public Style? SpeechToTextButtonStyle { get => (Style?)GetValue(SpeechToTextButtonStyleProperty); set => SetValue(SpeechToTextButtonStyleProperty, value); }
+    public static readonly BindableProperty SendButtonStyleProperty = Bp.Of<RadPromptInput, Style?>("SendButtonStyle");
+    public static readonly BindableProperty SendMessageButtonImageProperty = Bp.Of<RadPromptInput, ImageSource?>("SendMessageButtonImage");
+    public static readonly BindableProperty SpeechToTextButtonStyleProperty = Bp.Of<RadPromptInput, Style?>("SpeechToTextButtonStyle");
     public static readonly BindableProperty TextColorProperty = Bp.Of<RadPromptInput, Color?>(nameof(TextColor));
     public Color? TextColor { get => (Color?)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
 }
@@ -739,12 +719,10 @@ public class RadSliderBase : ContentView
 {
     public static readonly BindableProperty BackTrackStyleProperty = Bp.Of<RadSliderBase, Style?>(nameof(BackTrackStyle));
     public Style? BackTrackStyle { get => (Style?)GetValue(BackTrackStyleProperty); set => SetValue(BackTrackStyleProperty, value); }
-    public static readonly BindableProperty InRangeTickStyleProperty = Bp.Of<RadSliderBase, Style?>(nameof(InRangeTickStyle));
-    public Style? InRangeTickStyle { get => (Style?)GetValue(InRangeTickStyleProperty); set => SetValue(InRangeTickStyleProperty, value); }
+    public static readonly BindableProperty InRangeTickStyleProperty = Bp.Of<RadSliderBase, Style?>("InRangeTickStyle");
     public static readonly BindableProperty LabelStyleProperty = Bp.Of<RadSliderBase, Style?>(nameof(LabelStyle));
     public Style? LabelStyle { get => (Style?)GetValue(LabelStyleProperty); set => SetValue(LabelStyleProperty, value); }
-    public static readonly BindableProperty OutOfRangeTickStyleProperty = Bp.Of<RadSliderBase, Style?>(nameof(OutOfRangeTickStyle));
-    public Style? OutOfRangeTickStyle { get => (Style?)GetValue(OutOfRangeTickStyleProperty); set => SetValue(OutOfRangeTickStyleProperty, value); }
+    public static readonly BindableProperty OutOfRangeTickStyleProperty = Bp.Of<RadSliderBase, Style?>("OutOfRangeTickStyle");
     public static readonly BindableProperty RangeTrackStyleProperty = Bp.Of<RadSliderBase, Style?>(nameof(RangeTrackStyle));
     public Style? RangeTrackStyle { get => (Style?)GetValue(RangeTrackStyleProperty); set => SetValue(RangeTrackStyleProperty, value); }
     public static readonly BindableProperty TextColorProperty = Bp.Of<RadSliderBase, Color?>(nameof(TextColor));
@@ -928,8 +906,7 @@ public class TabViewHeaderItem : TabViewContentBase
     public TextAlignment HorizontalTextAlignment { get => (TextAlignment)GetValue(HorizontalTextAlignmentProperty); set => SetValue(HorizontalTextAlignmentProperty, value); }
     public static readonly BindableProperty ImageHeightProperty = Bp.Of<TabViewHeaderItem, double>(nameof(ImageHeight));
     public double ImageHeight { get => (double)GetValue(ImageHeightProperty); set => SetValue(ImageHeightProperty, value); }
-    public static readonly BindableProperty ImagePositionProperty = Bp.Of<TabViewHeaderItem, object?>(nameof(ImagePosition));
-    public object? ImagePosition { get => GetValue(ImagePositionProperty); set => SetValue(ImagePositionProperty, value); }
+    public static readonly BindableProperty ImagePositionProperty = Bp.Of<TabViewHeaderItem, object?>("ImagePosition");
     public static readonly BindableProperty ImageSpacingProperty = Bp.Of<TabViewHeaderItem, double>(nameof(ImageSpacing));
     public double ImageSpacing { get => (double)GetValue(ImageSpacingProperty); set => SetValue(ImageSpacingProperty, value); }
     public static readonly BindableProperty ImageWidthProperty = Bp.Of<TabViewHeaderItem, double>(nameof(ImageWidth));

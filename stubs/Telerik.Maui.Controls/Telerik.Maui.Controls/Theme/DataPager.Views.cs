@@ -24,8 +24,7 @@ public class DataPagerNumericButtonsView : ContentView
 {
     public static readonly BindableProperty ItemSpacingProperty = Bp.Of<DataPagerNumericButtonsView, double>(nameof(ItemSpacing));
     public double ItemSpacing { get => (double)GetValue(ItemSpacingProperty); set => SetValue(ItemSpacingProperty, value); }
-    public static readonly BindableProperty NumericButtonsStyleProperty = Bp.Of<DataPagerNumericButtonsView, Style?>(nameof(NumericButtonsStyle));
-    public Style? NumericButtonsStyle { get => (Style?)GetValue(NumericButtonsStyleProperty); set => SetValue(NumericButtonsStyleProperty, value); }
+    public static readonly BindableProperty NumericButtonsStyleProperty = Bp.Of<DataPagerNumericButtonsView, Style?>("NumericButtonsStyle");
     public static readonly BindableProperty PageIndexProperty = Bp.Of<DataPagerNumericButtonsView, int>(nameof(PageIndex));
     public int PageIndex { get => (int)GetValue(PageIndexProperty); set => SetValue(PageIndexProperty, value); }
 }

@@ -11,7 +11,6 @@ namespace Telerik.Maui.Controls
     {
         public static readonly BindableProperty IsTabStopProperty = BindableProperty.CreateAttached("IsTabStop", typeof(bool), typeof(KeyboardHelper), true);
         public static bool GetIsTabStop(BindableObject b) => (bool)b.GetValue(IsTabStopProperty);
-        public static void SetIsTabStop(BindableObject b, bool value) => b.SetValue(IsTabStopProperty, value);
     }
 
     /// <summary>TextPath: binds a label's Text to that path of its binding context.</summary>
@@ -19,8 +18,6 @@ namespace Telerik.Maui.Controls
     {
         public static readonly BindableProperty TextPathProperty = BindableProperty.CreateAttached("TextPath", typeof(string), typeof(LabelUtils), null,
             propertyChanged: (b, _, n) => { if (b is Label l) { if (n is string p && p.Length > 0) l.SetBinding(Label.TextProperty, p); else l.SetBinding(Label.TextProperty, "."); } });
-        public static string? GetTextPath(BindableObject b) => (string?)b.GetValue(TextPathProperty);
-        public static void SetTextPath(BindableObject b, string? value) => b.SetValue(TextPathProperty, value);
     }
 
     /// <summary>CornerRadius for a MAUI Border: sets its stroke shape to a rounded rectangle.</summary>
@@ -28,8 +25,6 @@ namespace Telerik.Maui.Controls
     {
         public static readonly BindableProperty CornerRadiusProperty = BindableProperty.CreateAttached("CornerRadius", typeof(CornerRadius), typeof(ViewUtils), default(CornerRadius),
             propertyChanged: (b, _, n) => { if (b is Border br) br.StrokeShape = new RoundRectangle { CornerRadius = (CornerRadius)n }; });
-        public static CornerRadius GetCornerRadius(BindableObject b) => (CornerRadius)b.GetValue(CornerRadiusProperty);
-        public static void SetCornerRadius(BindableObject b, CornerRadius value) => b.SetValue(CornerRadiusProperty, value);
     }
 
     /// <summary>Marks the border that shows keyboard focus (IsFocusBorder) and the controls that have one (HasFocusBorder).</summary>
@@ -38,9 +33,7 @@ namespace Telerik.Maui.Controls
         public static readonly BindableProperty IsFocusBorderProperty = BindableProperty.CreateAttached("IsFocusBorder", typeof(bool), typeof(FocusBorderUtils), false);
         public static readonly BindableProperty HasFocusBorderProperty = BindableProperty.CreateAttached("HasFocusBorder", typeof(bool), typeof(FocusBorderUtils), false);
         public static bool GetIsFocusBorder(BindableObject b) => (bool)b.GetValue(IsFocusBorderProperty);
-        public static void SetIsFocusBorder(BindableObject b, bool value) => b.SetValue(IsFocusBorderProperty, value);
         public static bool GetHasFocusBorder(BindableObject b) => (bool)b.GetValue(HasFocusBorderProperty);
-        public static void SetHasFocusBorder(BindableObject b, bool value) => b.SetValue(HasFocusBorderProperty, value);
     }
 
     /// <summary>Content of a ContentPresenter given as any object: a view is shown as is, anything else as its text.</summary>
@@ -48,8 +41,6 @@ namespace Telerik.Maui.Controls
     {
         public static readonly BindableProperty ContentProperty = BindableProperty.CreateAttached("Content", typeof(object), typeof(ContentPresenterUtils), null,
             propertyChanged: (b, _, n) => { if (b is ContentPresenter p) p.Content = n as View ?? (n is null ? null : new Label { Text = Convert.ToString(n, CultureInfo.CurrentCulture) }); });
-        public static object? GetContent(BindableObject b) => b.GetValue(ContentProperty);
-        public static void SetContent(BindableObject b, object? value) => b.SetValue(ContentProperty, value);
     }
 
     /// <summary>Visibility of a button given as a bool or a visibility name (Visible shows, anything else hides).</summary>
@@ -57,8 +48,6 @@ namespace Telerik.Maui.Controls
     {
         public static readonly BindableProperty VisibilityProperty = BindableProperty.CreateAttached("Visibility", typeof(object), typeof(ButtonUtils), null,
             propertyChanged: (b, _, n) => { if (b is VisualElement v && n is not null) v.IsVisible = n is bool on ? on : n.ToString() == "Visible"; });
-        public static object? GetVisibility(BindableObject b) => b.GetValue(VisibilityProperty);
-        public static void SetVisibility(BindableObject b, object? value) => b.SetValue(VisibilityProperty, value);
     }
 
     /// <summary>FallbackColor: the colour of a FontImageSource that has none of its own.</summary>
@@ -66,8 +55,6 @@ namespace Telerik.Maui.Controls
     {
         public static readonly BindableProperty FallbackColorProperty = BindableProperty.CreateAttached("FallbackColor", typeof(Color), typeof(FontImageSourceUtils), null,
             propertyChanged: (b, _, n) => { if (b is FontImageSource f && (f.Color is null || !f.IsSet(FontImageSource.ColorProperty))) f.Color = (Color)n; });
-        public static Color? GetFallbackColor(BindableObject b) => (Color?)b.GetValue(FallbackColorProperty);
-        public static void SetFallbackColor(BindableObject b, Color? value) => b.SetValue(FallbackColorProperty, value);
     }
 
     public enum Dock { Left, Top, Right, Bottom }
@@ -78,7 +65,6 @@ namespace Telerik.Maui.Controls
         public static readonly BindableProperty DockProperty = BindableProperty.CreateAttached("Dock", typeof(Dock?), typeof(RadDockLayout), null,
             propertyChanged: (b, _, _) => ((b as Element)?.Parent as RadDockLayout)?.Arrange());
         public static Dock? GetDock(BindableObject b) => (Dock?)b.GetValue(DockProperty);
-        public static void SetDock(BindableObject b, Dock? value) => b.SetValue(DockProperty, value);
 
         protected override void OnChildAdded(Element child) { base.OnChildAdded(child); Arrange(); }
         protected override void OnChildRemoved(Element child, int oldLogicalIndex) { base.OnChildRemoved(child, oldLogicalIndex); Arrange(); }
@@ -133,10 +119,7 @@ namespace Telerik.Maui.Controls.Theming
     {
         public static readonly BindableProperty RippleColorProperty = BindableProperty.CreateAttached("RippleColor", typeof(Color), typeof(RadEffects), null);
         public static readonly BindableProperty RippleModeProperty = BindableProperty.CreateAttached("RippleMode", typeof(RippleMode), typeof(RadEffects), RippleMode.Round);
-        public static Color? GetRippleColor(BindableObject b) => (Color?)b.GetValue(RippleColorProperty);
-        public static void SetRippleColor(BindableObject b, Color? value) => b.SetValue(RippleColorProperty, value);
         public static RippleMode GetRippleMode(BindableObject b) => (RippleMode)b.GetValue(RippleModeProperty);
-        public static void SetRippleMode(BindableObject b, RippleMode value) => b.SetValue(RippleModeProperty, value);
     }
 
     /// <summary>A colour derived from Color: Lighten moves its luminosity, Alpha sets its opacity.</summary>

@@ -14,12 +14,11 @@ namespace Telerik.Maui.Controls.DataControls
             changed: (b, _, n) => BindableLayout.SetItemsSource(b, (IEnumerable?)n));
         public static readonly BindableProperty ItemTemplateProperty = Bp.Of<NonVirtualizedItemsControl, DataTemplate?>(nameof(ItemTemplate),
             changed: (b, _, n) => { if (n is DataTemplateSelector s) BindableLayout.SetItemTemplateSelector(b, s); else BindableLayout.SetItemTemplate(b, (DataTemplate?)n); });
-        public static readonly BindableProperty ItemTappedCommandProperty = Bp.Of<NonVirtualizedItemsControl, ICommand?>(nameof(ItemTappedCommand));
+        public static readonly BindableProperty ItemTappedCommandProperty = Bp.Of<NonVirtualizedItemsControl, ICommand?>("ItemTappedCommand");
         public static readonly BindableProperty SelectionModeProperty = Bp.Of<NonVirtualizedItemsControl, object?>(nameof(SelectionMode));
 
         public IEnumerable? ItemsSource { get => (IEnumerable?)GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
         public DataTemplate? ItemTemplate { get => (DataTemplate?)GetValue(ItemTemplateProperty); set => SetValue(ItemTemplateProperty, value); }
-        public ICommand? ItemTappedCommand { get => (ICommand?)GetValue(ItemTappedCommandProperty); set => SetValue(ItemTappedCommandProperty, value); }
         public object? SelectionMode { get => GetValue(SelectionModeProperty); set => SetValue(SelectionModeProperty, value); }
         public DataTemplate? ItemsLayoutTemplate { get; set; }
     }
@@ -31,7 +30,7 @@ namespace Telerik.Maui.Controls.NavigationView
     public class NavigationViewLayout : Grid
     {
         public static readonly BindableProperty HeaderProperty = Bp.Of<NavigationViewLayout, View?>(nameof(Header), changed: (b, o, n) => ((NavigationViewLayout)b).Place((View?)o, (View?)n, 0, 0, 2, 1));
-        public static readonly BindableProperty PaneProperty = Bp.Of<NavigationViewLayout, View?>(nameof(Pane), changed: (b, o, n) => ((NavigationViewLayout)b).Place((View?)o, (View?)n, 1, 0, 1, 1));
+        public static readonly BindableProperty PaneProperty = Bp.Of<NavigationViewLayout, View?>("Pane", changed: (b, o, n) => ((NavigationViewLayout)b).Place((View?)o, (View?)n, 1, 0, 1, 1));
         public static readonly BindableProperty ContentProperty = Bp.Of<NavigationViewLayout, View?>(nameof(Content), changed: (b, o, n) => ((NavigationViewLayout)b).Place((View?)o, (View?)n, 1, 1, 1, 1));
         public static readonly BindableProperty OverlayProperty = Bp.Of<NavigationViewLayout, View?>(nameof(Overlay), changed: (b, o, n) => ((NavigationViewLayout)b).Place((View?)o, (View?)n, 0, 0, 2, 2));
         public static readonly BindableProperty CompactPaneWidthProperty = Bp.Of<NavigationViewLayout, double>(nameof(CompactPaneWidth));
@@ -44,7 +43,6 @@ namespace Telerik.Maui.Controls.NavigationView
         }
 
         public View? Header { get => (View?)GetValue(HeaderProperty); set => SetValue(HeaderProperty, value); }
-        public View? Pane { get => (View?)GetValue(PaneProperty); set => SetValue(PaneProperty, value); }
         public View? Content { get => (View?)GetValue(ContentProperty); set => SetValue(ContentProperty, value); }
         public View? Overlay { get => (View?)GetValue(OverlayProperty); set => SetValue(OverlayProperty, value); }
         public double CompactPaneWidth { get => (double)GetValue(CompactPaneWidthProperty); set => SetValue(CompactPaneWidthProperty, value); }

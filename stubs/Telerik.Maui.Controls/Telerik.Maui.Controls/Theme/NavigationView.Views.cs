@@ -12,8 +12,7 @@ public class NavigationViewContainer : ContentView
     public double CompactWidth { get => (double)GetValue(CompactWidthProperty); set => SetValue(CompactWidthProperty, value); }
     public static readonly BindableProperty ContentTemplateProperty = Bp.Of<NavigationViewContainer, DataTemplate?>(nameof(ContentTemplate));
     public DataTemplate? ContentTemplate { get => (DataTemplate?)GetValue(ContentTemplateProperty); set => SetValue(ContentTemplateProperty, value); }
-    public static readonly BindableProperty ExpandedWidthProperty = Bp.Of<NavigationViewContainer, double>(nameof(ExpandedWidth));
-    public double ExpandedWidth { get => (double)GetValue(ExpandedWidthProperty); set => SetValue(ExpandedWidthProperty, value); }
+    public static readonly BindableProperty ExpandedWidthProperty = Bp.Of<NavigationViewContainer, double>("ExpandedWidth");
     public static readonly BindableProperty TextProperty = Bp.Of<NavigationViewContainer, string?>(nameof(Text));
     public string? Text { get => (string?)GetValue(TextProperty); set => SetValue(TextProperty, value); }
     public static readonly BindableProperty TextColorProperty = Bp.Of<NavigationViewContainer, Color?>(nameof(TextColor));
@@ -22,8 +21,7 @@ public class NavigationViewContainer : ContentView
 
 public class NavigationViewDismissOverlay : ContentView
 {
-    public static readonly BindableProperty DismissCommandProperty = Bp.Of<NavigationViewDismissOverlay, System.Windows.Input.ICommand?>(nameof(DismissCommand));
-    public System.Windows.Input.ICommand? DismissCommand { get => (System.Windows.Input.ICommand?)GetValue(DismissCommandProperty); set => SetValue(DismissCommandProperty, value); }
+    public static readonly BindableProperty DismissCommandProperty = Bp.Of<NavigationViewDismissOverlay, System.Windows.Input.ICommand?>("DismissCommand");
 }
 
 public class NavigationViewHeader : NavigationViewContainer

@@ -8,12 +8,9 @@ public class PromptInputAttachedFileItemView : ContentView
     public object? AttachedFile { get => GetValue(AttachedFileProperty); set => SetValue(AttachedFileProperty, value); }
     public static readonly BindableProperty ImageStyleProperty = Bp.Of<PromptInputAttachedFileItemView, Style?>(nameof(ImageStyle));
     public Style? ImageStyle { get => (Style?)GetValue(ImageStyleProperty); set => SetValue(ImageStyleProperty, value); }
-    public static readonly BindableProperty RemoveButtonStyleProperty = Bp.Of<PromptInputAttachedFileItemView, Style?>(nameof(RemoveButtonStyle));
-    public Style? RemoveButtonStyle { get => (Style?)GetValue(RemoveButtonStyleProperty); set => SetValue(RemoveButtonStyleProperty, value); }
-    public static readonly BindableProperty SubtitleStyleProperty = Bp.Of<PromptInputAttachedFileItemView, Style?>(nameof(SubtitleStyle));
-    public Style? SubtitleStyle { get => (Style?)GetValue(SubtitleStyleProperty); set => SetValue(SubtitleStyleProperty, value); }
-    public static readonly BindableProperty TitleStyleProperty = Bp.Of<PromptInputAttachedFileItemView, Style?>(nameof(TitleStyle));
-    public Style? TitleStyle { get => (Style?)GetValue(TitleStyleProperty); set => SetValue(TitleStyleProperty, value); }
+    public static readonly BindableProperty RemoveButtonStyleProperty = Bp.Of<PromptInputAttachedFileItemView, Style?>("RemoveButtonStyle");
+    public static readonly BindableProperty SubtitleStyleProperty = Bp.Of<PromptInputAttachedFileItemView, Style?>("SubtitleStyle");
+    public static readonly BindableProperty TitleStyleProperty = Bp.Of<PromptInputAttachedFileItemView, Style?>("TitleStyle");
 }
 
 public class PromptInputAttachedFilesView : ContentView

@@ -14,12 +14,10 @@ public class SliderLabelsPresenter : ContentView
 
 public class SliderRangeThumbPresenter : ContentView
 {
-    public static readonly BindableProperty EndThumbProperty = Bp.Of<SliderRangeThumbPresenter, View?>(nameof(EndThumb));
-    public View? EndThumb { get => (View?)GetValue(EndThumbProperty); set => SetValue(EndThumbProperty, value); }
+    public static readonly BindableProperty EndThumbProperty = Bp.Of<SliderRangeThumbPresenter, View?>("EndThumb");
     public static readonly BindableProperty RangeTrackProperty = Bp.Of<SliderRangeThumbPresenter, View?>(nameof(RangeTrack));
     public View? RangeTrack { get => (View?)GetValue(RangeTrackProperty); set => SetValue(RangeTrackProperty, value); }
-    public static readonly BindableProperty StartThumbProperty = Bp.Of<SliderRangeThumbPresenter, View?>(nameof(StartThumb));
-    public View? StartThumb { get => (View?)GetValue(StartThumbProperty); set => SetValue(StartThumbProperty, value); }
+    public static readonly BindableProperty StartThumbProperty = Bp.Of<SliderRangeThumbPresenter, View?>("StartThumb");
 }
 
 public class SliderRangeTrack : ContentView
