@@ -1,5 +1,5 @@
 // Platform stand-in (stubs/MauiHost): the console driver. Prints the page that is shown and carries out
-// the commands show, tap, type, check, select, go, back, wait, drop, filter, group, menu, key, quit. Controls
+// the commands show, tap, type, check, select, go, back, wait, drop, filter, group, cell, menu, key, quit. Controls
 // of other libraries (the Telerik stand-ins) are read by duck typing on common member names, so the host
 // references none of them.
 using System.Collections;
@@ -14,7 +14,7 @@ namespace MauiHost;
 
 public sealed partial class MauiHostPlatform
 {
-    static readonly string[] Commands = ["show", "tap", "type", "check", "select", "go", "back", "wait", "drop", "filter", "group", "menu", "key", "quit"];
+    static readonly string[] Commands = ["show", "tap", "type", "check", "select", "go", "back", "wait", "drop", "filter", "group", "cell", "menu", "key", "quit"];
     const int MaxItems = 30;
     object? _shown;
 
@@ -45,6 +45,7 @@ public sealed partial class MauiHostPlatform
             case "drop": Act(rest, () => Drop(first, tail)); break;
             case "filter": Act(rest, () => Find(first, IsGrid) is { } grid && Filter(grid, column, text)); break;
             case "group": Act(rest, () => Find(first, IsGrid) is { } grid && Group(grid, tail.Trim())); break;
+            case "cell": Act(rest, () => Find(first, IsGrid) is { } grid && TapCell(grid, column, text)); break;
             case "menu": Act(rest, () => Find(first, e => ContextMenu(e) is not null) is { } owner && Menu(ContextMenu(owner)!, tail.Trim())); break;
             case "key": Act(rest, () => Find(first, e => Accelerated(e, tail) is not null) is { } owner && Tap(Accelerated(owner, tail)!) && Done($"pressed {tail.Trim()}")); break;
         }
@@ -430,9 +431,7 @@ public sealed partial class MauiHostPlatform
     bool Filter(Element grid, string header, string text)
     {
         if (Column(grid, header) is not { } column) return false;
-        var service = Value(grid, "CommandService")!;
-        var execute = service.GetType().GetMethod("ExecuteCommand")!;
-        execute.Invoke(service, [Enum.Parse(execute.GetParameters()[0].ParameterType, "ResetColumnFilterState"), grid.GetType().GetMethod("CreateFilterTapContext")!.Invoke(grid, [column])]);
+        GridCommand(grid, "ResetColumnFilterState", grid.GetType().GetMethod("CreateFilterTapContext")!.Invoke(grid, [column]));
         if (text.Length == 0) return Done($"filter on {header} reset");
         var descriptor = Descriptor(grid, "TextFilterDescriptor", column);
         Set(descriptor, "Value", text);
@@ -441,6 +440,23 @@ public sealed partial class MauiHostPlatform
     }
 
     /// <summary>What the grid's grouping panel does: a column dropped on it adds a PropertyGroupDescriptor; with no column each group is closed.</summary>
+    /// <summary>Runs one of the grid's commands (its CommandService), as the platform does on a user's action.</summary>
+    static void GridCommand(Element grid, string id, object? parameter)
+    {
+        var service = Value(grid, "CommandService")!;
+        var execute = service.GetType().GetMethod("ExecuteCommand")!;
+        execute.Invoke(service, [Enum.Parse(execute.GetParameters()[0].ParameterType, id), parameter]);
+    }
+
+    /// <summary>A click on a grid's cell (listed row n, column by header): its CellTap command, which makes the cell current.</summary>
+    bool TapCell(Element grid, string row, string header)
+    {
+        var rows = Rows(grid, (IEnumerable)Value(grid, "ItemsSource")!);
+        if (!int.TryParse(row, out var n) || n < 1 || n > rows.Count || Column(grid, header) is not { } column) return false;
+        GridCommand(grid, "CellTap", Activator.CreateInstance(grid.GetType().Assembly.GetType("Telerik.Maui.Controls.DataGrid.DataGridCellInfo", true)!, rows[n - 1], column));
+        return Done($"tapped cell {header} {n}");
+    }
+
     bool Group(Element grid, string header)
     {
         var groups = (IList)Value(grid, "GroupDescriptors")!;
