@@ -439,7 +439,6 @@ public sealed partial class MauiHostPlatform
         return Done($"filtered {header}: {text}");
     }
 
-    /// <summary>What the grid's grouping panel does: a column dropped on it adds a PropertyGroupDescriptor; with no column each group is closed.</summary>
     /// <summary>Runs one of the grid's commands (its CommandService), as the platform does on a user's action.</summary>
     static void GridCommand(Element grid, string id, object? parameter)
     {
@@ -457,6 +456,7 @@ public sealed partial class MauiHostPlatform
         return Done($"tapped cell {header} {n}");
     }
 
+    /// <summary>What the grid's grouping panel does: a column dropped on it adds a PropertyGroupDescriptor; with no column each group is closed.</summary>
     bool Group(Element grid, string header)
     {
         var groups = (IList)Value(grid, "GroupDescriptors")!;

@@ -112,11 +112,16 @@ public partial class ChecklistFormView : ContentView
         form.Add(aiProgress);
         form.Add(AiRow("Finding Details", CreateFillFindingDetailsWithAiCommandBinding(), OnAiLinkFindingDetailsClicked));
         form.Add(Bound(new RadEditor { AutoSize = Telerik.Maui.Controls.EditorAutoSizeOption.TextChanges, MinimumHeightRequest = 80, AutomationId = "FindingDetails" }, RadInputView.TextProperty, CreateFindingDetailsBinding()));
-        var classification = new RadComboBox { Placeholder = "Classification", AutomationId = "FindingDetailsClassification" };
-        classification.SetBinding(RadComboBox.ItemsSourceProperty, CreateClassificationOptionsBinding());
-        classification.SetBinding(RadComboBox.SelectedItemProperty, CreateFindingDetailsClassificationBinding());
-        classification.SetBinding(IsVisibleProperty, CreateShowResultClassificationBinding());
-        form.Add(classification);
+        // A result's classification box, shown under the ShowResultClassification rule.
+        RadComboBox ClassificationBox(string automationId, BindingBase selected)
+        {
+            var box = new RadComboBox { Placeholder = "Classification", AutomationId = automationId };
+            box.SetBinding(RadComboBox.ItemsSourceProperty, CreateClassificationOptionsBinding());
+            box.SetBinding(RadComboBox.SelectedItemProperty, selected);
+            box.SetBinding(IsVisibleProperty, CreateShowResultClassificationBinding());
+            return box;
+        }
+        form.Add(ClassificationBox("FindingDetailsClassification", CreateFindingDetailsClassificationBinding()));
 
         // Comments: edited in the split grid; on a compact layout the expander stands in for it.
         CommentsEditorHost = new ContentView
@@ -132,11 +137,7 @@ public partial class ChecklistFormView : ContentView
         LoadWhenExpanded(compactComments, "ChecklistFormView.CompactComments",
             () => Bound(new RadEditor { AutoSize = Telerik.Maui.Controls.EditorAutoSizeOption.TextChanges }, RadInputView.TextProperty, CreateCommentsBinding()), CommentsExpander);
         form.Add(CommentsExpander);
-        var commentsClassification = new RadComboBox { Placeholder = "Classification", AutomationId = "CommentsClassification" };
-        commentsClassification.SetBinding(RadComboBox.ItemsSourceProperty, CreateClassificationOptionsBinding());
-        commentsClassification.SetBinding(RadComboBox.SelectedItemProperty, new Binding(nameof(EditChecklistViewModel.CommentsClassification)));
-        commentsClassification.SetBinding(IsVisibleProperty, CreateShowResultClassificationBinding());
-        form.Add(commentsClassification);
+        form.Add(ClassificationBox("CommentsClassification", new Binding(nameof(EditChecklistViewModel.CommentsClassification))));
 
         // ── Sections the user can hide ────────────────────────────────────
         form.Add(Section("Notes", fjx(ext), NotesBody(ext)));
