@@ -1,7 +1,10 @@
 using MauiHost;
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.Storage;
 using STIGreviewerMAUI;
+using STIGreviewerMAUI.ViewModels;
 using STIGreviewerMAUI.Views;
+using VelriLio.Core.Services;
 
 namespace STIGReviewer.Tests.App;
 
@@ -36,7 +39,7 @@ public class StartTests
     }
 
     [Fact]
-    public void AcceptingTheEula_ReachesTheShell_AndTheNextStartSkipsTheEula()
+    public async Task AcceptingTheEula_ReachesTheShell_AndTheNextStartSkipsTheEula()
     {
         var home = Directory.CreateTempSubdirectory("stigstart-").FullName;
 
@@ -49,8 +52,19 @@ public class StartTests
         Assert.Contains("went to STIG Library", output);
         Assert.True(Preferences.Get(EulaPage.EulaAcceptedKey, false));
 
+        // Answer and notes files open when the program closes are open again in the editor at the next start.
+        var answers = Path.Combine(home, "Demo.xml");
+        AnswerFileService.CreateDocument("Demo").Save(answers);
+        await first.Services.GetRequiredService<IAnswerFileService>().OpenAsync(answers);
+        var notes = (await first.Services.GetRequiredService<INotesService>().CreateAsync(Path.Combine(home, "Demo.notes"), new() { BenchmarkId = "Demo_STIG" })).FilePath;
+
         var (second, _) = Start(home, "go Checklists", "quit");
         Assert.IsType<AppShell>(second.Window!.Page);
+        var reopened = second.Services.GetRequiredService<INotesService>();
+        for (var i = 0; i < 100 && reopened.LoadedFiles.Count == 0; i++) await Task.Delay(50);
+        var editor = second.Services.GetRequiredService<EditChecklistViewModel>();
+        Assert.Equal([answers], editor.AnswerFiles.Select(f => f.FilePath));
+        Assert.Equal([notes], editor.NotesFiles.Select(f => f.FilePath));
     }
 
     [Fact]

@@ -1,4 +1,5 @@
 using System.IO.Compression;
+using System.Text.Json.Nodes;
 using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Extensions.DependencyInjection;
 using STIGReviewer.Tests.Core;
@@ -7,6 +8,7 @@ using STIGreviewerMAUI;
 using STIGreviewerMAUI.ViewModels;
 using VelriLio.Core.DataStores;
 using VelriLio.Core.Messages;
+using VelriLio.Core.Models;
 using VelriLio.Core.Services;
 
 namespace STIGReviewer.Tests.Checklists;
@@ -116,28 +118,60 @@ public class ChecklistsJobsTests : IDisposable
         Assert.False(vm.HasNoFiles);
     }
 
+    /// <summary>Demo_HOST2.cklb with a second STIG, "Other", whose findings are V-2001 to V-2003.</summary>
+    private static string TwoStigs(string cklb)
+    {
+        var doc = JsonNode.Parse(cklb)!;
+        var stigs = doc["stigs"]!.AsArray();
+        stigs.Add(JsonNode.Parse(stigs[0]!.ToJsonString().Replace("Demo", "Other").Replace("V-100", "V-200")));
+        return doc.ToJsonString();
+    }
+
     [Fact]
     public async Task ChecklistMadeElsewhere_IsLoadedFromItsMessage_AndFollowsTheEditor()
     {
         var services = Start();
+        services.GetRequiredService<ISettingsService>().RequireCompletedFindingDetailsInPercentComplete = true;
         var vm = Vm(services);
-        var path = Copy("Demo_HOST1.ckl");
+        // V-1001 (high, Open) is overridden to low.
+        var path = Copy("Demo_HOST1.ckl", edit: t => t.Replace("<SEVERITY_OVERRIDE></SEVERITY_OVERRIDE>", "<SEVERITY_OVERRIDE>low</SEVERITY_OVERRIDE>"));
+        var two = Copy("Demo_HOST2.cklb", edit: TwoStigs);
+        File.SetLastWriteTime(path, DateTime.Now.AddDays(-1));
+        File.SetLastWriteTime(two, DateTime.Now.AddDays(-1));
 
         WeakReferenceMessenger.Default.Send(new LoadNewChecklistMessage(path));
         await WaitFor(() => vm.GridFiles.Count == 1);
         Assert.Equal(path, vm.GridFiles.Single().FilenamePath);
+        await vm.LoadFilesAsync([two]);
+        var before = vm.GridFiles[0].FileModifiedDate;
 
-        var editor = services.GetRequiredService<EditChecklistViewModel>();
-        _vms.Add(editor);
-        await editor.LoadChecklistFileAsync(path);
-        editor.SelectedEditGridItem = editor.GridItems.Single(i => i.VulnID == "V-1001");
-        editor.SelectedStatus = "Not A Finding";
-        await WaitFor(() => vm.GridFiles.Single().OpenCatI == 0);
-        Assert.Equal((75m, 0, 1), (vm.GridFiles.Single().PercentComplete, vm.GridFiles.Single().OpenCatI, vm.GridFiles.Single().OpenCatIII));
+        async Task<EditChecklistViewModel> Edit(string file, string vulnId)
+        {
+            var editor = services.GetRequiredService<EditChecklistViewModel>();
+            _vms.Add(editor);
+            await editor.LoadChecklistFileAsync(file);
+            editor.SelectedEditGridItem = editor.GridItems.Single(i => i.VulnID == vulnId);
+            editor.SelectedStatus = "Not A Finding";
+            return editor;
+        }
+        var editor = await Edit(path, "V-1003");
+        await Edit(two, "V-2001");
+        await WaitFor(() => vm.GridFiles.Count == 3 && vm.GridFiles.All(f => f.FileModifiedDate != before));
 
+        // Each row shows what a fresh load of its file shows: by STIG, open findings under their override,
+        // percent complete asking finding details of every reviewed finding.
+        var fresh = Vm(Start());
+        await fresh.LoadFilesAsync([path, two]);
+        static (string?, string?, decimal, int, int, int, string?) Row(GridFileItem f) =>
+            (f.FileName, f.STIGID, f.PercentComplete, f.OpenCatI, f.OpenCatII, f.OpenCatIII, f.FileModifiedDate);
+        Assert.Equal(fresh.GridFiles.Select(Row), vm.GridFiles.Select(Row));
+        Assert.Equal([(25m, 0, 0, 1), (0m, 1, 0, 1), (0m, 0, 0, 1)], vm.GridFiles.Select(f => (f.PercentComplete, f.OpenCatI, f.OpenCatII, f.OpenCatIII)));
+
+        // The converted file's row takes the checklist's place.
         await editor.ConvertToCklbAsync();
-        await WaitFor(() => vm.GridFiles.Count == 1);
-        Assert.Equal(Path.ChangeExtension(path, ".cklb"), vm.GridFiles.Single().FilenamePath);
+        var cklb = Path.ChangeExtension(path, ".cklb");
+        await WaitFor(() => vm.GridFiles.Count == 3 && vm.GridFiles[0].FilenamePath == cklb);
+        Assert.Equal([cklb, two, two], vm.GridFiles.Select(f => f.FilenamePath));
     }
 
     [Fact]

@@ -123,19 +123,24 @@ public class ChecklistsPageTests
     }
 
     [Fact]
-    public void OpenChecklist_OpensItInAnEditorTabThatItsCrossCloses()
+    public void OpenChecklist_OpensItInAnEditorTabThatFollowsItsFileAndItsCrossCloses()
     {
         Checklist("in", "host1.ckl");
         ClosableTabViewItem? tab = null;
-        var tabs = 0;
+        string? header = null;
+        int converted = 0, tabs = 0;
 
+        // After Convert to CKLB the tab is the .cklb's: opening that file from the grid selects it.
         Run("tap Load Folder", Path.Combine(_dir, "in"), "select dataGrid host1.ckl", "tap Open Checklist",
-            (Action)(() => tab = Assert.IsType<ClosableTabViewItem>(Page().FindByName<RadTabView>("mainTabView").SelectedItem)),
+            (Action)(() => { tab = Assert.IsType<ClosableTabViewItem>(Page().FindByName<RadTabView>("mainTabView").SelectedItem); header = tab.HeaderText; }),
+            "tap Convert to CKLB", "tap Checklists", "select dataGrid host1.cklb", "tap Open Checklist",
+            (Action)(() => converted = Page().FindByName<RadTabView>("mainTabView").Items.Count),
             "tap ✕", (Action)(() => tabs = Page().FindByName<RadTabView>("mainTabView").Items.Count));
 
-        Assert.Equal("host1.ckl", tab!.HeaderText);
-        Assert.Equal("host1.ckl", ((EditChecklistViewModel)tab.Content.BindingContext).Filename);
-        Assert.Equal(1, tabs);
+        Assert.Equal("host1.ckl", header);
+        Assert.Equal("host1.cklb", tab!.HeaderText);
+        Assert.Equal("host1.cklb", ((EditChecklistViewModel)tab.Content.BindingContext).Filename);
+        Assert.Equal((2, 1), (converted, tabs));
     }
 
     [Fact]

@@ -224,6 +224,10 @@ namespace STIGreviewerMAUI
 
                 // Restore the last saved Advanced-import containers
                 await LoadSavedStigRevisionsAsync();
+
+                // Reopen the answer and notes files that were open when the app last closed
+                await _serviceProvider.GetRequiredService<IAnswerFileService>().InitializeAsync();
+                await _serviceProvider.GetRequiredService<INotesService>().InitializeAsync();
             }
             catch (Exception ex)
             {

@@ -35,6 +35,7 @@ public partial class ChecklistsViewModel : BaseViewModel
     private readonly IEditableFilePicker _filePicker;
     private readonly IServiceProvider _services;
     private readonly Dictionary<GridFileItem, DataRow> _rows = new();
+    private readonly SemaphoreSlim _fileChangeLock = new(1, 1);
 
     private string _stigLibraryMessage = string.Empty;
     private string _outdatedSTIGMessage = string.Empty;
@@ -236,31 +237,32 @@ public partial class ChecklistsViewModel : BaseViewModel
     }
 
     /// <summary>
-    /// A checklist's rows take the values the editor sends (those it reports); a checklist saved under
-    /// a new path is loaded in place of the old one.
+    /// A checklist the editor saved is read again through the loader, so its rows show what a fresh load
+    /// shows; one saved under a new path is loaded in place of the old one. The rows keep their place and check.
     /// </summary>
     public async Task ApplyFileChangeAsync(ChecklistFileChangedMessage m)
     {
-        var items = GridFiles.Where(f => string.Equals(f.FilenamePath, m.OldFilePath, StringComparison.OrdinalIgnoreCase)).ToList();
-        if (items.Count == 0) return;
-        if (m.NewFilePath != null)
+        // One reload at a time: a save that lands while the file is read again finds its rows and reads it once more.
+        await _fileChangeLock.WaitAsync();
+        try
         {
+            var items = GridFiles.Where(f => string.Equals(f.FilenamePath, m.OldFilePath, StringComparison.OrdinalIgnoreCase)).ToList();
+            if (items.Count == 0) return;
+            var index = GridFiles.IndexOf(items[0]);
+            var selected = items.Any(f => f.IsSelected);
+            var path = m.NewFilePath ?? m.OldFilePath;
             RemoveItems(items);
-            await LoadFilesAsync([m.NewFilePath]);
-            return;
+            await LoadFilesAsync([path]);
+            foreach (var item in GridFiles.Where(f => string.Equals(f.FilenamePath, path, StringComparison.OrdinalIgnoreCase)).ToList())
+            {
+                GridFiles.Move(GridFiles.IndexOf(item), Math.Min(index++, GridFiles.Count - 1));
+                item.IsSelected = selected;
+            }
         }
-        (string Column, object? Value)[] values = [("%Complete", m.PercentComplete), ("Severity Override Count", m.SeverityOverrideCount),
-            ("Open CAT I", m.OpenCatI), ("Open CAT II", m.OpenCatII), ("Open CAT III", m.OpenCatIII), ("Hostname", m.Hostname),
-            ("HostIP", m.HostIP), ("HostMAC", m.HostMAC), ("HostFQDN", m.HostFQDN), ("Target Comment", m.TargetComment),
-            ("Technology Area", m.TechnologyArea), ("Asset Type", m.AssetType), ("Is Web or Database", m.IsWebOrDatabase),
-            ("Web Site or DB Instance", m.WebSiteOrDBInstance), ("Classification", m.Classification)];
-        foreach (var item in items)
+        finally
         {
-            foreach (var (column, value) in values.Where(v => v.Value != null)) _rows[item][column] = value;
-            Fill(item, _rows[item]);
+            _fileChangeLock.Release();
         }
-        _stateService.SaveState(_dataStore._dtFiles);
-        RefreshStatus();
     }
 
     /// <summary>After the STIG library changed: each row's newer-version flag, as the parser sets it at load.</summary>

@@ -1124,20 +1124,8 @@ namespace STIGreviewerMAUI.ViewModels
                 ? color
                 : key == "RadErrorColor" ? Colors.Red : Colors.Green;
 
-        /// <summary>The progress of the open checklist, for the checklists table.</summary>
-        public ChecklistFileChangedMessage BuildProgressChangedMessage()
-        {
-            int total = ChecklistItems.Count;
-            int reviewed = ChecklistItems.Count(i => !string.IsNullOrEmpty(i.Status) && i.Status != "Not Reviewed"
-                && !(i.Status == "Open" && _settingsService.RequireCompletedFindingDetailsInPercentComplete && string.IsNullOrWhiteSpace(i.FindingDetails)));
-            int OpenCat(string severity) => ChecklistItems.Count(i => i.Status == "Open"
-                && string.Equals(TranslationService.TranslateSeverityForStorage(i.OriginalSeverity ?? string.Empty), severity, StringComparison.OrdinalIgnoreCase));
-            return new ChecklistFileChangedMessage(FilePath ?? string.Empty,
-                PercentComplete: total == 0 ? 0 : Math.Round(reviewed * 100m / total, 2),
-                SeverityOverrideCount: ChecklistItems.Count(i => !string.IsNullOrEmpty(i.SeverityOverride)),
-                OpenCatI: OpenCat("high"), OpenCatII: OpenCat("medium"), OpenCatIII: OpenCat("low"),
-                Hostname: Hostname, HostIP: IPAddress, HostMAC: MACAddress, HostFQDN: FullyQualifiedDomainName, TargetComment: TargetComments);
-        }
+        /// <summary>Tells the checklists table that the open checklist was saved; it reads the file again.</summary>
+        public ChecklistFileChangedMessage BuildProgressChangedMessage() => new(FilePath ?? string.Empty);
 
         /// <summary>
         /// Reads the checklist file into the grid rows and the host fields and selects the

@@ -103,6 +103,18 @@ public partial class ChecklistsPage : ContentPage
         var tab = new ClosableTabViewItem { HeaderText = Path.GetFileName(path), Content = editor.Content };
         tab.Content.BindingContext = editor.BindingContext;
         _filePathTabMap[path] = tab;
+        // A checklist the editor saves under a new name (Update STIG, Convert to CKLB) keeps its tab under that name.
+        var vm = (EditChecklistViewModel)editor.BindingContext;
+        vm.PropertyChanged += (_, e) =>
+        {
+            if (e.PropertyName != nameof(EditChecklistViewModel.FilePath) || vm.FilePath is not { } newPath) return;
+            // None once the tab is closed.
+            var oldPath = _filePathTabMap.FirstOrDefault(kvp => kvp.Value == tab).Key;
+            if (oldPath == null || string.Equals(oldPath, newPath, StringComparison.OrdinalIgnoreCase)) return;
+            _filePathTabMap.Remove(oldPath);
+            _filePathTabMap[newPath] = tab;
+            tab.HeaderText = Path.GetFileName(newPath);
+        };
         mainTabView.Items.Add(tab);
         mainTabView.SelectedItem = tab;
         await editor.LoadAsync(path);
