@@ -181,6 +181,26 @@ public class ChecklistsPageTests
     }
 
     [Fact]
+    public void AddStig_ToAChecklistBrokenOnDisk_KeepsTheDialogOpenWithTheReason()
+    {
+        var library = Directory.CreateDirectory(Path.Combine(_home, "STIGReviewer", "STIGLibrary")).FullName;
+        File.Copy(CoreFixture.DataPath(Path.Combine("B", "B_Beta_V1R1-xccdf.xml")), Path.Combine(library, "B_Beta_V1R1-xccdf.xml"));
+        var ckl = Checklist("in", "host1.ckl");
+        AddStigToChecklistViewModel? dialog = null;
+
+        Run("tap Load Folder", Path.Combine(_dir, "in"), "select dataGrid host1.ckl", "tap Add STIG", (Action)(() =>
+        {
+            dialog = (AddStigToChecklistViewModel)Shell.Current.Navigation.ModalStack.Last().BindingContext;
+            dialog.FilteredStigs.Single().IsSelected = true;
+            dialog.RefreshSelectedStigs();
+            File.WriteAllText(ckl, "<CHECKLIST><STIGS>");
+        }), "tap Add STIG");
+
+        Assert.StartsWith("Could not add STIG(s): ", dialog!.StatusMessage);
+        Assert.False(dialog.IsBusy);
+    }
+
+    [Fact]
     public void CreateFromScap_LoadsTheNewChecklistIntoTheGrid()
     {
         var library = Directory.CreateDirectory(Path.Combine(_home, "STIGReviewer", "STIGLibrary")).FullName;

@@ -160,6 +160,10 @@ public partial class AddStigToChecklistViewModel : ObservableObject
             _completion.TrySetResult(result);
             await Shell.Current.Navigation.PopModalAsync();
         }
+        catch (Exception ex)
+        {
+            StatusMessage = $"Could not add STIG(s): {ex.Message}";
+        }
         finally
         {
             // Runs even when the add fails, so the Add button becomes usable again.
