@@ -83,7 +83,7 @@ public partial class EditChecklistViewModel
                 updates = (root?["stigs"]?.AsArray()
                     .SelectMany(stig => stig?["rules"]?.AsArray() ?? new System.Text.Json.Nodes.JsonArray())
                     .Select(rule => new FindingUpdate(
-                        (rule?["rule_id_src"]?.GetValue<string>() ?? string.Empty).Trim(),
+                        (rule?["rule_version"]?.GetValue<string>() ?? string.Empty).Trim(),
                         rule?["status"]?.GetValue<string>(),
                         rule?["finding_details"]?.GetValue<string>(),
                         rule?["comments"]?.GetValue<string>()))
