@@ -78,15 +78,28 @@ public partial class ChecklistFormView : ContentView
             {
                 return;
             }
-            var stateItem = new ColumnState
+            var state = new GridState();
+            foreach (var col in grid.Columns)
             {
-                PropertyName = propName,
-                IsVisible = column.IsVisible,
-                Width = column.Width,
-                DisplayIndex = grid.Columns.IndexOf(column)
-            };
+                var colName = (col as DataGridTypedColumn)?.PropertyName;
+                if (string.IsNullOrEmpty(colName))
+                {
+                    colName = col.HeaderText; // Best-effort fallback
+                }
+                if (string.IsNullOrEmpty(colName))
+                {
+                    continue;
+                }
+                state.ColumnStates.Add(new ColumnState
+                {
+                    PropertyName = colName,
+                    IsVisible = col.IsVisible,
+                    Width = col.Width,
+                    DisplayIndex = grid.Columns.IndexOf(col)
+                });
+            }
 
-            vm.GridState = JsonSerializer.Serialize(stateItem);
+            vm.GridState = JsonSerializer.Serialize(state);
         }   
     }
 
