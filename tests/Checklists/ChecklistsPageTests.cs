@@ -76,12 +76,13 @@ public class ChecklistsPageTests
     [Fact]
     public void CombineTwoChecklistsOfOneHost_LoadsTheResultAndRemovesTheOriginals()
     {
+        // Unload is unticked: deleting the originals from disk unloads them all the same.
         var alpha = Checklist("in", "alpha.ckl", "Alpha");
         var beta = Checklist("in", "beta.ckl", "Beta");
         var output = Folder("out");
 
         var console = Run("tap Load Folder", Path.Combine(_dir, "in"), "select dataGrid alpha.ckl", "select dataGrid beta.ckl",
-            "tap Combine", output, "tap Apply", "OK");
+            "tap Combine", output, "check Unload 2 original files from the application", "tap Apply", "OK");
 
         Assert.Contains("[alert] Combine Complete", console);
         var combined = Path.Combine(output, "HOST1_Multiple_STIGs.ckl");

@@ -186,7 +186,7 @@ public partial class ChecklistsPage : ContentPage
             currentGrid.Children.Remove(overlay);
             // TrySetResult rather than SetResult, because a second click during the closing
             // animation would otherwise throw on an already-completed source.
-            tcs.TrySetResult((unloadBox.IsChecked == true, deleteBox.IsChecked == true));
+            tcs.TrySetResult((unloadBox.IsChecked == true || deleteBox.IsChecked == true, deleteBox.IsChecked == true));
         };
 
         skipBtn.Clicked += async (_, _) =>
