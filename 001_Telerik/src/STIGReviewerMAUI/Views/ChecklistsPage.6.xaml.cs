@@ -503,26 +503,32 @@ public partial class ChecklistsPage : ContentPage
 		// Undo works only while a raw original is kept. Clearing it afterwards disables a second
 		// undo until the rule is loaded again.
 		if (_currentRd == null || string.IsNullOrWhiteSpace(_currentRd.CheckContentRaw)) return;
-		CheckTextEditor.Text = _currentRd.CheckContentRaw;
+		var rd = _currentRd;
+		var recordNumber = _currentRecordNumber;
+		var raw = rd.CheckContentRaw;
+		CheckTextEditor.Text = raw;
 		// The stored override is written first, then the record update, and only then the
 		// in-memory description, so the on-screen text and the saved data agree.
-		await _referenceService.SaveOverrideFieldAsync("checkcontent", _currentRd.CheckContentRaw,
-			_currentRd.Version, _currentRd.Release, _currentRd.GroupIdFull);
-		await _vm.DeferUpdateRecordAsync(_currentRecordNumber, "CheckContent", _currentRd.CheckContentRaw);
-		_currentRd.CheckContent = _currentRd.CheckContentRaw;
-		_currentRd.CheckContentRaw = "";
+		await _referenceService.SaveOverrideFieldAsync("checkcontent", raw,
+			rd.Version, rd.Release, rd.GroupIdFull);
+		await _vm.DeferUpdateRecordAsync(recordNumber, "CheckContent", raw);
+		rd.CheckContent = raw;
+		rd.CheckContentRaw = "";
 		SetCellInfoState(true);
 	}
 
 	private async void OnFixTextUndo(object sender, EventArgs e)
 	{
 		if (_currentRd == null || string.IsNullOrWhiteSpace(_currentRd.FixTextRaw)) return;
-		FixTextEditor.Text = _currentRd.FixTextRaw;
-		await _referenceService.SaveOverrideFieldAsync("fixtext", _currentRd.FixTextRaw,
-			_currentRd.Version, _currentRd.Release, _currentRd.GroupIdFull);
-		await _vm.DeferUpdateRecordAsync(_currentRecordNumber, "FixText", _currentRd.FixTextRaw);
-		_currentRd.FixText = _currentRd.FixTextRaw;
-		_currentRd.FixTextRaw = "";
+		var rd = _currentRd;
+		var recordNumber = _currentRecordNumber;
+		var raw = rd.FixTextRaw;
+		FixTextEditor.Text = raw;
+		await _referenceService.SaveOverrideFieldAsync("fixtext", raw,
+			rd.Version, rd.Release, rd.GroupIdFull);
+		await _vm.DeferUpdateRecordAsync(recordNumber, "FixText", raw);
+		rd.FixText = raw;
+		rd.FixTextRaw = "";
 		SetCellInfoState(true);
 	}
 
