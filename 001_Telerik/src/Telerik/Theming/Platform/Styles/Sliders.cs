@@ -392,6 +392,7 @@ namespace Telerik.Theming.Platform.Styles
 			this["RadCircularSliderControlTemplate"] = radCircularSliderControlTemplate;
 
 			var radCircularSliderStyle = new Style(typeof(RadCircularSlider)) { BasedOn = radSliderBaseStyle };
+			radCircularSliderStyle.Setters.Add(CreateSetter(RadSliderBase.ControlTemplateProperty, radCircularSliderControlTemplate));
 			radCircularSliderStyle.Setters.Add(CreateSetter(RadSlider.ThumbStyleProperty, circularSliderThumbStyle));
 			radCircularSliderStyle.Setters.Add(CreateSetter(RadSliderBase.BackTrackStyleProperty, circularSliderBackTrackStyle));
 			radCircularSliderStyle.Setters.Add(CreateSetter(RadSliderBase.RangeTrackStyleProperty, circularSliderRangeTrackStyle));
