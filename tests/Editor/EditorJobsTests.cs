@@ -210,6 +210,15 @@ public class EditorJobsTests(CoreFixture fx)
         Select(other, "V-1004");
         var view = other.SelectedAnswers.Single();
         Assert.Equal(("V-1004", "1", "NR", "answered"), (view.VulnId, view.Answer.Index, view.Answer.ExpectedStatus, view.Answer.ValidTrueComment));
+
+        // An edit may not take the index of another answer in the key either.
+        var otherAdd = (CommunityToolkit.Mvvm.Input.IAsyncRelayCommand)other.AddOrSaveAnswerCommand;
+        other.DraftAnswerIndex = "2";
+        await otherAdd.ExecuteAsync(null);
+        other.EditAnswerCommand.Execute(other.SelectedAnswers.Single(a => a.Answer.Index == "2"));
+        other.DraftAnswerIndex = "1";
+        Assert.StartsWith("Couldn't save answer", (await Assert.ThrowsAsync<InvalidOperationException>(() => otherAdd.ExecuteAsync(null))).Message);
+        Assert.Equal(["1", "2"], other.SelectedAnswers.Select(a => a.Answer.Index).Order());
     }
 
     [Fact]

@@ -208,7 +208,7 @@ public sealed class AnswerFileService : IAnswerFileService
     /// Creates the named <c>&lt;AnswerKey&gt;</c> group when it does not already exist, then writes
     /// straight back to the file.
     /// </summary>
-    /// <returns>False when the file is no longer open or a new answer's (key, index) pair is already taken.</returns>
+    /// <returns>False when the file is no longer open, the (key, index) pair is already taken by another answer, or the save fails.</returns>
     public async Task<bool> AddOrUpdateAnswerAsync(string filePath, string vulnElementId, string ruleId,
         AnswerEntry entry, string? originalKeyName = null, string? originalIndex = null)
     {
@@ -259,6 +259,11 @@ public sealed class AnswerFileService : IAnswerFileService
             answerEl = new XElement("Answer");
             keyEl.Add(answerEl);
         }
+        else if (keyEl.Elements("Answer").Any(a => !ReferenceEquals(a, answerEl) && AttrEquals(a, "Index", entry.Index)))
+        {
+            // An edit may not take the (key, index) pair of another answer in the target group.
+            return false;
+        }
         else if (!ReferenceEquals(answerEl.Parent, keyEl))
         {
             // Edited AnswerKey Name moved this answer to a different group - relocate it.
@@ -273,13 +278,13 @@ public sealed class AnswerFileService : IAnswerFileService
         }
 
         WriteAnswer(answerEl, entry);
-        // The document is changed in memory before saving; a failed save is only logged, so memory
+        // The document is changed in memory before saving; a failed save returns false, so memory
         // and disk can diverge.
-        await SaveAsync(key);
+        var saved = await SaveCoreAsync(key);
         // Announced under the stored element ID so listeners see the same ID as GetAnswers
         // reports.
         RaiseAnswersChanged(vuln.Attribute("ID")?.Value ?? vulnElementId);
-        return true;
+        return saved;
     }
 
     /// <summary>
@@ -314,19 +319,24 @@ public sealed class AnswerFileService : IAnswerFileService
                 if (vulnParent is not null && !vulnParent.Elements("AnswerKey").Any())
                     vulnParent.Remove();
             }
-            await SaveAsync(key);
+            var saved = await SaveCoreAsync(key);
             RaiseAnswersChanged(vulnId);
             // Only the first match is deleted; duplicates in other elements remain.
-            return true;
+            return saved;
         }
         return false;
     }
 
     public async Task SaveAsync(string filePath)
     {
+        await SaveCoreAsync(filePath);
+    }
+
+    private async Task<bool> SaveCoreAsync(string filePath)
+    {
         var key = Normalize(filePath);
         // Saving a file that is not open is silently ignored.
-        if (!_loaded.TryGetValue(key, out var file)) return;
+        if (!_loaded.TryGetValue(key, out var file)) return false;
 
         await _fileLock.WaitAsync();
         try
@@ -346,11 +356,13 @@ public sealed class AnswerFileService : IAnswerFileService
                 await using var writer = XmlWriter.Create(stream, settings);
                 await file.Document.SaveAsync(writer, CancellationToken.None);
             }
+            return true;
         }
         catch (Exception ex)
         {
-            // Errors are logged and swallowed; callers cannot tell the save failed.
+            // Errors are logged and reported through the false result.
             _logger?.LogError(ex, "Failed to save answer file {FilePath}", key);
+            return false;
         }
         finally { _fileLock.Release(); }
     }
