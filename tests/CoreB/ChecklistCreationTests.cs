@@ -121,15 +121,19 @@ public class ChecklistCreationTests
     public async Task CombineCklAndCklbOfOneHost_MakesOneCklb()
     {
         // Checklists of one format are combined on the Checklists page (ChecklistsPageTests).
-        await _stigParser.GenerateCKLAsync(Alpha, Out("alpha.ckl"), Host);
+        // The two CKL files share a name, in two folders.
+        var alpha = Path.Combine(Directory.CreateDirectory(Out("a")).FullName, "web.ckl");
+        var beta = Path.Combine(Directory.CreateDirectory(Out("b")).FullName, "web.ckl");
+        await _stigParser.GenerateCKLAsync(Alpha, alpha, Host);
+        await _stigParser.GenerateCKLAsync(Beta, beta, Host);
         await _stigParser.GenerateCKLBAsync(Path.Combine(filePathFunctions.stiglibPath(), Demo), Out("demo.cklb"), Host);
 
-        await new CombineChecklistsService().CombineFilesAsync(await Rows(Out("alpha.ckl"), Out("demo.cklb")), _dir);
+        await new CombineChecklistsService().CombineFilesAsync(await Rows(alpha, beta, Out("demo.cklb")), _dir);
 
         var mixed = await Read(Out("WEB01_Multiple_STIGs.cklb"));
-        Assert.Equal(["Alpha_STIG", "Demo_STIG"], mixed.Stigs.Select(s => s.StigId).Order());
+        Assert.Equal(["Alpha_STIG", "Beta_STIG", "Demo_STIG"], mixed.Stigs.Select(s => s.StigId).Order());
         Assert.Equal("WEB01", mixed.Host.Hostname);
-        Assert.Equal(4, mixed.Findings.Count);
+        Assert.Equal(5, mixed.Findings.Count);
     }
 
     [Fact]

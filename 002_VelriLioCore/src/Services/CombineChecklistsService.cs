@@ -177,9 +177,11 @@ public class CombineChecklistsService : ICombineChecklistsService
                     var cklContent = await File.ReadAllTextAsync(cklFile);
                     var jsonRoot = converter.ConvertXmlToJson(cklContent);
 
-                    // Two .ckl files with the same base name from different folders would map to
-                    // the same temp path, and the second would overwrite the first.
-                    var tempCklbPath = Path.Combine(tempDir, Path.GetFileNameWithoutExtension(cklFile) + ".cklb");
+                    // Each conversion gets its own numbered subfolder, so two .ckl files with the same
+                    // base name from different folders keep separate temp paths.
+                    var tempSubDir = Path.Combine(tempDir, allCklbFiles.Count.ToString());
+                    Directory.CreateDirectory(tempSubDir);
+                    var tempCklbPath = Path.Combine(tempSubDir, Path.GetFileNameWithoutExtension(cklFile) + ".cklb");
                     var jsonContent = JsonSerializer.Serialize(jsonRoot, new JsonSerializerOptions { WriteIndented = true });
 
                     await File.WriteAllTextAsync(tempCklbPath, jsonContent);
