@@ -140,6 +140,13 @@ namespace Telerik.Documents.Fixed.Model.Editing
             _page.Content.Add(g => g.DrawLine(pen, x + point1.X, y + point1.Y, x + point2.X, y + point2.Y));
         }
 
+        public void DrawEllipse(Telerik.Documents.Primitives.Point center, double radiusX, double radiusY)
+        {
+            var (x, y, pen, brush) = (Position.X + center.X - radiusX, Position.Y + center.Y - radiusY, Pen(), Brush());
+            if (pen != null || brush != null)
+                _page.Content.Add(g => g.DrawEllipse(pen, brush, x, y, 2 * radiusX, 2 * radiusY));
+        }
+
         public void DrawPath(PathGeometry geometry)
         {
             var (x, y, pen, brush) = (Position.X, Position.Y, Pen(), Brush());

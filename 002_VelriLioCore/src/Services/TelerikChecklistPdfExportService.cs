@@ -322,6 +322,17 @@ namespace VelriLio.Core.Services
                 // still lists every item, including zeros.
                 if (count == 0) continue;
                 var sweep = 2.0 * Math.PI * count / total;
+                if (count == total)
+                {
+                    // A single slice covering the whole circle is drawn as a filled disc.
+                    editor.GraphicProperties.FillColor = color;
+                    editor.GraphicProperties.StrokeColor = ColorCardBg;
+                    editor.GraphicProperties.StrokeThickness = 1;
+                    editor.Position.Translate(0, 0);
+                    editor.DrawEllipse(new Telerik.Documents.Primitives.Point(cx, cy), radius, radius);
+                    startAngle += sweep;
+                    continue;
+                }
                 DrawPieSlice(editor, cx, cy, radius, startAngle, sweep, color);
                 startAngle += sweep;
             }
