@@ -174,7 +174,7 @@ namespace VelriLio.Core.Services
         /// </summary>
         public static string? TranslateStatusToCKL(string? status)
         {
-            if (string.IsNullOrEmpty(status)) return InvalidStatusFallback;  // default NULL to the not-reviewed fallback
+            if (string.IsNullOrEmpty(status)) return "Not_Reviewed";  // default NULL to the not-reviewed fallback
 
             return status switch
             {
@@ -248,7 +248,7 @@ namespace VelriLio.Core.Services
         /// </summary>
         public static string? TranslateCKLBStatusToCKL(string? status)
         {
-            if (string.IsNullOrEmpty(status)) return InvalidStatusFallback;
+            if (string.IsNullOrEmpty(status)) return "Not_Reviewed";
 
             // Matching ignores case, but unknown values come back with their original casing.
             return (status.ToLower()) switch
