@@ -555,8 +555,11 @@ namespace VelriLio.Core.Services
                         writtenCell = "ID";
                     }
                 }
-                // Duplicate headers collapse into one column instead of being renamed, so the row
-                // widths here can differ from the ClosedXML path.
+                // Duplicate headers get the column number appended, so each header keeps its own column.
+                if (_dtpoamimport.Columns.Contains(writtenCell))
+                {
+                    writtenCell = $"{writtenCell}_{POAMCol}";
+                }
                 if (!_dtpoamimport.Columns.Contains(writtenCell))
                 {
                     _dtpoamimport.Columns.Add(writtenCell, typeof(string));
@@ -598,9 +601,8 @@ namespace VelriLio.Core.Services
 
             // Add rows using parsed worksheet
             int totalrows = worksheet.UsedCellRange.RowCount;
-            // The loop ends at cellRow + totalrows - 1, based on the used-range row count counted
-            // from the header row.
-            for (int currRow = lastUsedRow; currRow < cellRow + totalrows; currRow++)
+            // The loop ends at the last row of the used range.
+            for (int currRow = lastUsedRow; currRow < worksheet.UsedCellRange.FromIndex.RowIndex + totalrows; currRow++)
             {
                 var _rowtake = new List<object>();
                 for (int i = 0; i < POAMCol; i++)
