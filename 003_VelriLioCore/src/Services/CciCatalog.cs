@@ -85,6 +85,10 @@ public static class CciCatalog
         var cut = index.Contains(')')
             ? index.Split(')')[0] + ")"
             : index.Split(' ')[0];
+        if (cut.Split('(')[0].Trim().Contains(' '))
+        {
+            cut = cut.Split(' ')[0];
+        }
 
         cut = cut.Replace(" (", "(");
         // Strips lettered sub-paragraphs only from (a) to (e); later letters stay in the result.
