@@ -106,9 +106,10 @@ public static class TelerikSpreadProcessingExporter
 
         var saver = FileSaverOverride ?? FileSaver.Default;
 
-        // The result is ignored, so a dismissed dialog completes normally without an error.
+        // An unsuccessful save result is raised as an exception to the caller.
         var result = await MainThread.InvokeOnMainThreadAsync(
             () => saver.SaveAsync(suggestedFileName, xlsxStream, ct)).ConfigureAwait(false);
+        result.EnsureSuccess();
     }
 
     // -------------------------------------------------------------------------
@@ -422,6 +423,7 @@ public static class TelerikSpreadProcessingExporter
     /// Ordinals are tied to one DataTable; a row from a different table rebuilds them.
     /// </summary>
     [ThreadStatic] private static DataTable? _cachedTable;
+    [ThreadStatic] private static string[]? _cachedOrdinalNames;
     [ThreadStatic] private static int[]? _cachedOrdinals;
 
     private static string[] PropertyNamesFor(List<DataGridColumn> visibleColumns)
@@ -448,9 +450,9 @@ public static class TelerikSpreadProcessingExporter
     private static int[] OrdinalsFor(DataRowView row, string[] propNames)
     {
         var table = row.Row.Table;
-        // For the same table, the same reference with a different column list of equal length
-        // would reuse the old ordinals.
-        if (ReferenceEquals(_cachedTable, table) && _cachedOrdinals is { Length: var n } && n == propNames.Length)
+        // The ordinals are reused only for the same table and the same property-name array.
+        if (ReferenceEquals(_cachedTable, table) && ReferenceEquals(_cachedOrdinalNames, propNames) &&
+            _cachedOrdinals is { Length: var n } && n == propNames.Length)
             return _cachedOrdinals;
 
         var ordinals = new int[propNames.Length];
@@ -464,6 +466,7 @@ public static class TelerikSpreadProcessingExporter
         }
 
         _cachedTable = table;
+        _cachedOrdinalNames = propNames;
         _cachedOrdinals = ordinals;
         return ordinals;
     }
