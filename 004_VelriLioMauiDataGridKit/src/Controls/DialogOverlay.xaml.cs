@@ -304,10 +304,8 @@ public partial class DialogOverlay : ContentView
         // The drag reads deltas off the scrim, not the originally-pressed strip, so move/size continues cleanly
         // even when the pointer leaves the pressed surface. Dragging out of maximize drops the saved restore state.
         if (e.GetPosition(scrim) is not { } start) return;
-        // Pressing any handle while maximised drops the saved restore state. The drag then starts
-        // from the maximised geometry, and a later double-click maximises again instead of
-        // restoring.
-        _restore = null;
+        // A drag from a maximised card starts from the maximised geometry. The saved restore state
+        // is dropped once the pointer actually moves, so a plain press or double-click keeps it.
         _drag = mode;
         _dragStartPointer = start;
         (_dragStartX, _dragStartY, _dragStartWidth, _dragStartHeight) = (_x, _y, _width, _height);
@@ -348,6 +346,7 @@ public partial class DialogOverlay : ContentView
         // Deltas are measured from the press point against the sizes captured at press time, not
         // added up per event. Dropped or throttled moves therefore cause no drift.
         double dx = pointer.X - _dragStartPointer.X, dy = pointer.Y - _dragStartPointer.Y;
+        if (dx != 0 || dy != 0) _restore = null;
         if (_drag == Drag.Move)
         {
             (_x, _y) = DialogGeometry.ClampPosition(_dragStartX + dx, _dragStartY + dy, _width, HeaderHeight, scrim.Width, scrim.Height);
