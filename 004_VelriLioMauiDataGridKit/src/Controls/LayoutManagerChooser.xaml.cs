@@ -121,6 +121,11 @@ namespace VelriLio.Maui.DataGridKit.Controls
                 PART_ProfileNameEntry.Text = string.Empty;
                 await LoadProfilesAsync();
             }
+            catch (Exception ex)
+            {
+                // The typed name stays in the entry so the save can be retried.
+                System.Diagnostics.Debug.WriteLine(ex);
+            }
             finally
             {
                 // Runs even when the save throws, so the overlay never stays up.
