@@ -269,5 +269,10 @@ public class DataGridKitTests
         toolbar.ViewOptions.MinimumGroupSizeValue = 1;
         Assert.Equal(3, grid.GetDataView().Items.Count);
         Assert.Single(((IDataGroup)grid.GetDataView().Items[^1]).ChildItems);
+
+        // A grouping the user removed stays removed when the sort is turned off.
+        grid.GroupDescriptors.Clear();
+        toolbar.ViewOptions.LargestGroupsFirst = false;
+        Assert.Empty(grid.GroupDescriptors);
     }
 }

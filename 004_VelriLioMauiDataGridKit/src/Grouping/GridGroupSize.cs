@@ -397,13 +397,15 @@ public static class GridGroupSize
 
         foreach (var (swap, original) in state.Swaps)
         {
-            // A swap the user has already removed gives -1, and its original is then appended at
-            // the end.
+            // A swap the user has already removed gives -1, and its original then stays out of
+            // the grid.
             int index = grid.GroupDescriptors.IndexOf(swap);
-            if (index >= 0)
+            if (index < 0)
             {
-                grid.GroupDescriptors.RemoveAt(index);
+                continue;
             }
+
+            grid.GroupDescriptors.RemoveAt(index);
 
             // This skips an original the user re-added while it was swapped out, so it is never
             // present twice.
