@@ -116,7 +116,7 @@ internal static class GridDataViewReader
     }
 
     /// <summary>Recursively flattens group nodes (via <see cref="IDataGroup.ChildItems"/>) and
-    /// items exposing an enumerable <c>Items</c> property into their leaf items; nulls are skipped.</summary>
+    /// grid library nodes exposing an enumerable <c>Items</c> property into their leaf items; nulls are skipped.</summary>
     public static IEnumerable<object> EnumerateLeafItems(IEnumerable? items)
     {
         if (items is null) yield break;
@@ -131,7 +131,11 @@ internal static class GridDataViewReader
                     yield return child;
                 continue;
             }
-            var pi = item.GetType().GetProperty("Items");
+            // Only the grid library's own node types are probed, so bound records are always leaves.
+            var itemAssembly = item.GetType().Assembly;
+            var pi = itemAssembly == typeof(IDataGroup).Assembly || itemAssembly == typeof(RadDataGrid).Assembly
+                ? item.GetType().GetProperty("Items")
+                : null;
             // Strings are IEnumerable of chars and are excluded so a string-typed Items property
             // is never flattened.
             if (pi is not null && typeof(IEnumerable).IsAssignableFrom(pi.PropertyType) && pi.PropertyType != typeof(string))
