@@ -19,6 +19,7 @@ internal sealed class RowSelectionController : IDisposable
     private DataGridTemplateColumn? _column;
     private DataGridSelectionMode _priorSelectionMode;   // restored on Dispose
     private bool _installed;
+    private bool _installing;
     private bool _disposed;
     private bool _repinning;
 
@@ -88,8 +89,9 @@ internal sealed class RowSelectionController : IDisposable
     /// </summary>
     private async Task TryInstallAsync()
     {
-        if (_installed || _disposed)
+        if (_installed || _installing || _disposed)
             return;
+        _installing = true;
 
         // Tab/page restores can fire Loaded before Columns is populated.
         const int maxAttempts = 20;
