@@ -63,11 +63,12 @@ public static class CsvExporter
         // The override lets a host or test substitute the saver; when it is null the toolkit
         // default is used.
         var saver = FileSaverOverride ?? FileSaver.Default;
-        // The picker or share sheet must run on the main thread; the result is not inspected, so a
-        // cancelled save completes without an error.
+        // The picker or share sheet must run on the main thread; an unsuccessful save result is
+        // raised as an exception to the caller.
         var result = await MainThread.InvokeOnMainThreadAsync(
                 () => saver.SaveAsync(string.Empty, suggestedFileName, stream, ct))
             .ConfigureAwait(false);
+        result.EnsureSuccess();
     }
 
     // ----- CSV construction -----------------------------------------------
