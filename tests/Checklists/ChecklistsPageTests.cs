@@ -76,12 +76,13 @@ public class ChecklistsPageTests
     [Fact]
     public void CombineTwoChecklistsOfOneHost_LoadsTheResultAndRemovesTheOriginals()
     {
+        // Unload is unticked: deleting the originals from disk unloads them all the same.
         var alpha = Checklist("in", "alpha.ckl", "Alpha");
         var beta = Checklist("in", "beta.ckl", "Beta");
         var output = Folder("out");
 
         var console = Run("tap Load Folder", Path.Combine(_dir, "in"), "select dataGrid alpha.ckl", "select dataGrid beta.ckl",
-            "tap Combine", output, "tap Apply", "OK");
+            "tap Combine", output, "check Unload 2 original files from the application", "tap Apply", "OK");
 
         Assert.Contains("[alert] Combine Complete", console);
         var combined = Path.Combine(output, "HOST1_Multiple_STIGs.ckl");
@@ -178,6 +179,26 @@ public class ChecklistsPageTests
         Assert.Contains("[alert] STIG Added", console);
         Assert.Equal(["Beta_STIG", "Demo_STIG"], Vm(Page()).GridFiles.Select(f => f.STIGID).Order());
         Assert.All(Vm(Page()).GridFiles, f => Assert.Equal((ckl, "HOST1"), (f.FilenamePath, f.Hostname)));
+    }
+
+    [Fact]
+    public void AddStig_ToAChecklistBrokenOnDisk_KeepsTheDialogOpenWithTheReason()
+    {
+        var library = Directory.CreateDirectory(Path.Combine(_home, "STIGReviewer", "STIGLibrary")).FullName;
+        File.Copy(CoreFixture.DataPath(Path.Combine("B", "B_Beta_V1R1-xccdf.xml")), Path.Combine(library, "B_Beta_V1R1-xccdf.xml"));
+        var ckl = Checklist("in", "host1.ckl");
+        AddStigToChecklistViewModel? dialog = null;
+
+        Run("tap Load Folder", Path.Combine(_dir, "in"), "select dataGrid host1.ckl", "tap Add STIG", (Action)(() =>
+        {
+            dialog = (AddStigToChecklistViewModel)Shell.Current.Navigation.ModalStack.Last().BindingContext;
+            dialog.FilteredStigs.Single().IsSelected = true;
+            dialog.RefreshSelectedStigs();
+            File.WriteAllText(ckl, "<CHECKLIST><STIGS>");
+        }), "tap Add STIG");
+
+        Assert.StartsWith("Could not add STIG(s): ", dialog!.StatusMessage);
+        Assert.False(dialog.IsBusy);
     }
 
     [Fact]
