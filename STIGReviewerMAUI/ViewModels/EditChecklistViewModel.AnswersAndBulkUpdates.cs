@@ -76,7 +76,7 @@ namespace STIGreviewerMAUI.ViewModels
             OnPropertyChanged(nameof(HasSelectedAnswers));
         }
 
-        // ─── Load (Phase 2b) ──────────────────────────────────────
+        // ─── Load ──────────────────────────────────────
 
         #region file-type constants
 
@@ -181,7 +181,7 @@ namespace STIGreviewerMAUI.ViewModels
             _answerFileService.Close(file.FilePath);
         }
 
-        #region Phase 2c - answer editing
+        #region Answer editing
 
         /// <summary>
         /// Handles both "Add answer" (no answer being edited) and "Save"
@@ -679,15 +679,15 @@ namespace STIGreviewerMAUI.ViewModels
             return result;
         }
 
-        #endregion Phase 2c - answer editing
+        #endregion Answer editing
 
-        #region Phase 2d - finding narrative export
+        #region Finding narrative export
 
         public ICommand ExportPDFCommand => new AsyncRelayCommand(ExportNarrativePdfAsync);
 
         public ICommand ExportWordCommand => new AsyncRelayCommand(ExportNarrativeWordAsync);
 
-        #endregion Phase 2d - finding narrative export
+        #endregion Finding narrative export
 
         public void UpdateSelectionStatus(int selectedCount, bool hasSelection)
         {

@@ -20,7 +20,7 @@ namespace STIGReviewer.Tests.Checklists;
 [Collection("Core")]
 public class ChecklistsJobsTests : IDisposable
 {
-    private readonly string _dir = Directory.CreateTempSubdirectory("h13-").FullName;
+    private readonly string _dir = Directory.CreateTempSubdirectory("checklists-").FullName;
     private readonly List<object> _vms = [];
 
     public ChecklistsJobsTests(CoreFixture fixture) => TestPlatform.Install();

@@ -14,8 +14,8 @@ namespace STIGReviewer.Tests.Checklists;
 [Collection("StartCollection")]
 public class ChecklistsPageTests
 {
-    private readonly string _home = Directory.CreateTempSubdirectory("h13home-").FullName;
-    private readonly string _dir = Directory.CreateTempSubdirectory("h13files-").FullName;
+    private readonly string _home = Directory.CreateTempSubdirectory("checklists-home-").FullName;
+    private readonly string _dir = Directory.CreateTempSubdirectory("checklists-files-").FullName;
 
     /// <summary>Starts the program, accepts the EULA, runs the steps and quits; returns the console output.</summary>
     private string Run(params object[] steps)

@@ -16,7 +16,7 @@ public class ChecklistJobsTests(CoreFixture fx)
     /// <summary>A V2R4 copy of the demo benchmark, as a newer release in the library.</summary>
     internal static string NewerXccdf()
     {
-        var path = Path.Combine(Directory.CreateTempSubdirectory("h1-lib").FullName, "U_Demo_STIG_V2R4_Manual-xccdf.xml");
+        var path = Path.Combine(Directory.CreateTempSubdirectory("library-").FullName, "U_Demo_STIG_V2R4_Manual-xccdf.xml");
         File.WriteAllText(path, File.ReadAllText(CoreFixture.DataPath("U_Demo_STIG_V2R3_Manual-xccdf.xml")).Replace("Release: 3", "Release: 4"));
         return path;
     }

@@ -15,7 +15,7 @@ public sealed class CoreFixture
 
     public CoreFixture()
     {
-        filePathFunctions.AppDataDirectory = Directory.CreateTempSubdirectory("h1-appdata").FullName;
+        filePathFunctions.AppDataDirectory = Directory.CreateTempSubdirectory("appdata-").FullName;
         var loader = new ControlDataLoader(ControlInfo);
         loader.loadAPData().GetAwaiter().GetResult();
         loader.loadrev4APData().GetAwaiter().GetResult();
@@ -27,7 +27,7 @@ public sealed class CoreFixture
     /// <summary>Copies a file from tests/Data into a fresh temp folder and returns the copy's path.</summary>
     public static string Copy(string dataFile)
     {
-        var dir = Directory.CreateTempSubdirectory("h1-data").FullName;
+        var dir = Directory.CreateTempSubdirectory("data-").FullName;
         var dest = Path.Combine(dir, dataFile);
         File.Copy(Path.Combine(AppContext.BaseDirectory, "Data", dataFile), dest);
         return dest;

@@ -41,7 +41,7 @@ public class LibraryJobsTests(CoreFixture fx)
             Rules = [new Rule { Id = "SV-1001r1_rule", Severity = Severity.High, Weight = "10.0", Version = "DEMO-00-000100", Title = "Passwords" },
                      new Rule { Id = "SV-1002r1_rule", Severity = Severity.Unknown, Weight = "", Title = "Accounts" }]
         };
-        var path = Path.Combine(Directory.CreateTempSubdirectory("h1-x").FullName, "export.xml");
+        var path = Path.Combine(Directory.CreateTempSubdirectory("export-").FullName, "export.xml");
 
         new XccdfExporter().ExportToFile(benchmark, path);
 

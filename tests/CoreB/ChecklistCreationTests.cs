@@ -22,7 +22,7 @@ public class ChecklistCreationTests
     private readonly ChecklistParserService _parser;
     private readonly STIGParserService _stigParser;
     private readonly ChecklistSaveService _save = new();
-    private readonly string _dir = Directory.CreateTempSubdirectory("h2-out").FullName;
+    private readonly string _dir = Directory.CreateTempSubdirectory("checklists-out-").FullName;
 
     public ChecklistCreationTests(CoreFixture fixture)
     {

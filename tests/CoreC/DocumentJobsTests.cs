@@ -77,7 +77,7 @@ public class DocumentJobsTests(CoreFixture fx)
     /// <summary>Sheets "Notes" and "Findings"; Findings has a title row, headers on row 2, a blank row between findings.</summary>
     private static string FindingsWorkbook()
     {
-        var path = Path.Combine(Directory.CreateTempSubdirectory("h5-xlsx").FullName, "findings.xlsx");
+        var path = Path.Combine(Directory.CreateTempSubdirectory("findings-xlsx-").FullName, "findings.xlsx");
         using var book = new XLWorkbook();
         book.AddWorksheet("Notes").Cell(1, 1).Value = "scan notes";
         var ws = book.AddWorksheet("Findings");

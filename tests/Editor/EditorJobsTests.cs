@@ -238,7 +238,7 @@ public class EditorJobsTests(CoreFixture fx)
     [Fact]
     public async Task ImportExcel_ThroughFlowAndPopup()
     {
-        var xlsx = Path.Combine(Directory.CreateTempSubdirectory("h12-xlsx").FullName, "findings.xlsx");
+        var xlsx = Path.Combine(Directory.CreateTempSubdirectory("findings-xlsx-").FullName, "findings.xlsx");
         using (var wb = new XLWorkbook())
         {
             var ws = wb.AddWorksheet("Findings");
@@ -277,7 +277,7 @@ public class EditorJobsTests(CoreFixture fx)
     [Fact]
     public async Task PoamImport_ThenTheSelectedFindingsEntryIsShown()
     {
-        var xlsx = Path.Combine(Directory.CreateTempSubdirectory("h12-poam").FullName, "poam.xlsx");
+        var xlsx = Path.Combine(Directory.CreateTempSubdirectory("poam-").FullName, "poam.xlsx");
         using (var wb = new XLWorkbook())
         {
             var ws = wb.AddWorksheet("POA&M");
@@ -361,7 +361,7 @@ public class EditorJobsTests(CoreFixture fx)
     /// <summary>Saves into a temp folder and picks <see cref="Picked"/>.</summary>
     private sealed class FakeFiles : IFileService
     {
-        private readonly string _dir = Directory.CreateTempSubdirectory("h12-saved").FullName;
+        private readonly string _dir = Directory.CreateTempSubdirectory("saved-").FullName;
         public List<string> Saved { get; } = new();
         public string? Picked;
         public Task<FileResult?> PickFileAsync(string title, Dictionary<DevicePlatform, IEnumerable<string>> types) =>

@@ -27,7 +27,7 @@ namespace STIGReviewer.Tests.Library;
 [Collection("Core")]
 public class LibraryPageTests : IDisposable
 {
-    private readonly string _dir = Directory.CreateTempSubdirectory("h14-").FullName;
+    private readonly string _dir = Directory.CreateTempSubdirectory("library-page-").FullName;
     private readonly string _savedAppData;
     private readonly IServiceProvider _services;
     private readonly Dialogs _dialogs = new();

@@ -145,7 +145,7 @@ public class PagesJobsTests
             library, _settings, new PathPicker());
 
         await page.LoadResultsAsync(CoreFixture.DataPath(Path.Combine("K", "xccdf-DEMOHOST-results.xml")));
-        var created = await page.CreateChecklistAsync(Directory.CreateTempSubdirectory("h11-scap").FullName);
+        var created = await page.CreateChecklistAsync(Directory.CreateTempSubdirectory("scap-").FullName);
 
         Assert.Equal("DEMOHOST_U_Demo_STIG_V2R3_Manual-xccdf.cklb", Path.GetFileName(created));
         var data = await parser.ReadChecklistFileDataAsync(created!);
@@ -175,7 +175,7 @@ public class PagesJobsTests
     /// <summary>A small eMASS POA&amp;M workbook: one row for V-1001 on HOST1, on a sheet of the given name.</summary>
     private static string Workbook(string sheetName)
     {
-        var path = Path.Combine(Directory.CreateTempSubdirectory("h11-poam").FullName, "poam.xlsx");
+        var path = Path.Combine(Directory.CreateTempSubdirectory("poam-").FullName, "poam.xlsx");
         using var workbook = new XLWorkbook();
         var sheet = workbook.AddWorksheet(sheetName);
         string[][] rows = [["ID", "POA&M Item ID", "Security Checks", "Devices Affected", "POA&M Status"], ["1", "100", "V-1001", "HOST1", "Ongoing"]];
@@ -193,7 +193,7 @@ public class PagesJobsTests
     {
         Listen<STIGRevisionsChangedMessage>();
         var store = new STIGRevisionsDataStore();
-        var path = Path.Combine(Directory.CreateTempSubdirectory("h11-rev").FullName, "revisions.json");
+        var path = Path.Combine(Directory.CreateTempSubdirectory("revisions-").FullName, "revisions.json");
         File.WriteAllText(path, "{ not json");
         _settings.STIGRevisionsFilePath = string.Empty;
         var vm = new STIGRevisionsViewModel(new STIGRevisionsLoader(store, _settings), store, _settings, new PathPicker(path));
@@ -230,6 +230,6 @@ public class PagesJobsTests
         await page.LoadResultsAsync(CoreFixture.DataPath(Path.Combine("K", "xccdf-DEMOHOST-results.xml")));
 
         Assert.False(page.FindByName<RadButton>("CreateButton").IsEnabled);
-        Assert.Null(await page.CreateChecklistAsync(Directory.CreateTempSubdirectory("h11-scap").FullName));
+        Assert.Null(await page.CreateChecklistAsync(Directory.CreateTempSubdirectory("scap-").FullName));
     }
 }
