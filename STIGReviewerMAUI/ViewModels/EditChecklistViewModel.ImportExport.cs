@@ -36,7 +36,7 @@ public partial class EditChecklistViewModel
             // nothing to merge into.
             if (string.IsNullOrWhiteSpace(FilePath) || !File.Exists(FilePath))
             {
-                await ((Page)Shell.Current).DisplayAlertAsync(
+                await Shell.Current.DisplayAlertAsync(
                     "No Checklist Loaded",
                     "Load a checklist before importing.",
                     "OK");
@@ -45,7 +45,7 @@ public partial class EditChecklistViewModel
 
             if (!File.Exists(sourceFilePath))
             {
-                await ((Page)Shell.Current).DisplayAlertAsync(
+                await Shell.Current.DisplayAlertAsync(
                     "File Not Found",
                     "The selected file could not be found.",
                     "OK");
@@ -92,7 +92,7 @@ public partial class EditChecklistViewModel
             }
             else
             {
-                await ((Page)Shell.Current).DisplayAlertAsync(
+                await Shell.Current.DisplayAlertAsync(
                     "Unsupported File",
                     "Only .ckl and .cklb files are supported.",
                     "OK");
@@ -104,7 +104,7 @@ public partial class EditChecklistViewModel
             var list = updates?.ToList() ?? [];
             if (list.Count == 0)
             {
-                await ((Page)Shell.Current).DisplayAlertAsync(
+                await Shell.Current.DisplayAlertAsync(
                     "No Results",
                     "No findings with a Rule Version were found in the selected file.",
                     "OK");
@@ -129,7 +129,7 @@ public partial class EditChecklistViewModel
             await LoadChecklistFileAsync(FilePath);
             RefreshSelectedItem();
             WeakReferenceMessenger.Default.Send(BuildProgressChangedMessage());
-            await ((Page)Shell.Current).DisplayAlertAsync(
+            await Shell.Current.DisplayAlertAsync(
                 "Import Complete",
                 $"Processed {list.Count} finding(s). Updated {updated} item(s).",
                 "OK");
@@ -139,7 +139,7 @@ public partial class EditChecklistViewModel
         {
             // Every failure, including cancellation and malformed XML or JSON, ends here with an
             // alert and false.
-            await ((Page)Shell.Current).DisplayAlertAsync("Error", $"Failed to import file: {ex.Message}", "OK");
+            await Shell.Current.DisplayAlertAsync("Error", $"Failed to import file: {ex.Message}", "OK");
             return false;
         }
     }
