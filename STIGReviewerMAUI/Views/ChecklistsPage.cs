@@ -3,13 +3,13 @@ namespace STIGreviewerMAUI.Views
 {
 	public partial class ChecklistsPage : global::Microsoft.Maui.Controls.ContentPage
 	{
-		private sealed partial class iq
+		private sealed partial class PageTemplates
 		{
 			/// <summary>
 			/// Builds one tab header: a rounded background, a 3-unit accent bar, the header text
 			/// and a close button. The outer grid is returned as the template root.
 			/// </summary>
-			internal object icg()
+			internal object BuildTabHeaderTemplate()
 			{
 				global::Microsoft.Maui.Controls.Internals.DynamicResource dynRes = new global::Microsoft.Maui.Controls.Internals.DynamicResource("RadAppSurfaceColor");
 				global::Microsoft.Maui.Controls.Internals.DynamicResource dynRes1 = new global::Microsoft.Maui.Controls.Internals.DynamicResource("RadBorderColor");
@@ -224,7 +224,7 @@ namespace STIGreviewerMAUI.Views
 			/// Builds the details panel shown under a grid row: a scrollable card view capped at
 			/// the grid's width.
 			/// </summary>
-			internal object ich()
+			internal object BuildRowDetailsTemplate()
 			{
 				global::Microsoft.Maui.Controls.Xaml.ReferenceExtension ReferenceExtension = new global::Microsoft.Maui.Controls.Xaml.ReferenceExtension();
 				global::Microsoft.Maui.Controls.Xaml.BindingExtension BindingExtension = new global::Microsoft.Maui.Controls.Xaml.BindingExtension();
@@ -256,7 +256,7 @@ namespace STIGreviewerMAUI.Views
 			/// Builds the header cell for the selection column: one checkbox that selects or clears
 			/// all rows.
 			/// </summary>
-			internal object ici()
+			internal object BuildSelectionHeaderTemplate()
 			{
 				global::Microsoft.Maui.Controls.Internals.DynamicResource dynRes = new global::Microsoft.Maui.Controls.Internals.DynamicResource("GridCheckBoxStyle");
 				global::Telerik.Maui.Controls.RadCheckBox radCheckBox = new global::Telerik.Maui.Controls.RadCheckBox();
@@ -289,7 +289,7 @@ namespace STIGreviewerMAUI.Views
 			/// Builds the per-row cell for the selection column: one checkbox bound to the row's
 			/// IsSelected.
 			/// </summary>
-			internal object icj()
+			internal object BuildSelectionCellTemplate()
 			{
 				global::Microsoft.Maui.Controls.Xaml.BindingExtension BindingExtension = new global::Microsoft.Maui.Controls.Xaml.BindingExtension();
 				global::Microsoft.Maui.Controls.Internals.DynamicResource dynRes = new global::Microsoft.Maui.Controls.Internals.DynamicResource("GridCheckBoxStyle");

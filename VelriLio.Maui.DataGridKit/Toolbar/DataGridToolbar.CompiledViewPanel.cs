@@ -6,7 +6,7 @@ namespace VelriLio.Maui.DataGridKit.Toolbar;
 
 public partial class DataGridToolbar : ContentView
 {
-    private sealed partial class dd
+    private sealed partial class ViewPanelTemplate
     {
         internal object LoadDataTemplate()
         {

@@ -6,14 +6,14 @@ namespace Telerik.Theming.Platform.Styles
 
 	public partial class Sliders
 	{
-		private sealed partial class es
+		private sealed partial class SliderTemplates
 		{
 			/// <summary>
 			/// Builds the slider's visual tree fresh on each call and returns it as an object.
 			/// Every part sits in a five-row grid of Auto rows, so an empty row collapses to zero
 			/// height.
 			/// </summary>
-			internal object dug()
+			internal object BuildSliderTemplate()
 			{
 				global::Telerik.Maui.Controls.RadBorder Border = new global::Telerik.Maui.Controls.RadBorder();
 				// Binds to the templated parent, so the back track restyles whenever the slider's
