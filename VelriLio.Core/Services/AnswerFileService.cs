@@ -249,20 +249,17 @@ public sealed class AnswerFileService : IAnswerFileService
             vuln.Add(keyEl);
         }
 
+        // The (key, index) pair must not be taken by another answer within the target group,
+        // whether the answer is new or edited.
+        if (keyEl.Elements("Answer").Any(a => !ReferenceEquals(a, answerEl) && AttrEquals(a, "Index", entry.Index)))
+            return false;
+
         if (answerEl is null)
         {
-            // Brand new answer - make sure the (key, index) pair is not already taken within this group.
-            if (keyEl.Elements("Answer").Any(a => AttrEquals(a, "Index", entry.Index)))
-                return false;
             // New answers go at the end of their group; attributes and children are filled in
             // below.
             answerEl = new XElement("Answer");
             keyEl.Add(answerEl);
-        }
-        else if (keyEl.Elements("Answer").Any(a => !ReferenceEquals(a, answerEl) && AttrEquals(a, "Index", entry.Index)))
-        {
-            // An edit may not take the (key, index) pair of another answer in the target group.
-            return false;
         }
         else if (!ReferenceEquals(answerEl.Parent, keyEl))
         {
