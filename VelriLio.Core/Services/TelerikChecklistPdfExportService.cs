@@ -321,18 +321,8 @@ namespace VelriLio.Core.Services
                 // Zero-count slices are skipped so no degenerate path is emitted. The legend below
                 // still lists every item, including zeros.
                 if (count == 0) continue;
-                var sweep = 2.0 * Math.PI * count / total;
-                if (count == total)
-                {
-                    // A single slice covering the whole circle is drawn as a filled disc.
-                    editor.GraphicProperties.FillColor = color;
-                    editor.GraphicProperties.StrokeColor = ColorCardBg;
-                    editor.GraphicProperties.StrokeThickness = 1;
-                    editor.Position.Translate(0, 0);
-                    editor.DrawEllipse(new Telerik.Documents.Primitives.Point(cx, cy), radius, radius);
-                    startAngle += sweep;
-                    continue;
-                }
+                // A slice of the whole total gets exactly 2π; the division alone can round below it.
+                var sweep = count == total ? 2.0 * Math.PI : 2.0 * Math.PI * count / total;
                 DrawPieSlice(editor, cx, cy, radius, startAngle, sweep, color);
                 startAngle += sweep;
             }
@@ -400,6 +390,13 @@ namespace VelriLio.Core.Services
             // The path uses absolute page coordinates, so the position left translated by earlier
             // drawing calls must be reset to the origin first.
             editor.Position.Translate(0, 0);
+            // A slice covering the whole circle has its arc ends on one point, which draws no arc,
+            // so it is drawn as a filled disc.
+            if (sweepAngle >= 2.0 * Math.PI)
+            {
+                editor.DrawEllipse(centerPt, radius, radius);
+                return;
+            }
             editor.DrawPath(geom);
         }
 
