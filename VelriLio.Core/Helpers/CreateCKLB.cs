@@ -137,7 +137,7 @@ namespace VelriLio.Core.Helpers
                     ["fix_text"] = GetNodeInnerText(vulnerability, "x:Rule/x:fixtext", nsmgr),
                     ["group_id"] = GetNodeAttributeValue(vulnerability, ".", "id", nsmgr),
                     ["group_id_src"] = GetNodeAttributeValue(vulnerability, ".", "id", nsmgr),
-                    ["group_title"] = GetNodeInnerText(vulnerability, "x:Rule/x:title", nsmgr),
+                    ["group_title"] = GetNodeInnerText(vulnerability, "x:title", nsmgr),
                     ["group_tree"] = new JsonArray {
                         new JsonObject {
                             // The group title is also reused below as srg_id.

@@ -1,4 +1,5 @@
 using System.Data;
+using System.Text.Json.Nodes;
 using STIGReviewer.Tests.Core;
 using VelriLio.Core.DataStores;
 using VelriLio.Core.Helpers;
@@ -93,6 +94,9 @@ public class ChecklistCreationTests
         Assert.Equal("WEB01", one.Host.Hostname);
         Assert.Equal(("Alpha_STIG", 1f), (one.Stigs.Single().StigId, one.Stigs.Single().Release));
         Assert.Equal(["ALPH-00-000100", "ALPH-00-000200"], one.Findings.Select(f => f.StigRuleId));
+        // group_title holds the Group's title (the SRG id), as a CKL's Group_Title does.
+        var rules = JsonNode.Parse(File.ReadAllText(Out("one.cklb")))!["stigs"]![0]!["rules"]!.AsArray();
+        Assert.Equal(["SRG-APP-000001", "SRG-APP-000002"], rules.Select(r => (string?)r!["group_title"]));
 
         var two = await Read(Out("two.cklb"));
         Assert.Equal(["Alpha_STIG", "Beta_STIG"], two.Stigs.Select(s => s.StigId));
