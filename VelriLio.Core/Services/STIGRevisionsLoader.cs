@@ -38,17 +38,17 @@ namespace VelriLio.Core.Services
 
             cancellationToken.ThrowIfCancellationRequested();
 
-            // The store is cleared before parsing, so a file that fails to deserialise leaves it
-            // empty, with the new path already set.
-            _dataStore.Reset();
-            _dataStore.SourceFilePath = filePath;
-
             var root = JsonSerializer.Deserialize<StigRevisionsRoot>(
                 await File.ReadAllTextAsync(filePath, cancellationToken),
                 new JsonSerializerOptions
                 {
                     PropertyNameCaseInsensitive = true
                 });
+
+            // The store is cleared only once the file has parsed, so a file that fails to
+            // deserialise leaves the earlier revisions and path in place.
+            _dataStore.Reset();
+            _dataStore.SourceFilePath = filePath;
 
             // A missing revisionCycle leaves the store reset and returns without saving the path
             // to settings.

@@ -98,6 +98,14 @@ public class PagesJobsTests
         await Until(() => editor.SelectedRevisionText == "Check text updated.");
         Assert.Equal(["Check text updated.", "New rule.", "", ""], editor.GridItems.Select(i => i.Revision));
 
+        // A broken file leaves these revisions loaded, remembered and shown, with the error message.
+        var broken = Path.Combine(Path.GetDirectoryName(path)!, "broken.json");
+        File.WriteAllText(broken, "{ not json");
+        var again = ActivatorUtilities.CreateInstance<STIGRevisionsViewModel>(services, new PathPicker(broken));
+        await again.LoadRevisionsFileCommand.ExecuteAsync(null);
+        Assert.StartsWith("Failed to load the STIG revisions file", again.StatusMessage);
+        Assert.Equal((2, path, path), (again.Revisions.Count, again.SourceFilePath, _settings.STIGRevisionsFilePath));
+
         vm.ClearRevisionsCommand.Execute(null);
         Assert.Equal(string.Empty, _settings.STIGRevisionsFilePath);
         Assert.True(vm.HasNoRevisions);
