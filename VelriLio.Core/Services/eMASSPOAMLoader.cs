@@ -247,8 +247,10 @@ namespace VelriLio.Core.Services
         {
             try
             {
-                // Clear existing data
-                await ClearPOAMData();
+                // Clear the import table only: PopulateDteMASSPOAM replaces the loaded POA&M once
+                // the sheet has been read, so a sheet that fails keeps the earlier one.
+                _dtpoamimport.Clear();
+                _dtpoamimport.Columns.Clear();
                 
                 // Find the header row - eMASS POAM sheets have basic headers in row 6, complex headers in rows 7-8
                 int headerRowIndex = 0;

@@ -116,7 +116,8 @@ public class PagesJobsTests
     public async Task ReferenceFiles_POAMLoadFeedsPOAMMarksAndRemoveClearsThem()
     {
         Listen<ReferenceFilesChangedMessage>();
-        var editor = await Editor(MauiProgram.CreateMauiApp().Services);
+        var services = MauiProgram.CreateMauiApp().Services;
+        var editor = await Editor(services);
         var path = Workbook("POA&M");
         var state = new ReferenceFileStateService();
 
@@ -125,10 +126,18 @@ public class PagesJobsTests
         // The open editor marks the findings on the POA&M.
         await Until(() => editor.IsSelectedItemInPOAM);
         Assert.Equal("No", editor.GridItems[1].IneMassPOAM);
+        var noHeader = Path.Combine(Directory.CreateTempSubdirectory("poam-").FullName, "noheader.xlsx");
+        using (var workbook = new XLWorkbook()) { workbook.AddWorksheet("POA&M").Cell(1, 1).Value = "V-1001"; workbook.SaveAs(noHeader); }
         // A new page (transient view model) lists the file from the state service.
-        var vm = new ReferenceFilesViewModel(state, new eMASSPOAMLoader(), new PathPicker());
+        var vm = new ReferenceFilesViewModel(state, new eMASSPOAMLoader(), new PathPicker(noHeader));
         var file = Assert.Single(vm.ReferenceFiles);
         Assert.Equal((ReferenceFilesViewModel.eMASSPOAMFileType, 1), (file.FileType, file.RecordCount));
+
+        // A POA&M sheet without a header row leaves the loaded POA&M listed and in use, with the error message.
+        await vm.LoadPOAMFileCommand.ExecuteAsync(null);
+        Assert.EndsWith("Could not find header row in Excel file", vm.StatusMessage);
+        Assert.Same(file, Assert.Single(vm.ReferenceFiles));
+        Assert.Equal("Yes", (await Editor(services)).GridItems[0].IneMassPOAM);
 
         file.IsSelected = true;
         await vm.RemoveSelectedFilesCommand.ExecuteAsync(null);
