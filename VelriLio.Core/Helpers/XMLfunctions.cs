@@ -73,13 +73,10 @@ namespace VelriLio.Core.Helpers
                 string content;
                 if (detectBOM(fileBytes))
                 {
-                    // Decoding skips the three BOM bytes. The file is then rewritten in place
-                    // without a BOM, so a repaired file takes the plain branch on its next load.
+                    // Decoding skips the three BOM bytes. The repaired text is parsed from memory;
+                    // the file on disk is left as it is.
                     content = new UTF8Encoding(true).GetString(fileBytes, 3, fileBytes.Length - 3);
                     content = correctBOM(content);
-                    // The write happens before parsing, so the file on disk is changed even when
-                    // the repaired text later fails to parse.
-                    File.WriteAllBytes(fitem, new UTF8Encoding(false).GetBytes(content));
                 }
                 else
                 {

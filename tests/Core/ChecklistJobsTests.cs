@@ -96,6 +96,23 @@ public class ChecklistJobsTests(CoreFixture fx)
     }
 
     [Fact]
+    public async Task LoadFiles_ReadsBomChecklistsWithoutWritingThem()
+    {
+        // One that loads and one that fails to parse: neither file is changed.
+        var path = CoreFixture.Copy("Demo_HOST1.ckl");
+        var broken = Path.Combine(Path.GetDirectoryName(path)!, "broken.ckl");
+        byte[] bytes = [0xEF, 0xBB, 0xBF, .. File.ReadAllBytes(path)], brokenBytes = bytes[..^20];
+        File.WriteAllBytes(path, bytes);
+        File.WriteAllBytes(broken, brokenBytes);
+
+        var result = await Parser().ParseAndLoadFilesAsync([path, broken], new ChecklistDataStore());
+
+        Assert.Equal((1, 1), (result.LoadedFiles.Count, result.FailedFiles.Count));
+        Assert.Equal(bytes, File.ReadAllBytes(path));
+        Assert.Equal(brokenBytes, File.ReadAllBytes(broken));
+    }
+
+    [Fact]
     public async Task ParseChecklist_RecordsAStatusTheFormatDoesNotAllow()
     {
         var path = CoreFixture.Copy("Demo_HOST1.ckl");
