@@ -421,11 +421,11 @@ public partial class ChecklistsViewModel : BaseViewModel
     private static bool IsChecklist(string path) =>
         Path.GetExtension(path).ToLowerInvariant() is ".ckl" or ".cklb";
 
-    /// <summary>Extracts a ZIP under the app data folder and returns the checklists in it.</summary>
+    /// <summary>Extracts a ZIP into a new folder of its own under the app data folder and returns the checklists in it.</summary>
     private static IEnumerable<string> ExtractChecklists(string zipPath)
     {
         SafeZipExtractor.ValidateArchive(zipPath);
-        var folder = Path.Combine(filePathFunctions.AppDataDirectory, "ChecklistZips", Path.GetFileNameWithoutExtension(zipPath));
+        var folder = Path.Combine(filePathFunctions.AppDataDirectory, "ChecklistZips", Path.GetRandomFileName(), Path.GetFileNameWithoutExtension(zipPath));
         Directory.CreateDirectory(folder);
         ZipFile.ExtractToDirectory(zipPath, folder, overwriteFiles: true);
         SafeZipExtractor.AssertExtractedPathsWithin(folder);

@@ -81,11 +81,17 @@ public class ChecklistsJobsTests : IDisposable
             archive.CreateEntryFromFile(CoreFixture.DataPath("Demo_HOST2.cklb"), "Demo_HOST2.cklb");
             archive.CreateEntry("readme.txt");
         }
-        var vm = Vm(Start(), zip);
+        // A ZIP of the same name in another folder, holding only HOST1 with every finding Not A Finding.
+        var other = Path.Combine(Directory.CreateDirectory(Path.Combine(_dir, "b")).FullName, "checklists.zip");
+        using (var archive = ZipFile.Open(other, ZipArchiveMode.Create))
+            archive.CreateEntryFromFile(Copy("Demo_HOST1.ckl", "b", t => t.Replace("<STATUS>Open</STATUS>", "<STATUS>NotAFinding</STATUS>")
+                .Replace("<STATUS>Not_Reviewed</STATUS>", "<STATUS>NotAFinding</STATUS>")), "site/Demo_HOST1.ckl");
+        var vm = Vm(Start(), zip, other);
 
         await vm.OpenZIPFilesAsync();
 
-        Assert.Equal(["HOST1", "HOST2"], vm.GridFiles.Select(f => f.Hostname).Order());
+        // Each ZIP loads its own checklists with their own content.
+        Assert.Equal([("HOST1", 75m), ("HOST1", 100m), ("HOST2", 100m)], vm.GridFiles.Select(f => (f.Hostname, f.PercentComplete)).Order());
         Assert.All(vm.GridFiles, f => Assert.True(File.Exists(f.FilenamePath)));
     }
 
