@@ -55,11 +55,12 @@ public partial class ChecklistsPage : ContentPage
         UpdateGridAggregates();
     }
 
-    /// <summary>Footer totals: files, selected files and open findings by category.</summary>
+    /// <summary>Footer totals: files, selected files and open findings by category; the toolbar's count of ticked rows.</summary>
     private void UpdateGridAggregates()
     {
         if (_viewModel == null) return;
         var files = _viewModel.GridFiles;
+        gridToolbar.Summary.ReportSelection(files.Count(f => f.IsSelected));
         aggregatesLabel.Text = $"{files.Count} checklist(s), {files.Count(f => f.IsSelected)} selected | Open CAT I: {files.Sum(f => f.OpenCatI)}, " +
             $"CAT II: {files.Sum(f => f.OpenCatII)}, CAT III: {files.Sum(f => f.OpenCatIII)}";
     }

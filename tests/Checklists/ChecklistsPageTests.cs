@@ -155,8 +155,10 @@ public class ChecklistsPageTests
             var column = Page().FindByName<RadDataGrid>("dataGrid").Columns[0];
             var header = (Layout)column.HeaderContentTemplate!.CreateContent();
             ((RadCheckBox)header.Children[0]).IsChecked = true;
-        }), "tap Remove Selected", "Yes");
+        }), "show", "tap Remove Selected", "Yes");
 
+        // The grid's toolbar counts the ticked rows.
+        Assert.Contains("\"Selected: 2\" (PART_SelectedLabel)", console);
         Assert.Contains("[alert] Confirm: Remove 2 selected files from the list?", console);
         Assert.Empty(Vm(Page()).GridFiles);
     }
