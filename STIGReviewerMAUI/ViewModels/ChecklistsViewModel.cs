@@ -238,7 +238,8 @@ public partial class ChecklistsViewModel : BaseViewModel
 
     /// <summary>
     /// A checklist the editor saved is read again through the loader, so its rows show what a fresh load
-    /// shows; one saved under a new path is loaded in place of the old one. The rows keep their place and check.
+    /// shows; one saved under a new path is loaded in place of the old one's rows and those of a loaded file
+    /// it replaced. The rows keep their place and check.
     /// </summary>
     public async Task ApplyFileChangeAsync(ChecklistFileChangedMessage m)
     {
@@ -246,11 +247,12 @@ public partial class ChecklistsViewModel : BaseViewModel
         await _fileChangeLock.WaitAsync();
         try
         {
-            var items = GridFiles.Where(f => string.Equals(f.FilenamePath, m.OldFilePath, StringComparison.OrdinalIgnoreCase)).ToList();
+            var path = m.NewFilePath ?? m.OldFilePath;
+            var items = GridFiles.Where(f => string.Equals(f.FilenamePath, m.OldFilePath, StringComparison.OrdinalIgnoreCase)
+                || string.Equals(f.FilenamePath, path, StringComparison.OrdinalIgnoreCase)).ToList();
             if (items.Count == 0) return;
             var index = GridFiles.IndexOf(items[0]);
             var selected = items.Any(f => f.IsSelected);
-            var path = m.NewFilePath ?? m.OldFilePath;
             RemoveItems(items);
             await LoadFilesAsync([path]);
             foreach (var item in GridFiles.Where(f => string.Equals(f.FilenamePath, path, StringComparison.OrdinalIgnoreCase)).ToList())

@@ -143,15 +143,11 @@ public partial class ChecklistsPage : ContentPage
                 // ignore
             }
 
-            if(newMovedPaths.Count > 0)
-            {
-                // The moved files are loaded from their new location before the old rows are
-                // removed, and only when at least one move succeeded.
-                await _viewModel.LoadFilesAsync(
-                    newMovedPaths,
-                    replaceExisting: false);
-                await RemoveSpecificFilesFromGridAsync(movedSourcePaths);
-            }
+            // Each moved file's rows are read again from its new path in their place, as an edited
+            // checklist's are, taking in the rows of a loaded file it replaced.
+            for (int i = 0; i < newMovedPaths.Count; i++)
+                await _viewModel.ApplyFileChangeAsync(new(movedSourcePaths[i], newMovedPaths[i]));
+            UpdateHeaderCheckboxState();
 
             // Highlighting and aggregates are refreshed even when every file was skipped.
             RebuildAndRefreshHighlighting();

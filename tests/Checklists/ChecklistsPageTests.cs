@@ -4,6 +4,7 @@ using STIGreviewerMAUI;
 using STIGreviewerMAUI.ViewModels;
 using STIGreviewerMAUI.Views;
 using Telerik.Maui.Controls;
+using VelriLio.Core.Models;
 
 namespace STIGReviewer.Tests.Checklists;
 
@@ -142,6 +143,26 @@ public class ChecklistsPageTests
         Assert.Equal("host1.cklb", tab!.HeaderText);
         Assert.Equal("host1.cklb", ((EditChecklistViewModel)tab.Content.BindingContext).Filename);
         Assert.Equal((2, 1), (converted, tabs));
+    }
+
+    [Fact]
+    public void MoveAndConvertOntoALoadedFile_ItsRowShowsTheNewContent()
+    {
+        // archive/host1.ckl is 75 % with an open CAT I, archive/host1.cklb an older file of HOST2, src/host1.ckl 100 %.
+        var archive = Checklist("archive", "host1.ckl");
+        File.Copy(CoreFixture.DataPath("Demo_HOST2.cklb"), Path.ChangeExtension(archive, ".cklb"));
+        File.WriteAllText(Checklist("src", "host1.ckl"), File.ReadAllText(archive).Replace("<STATUS>Open</STATUS>", "<STATUS>NotAFinding</STATUS>")
+            .Replace("<STATUS>Not_Reviewed</STATUS>", "<STATUS>NotAFinding</STATUS>"));
+        (string?, string?, decimal, int)[] moved = [], converted = [];
+        static (string?, string?, decimal, int) Row(GridFileItem f) => (f.FilenamePath, f.Hostname, f.PercentComplete, f.OpenCatI);
+
+        Run("tap Load Folder", Path.Combine(_dir, "archive"), "tap Load Folder", Path.Combine(_dir, "src"), "check row 3",
+            "tap Move", "Move", Path.Combine(_dir, "archive"), "OK", (Action)(() => moved = Vm(Page()).GridFiles.Select(Row).Order().ToArray()),
+            "select dataGrid host1.ckl", "tap Open Checklist", "tap Convert to CKLB", "Replace", "tap Checklists",
+            (Action)(() => converted = Vm(Page()).GridFiles.Select(Row).ToArray()));
+
+        Assert.Equal([(archive, "HOST1", 100m, 0), (Path.ChangeExtension(archive, ".cklb"), "HOST2", 100m, 1)], moved);
+        Assert.Equal([(Path.ChangeExtension(archive, ".cklb"), "HOST1", 100m, 0)], converted);
     }
 
     [Fact]
