@@ -5,7 +5,7 @@ namespace VelriLio.Core.Helpers;
 
 /// <summary>
 /// Combines multiple .ckl checklists for the same host/asset. Files are grouped by
-/// STIGID; output file N holds the N-th file's iSTIG from each group, and the
+/// STIGID; output file N holds the N-th file's iSTIGs from each group, and the
 /// method returns a status message listing the created files.
 /// </summary>
 public static class CombineCKL
@@ -75,8 +75,7 @@ public static class CombineCKL
                 if (fileIndex < groupFiles.Count)
                 {
                     var sourceDoc = SafeXml.LoadXDocument(groupFiles[fileIndex].File);
-                    var istig = sourceDoc.Root?.Element("STIGS")?.Element("iSTIG");
-                    if (istig != null)
+                    foreach (var istig in sourceDoc.Root?.Element("STIGS")?.Elements("iSTIG") ?? [])
                         outputDoc.Root?.Element("STIGS")?.Add(new XElement(istig));
                 }
             }
@@ -85,11 +84,11 @@ public static class CombineCKL
             // Cleared because the combined file no longer belongs to a single source target.
             if (targetKey is not null) targetKey.Value = "";
 
-            // A numeric suffix is added only when more than one file is produced; existing files
-            // are overwritten.
-            var filename = maxCount == 1
+            // A numeric suffix is added only when more than one file is produced; a name already
+            // taken gets a copy counter, so an existing file is never overwritten.
+            var filename = filePathFunctions.NewFilenameFromDuplicate(maxCount == 1
                 ? Path.Combine(outputDirectory, $"{hostname}_Multiple_STIGs.ckl")
-                : Path.Combine(outputDirectory, $"{hostname}_Multiple_STIGs_{fileIndex + 1}.ckl");
+                : Path.Combine(outputDirectory, $"{hostname}_Multiple_STIGs_{fileIndex + 1}.ckl"));
 
             await Task.Run(() => XMLfunctions.SaveUtf8NoBom(outputDoc, filename));
             createdFiles.Add(filename);

@@ -5,7 +5,7 @@ namespace VelriLio.Core.Helpers;
 /// <summary>
 /// Combines multiple .cklb checklists for the same host/asset. Same grouping as
 /// CombineCKL: files are grouped by stig_id and output file N holds the N-th
-/// file's first stig from each group.
+/// file's stigs from each group.
 /// </summary>
 public static class CombineCKLB
 {
@@ -35,8 +35,7 @@ public static class CombineCKLB
 
                 if (stigs != null && stigs.Count > 0)
                 {
-                    // Only the first stig's id is used for grouping; further stigs in a file are
-                    // ignored.
+                    // Only the first stig's id is used for grouping.
                     var stigid = stigs[0]?["stig_id"]?.GetValue<string>();
                     if (!string.IsNullOrWhiteSpace(stigid))
                         hostckls.Add((file, stigid));
@@ -86,16 +85,15 @@ public static class CombineCKLB
                     {
                         // Cloned because a JsonNode can have only one parent; adding the original
                         // would throw.
-                        var stigData = sourceStigs[0]?.DeepClone();
-                        if (stigData != null)
-                            outputJson["stigs"]!.AsArray().Add(stigData);
+                        foreach (var stigData in sourceStigs.Where(s => s != null))
+                            outputJson["stigs"]!.AsArray().Add(stigData!.DeepClone());
                     }
                 }
             }
 
-            var filename = maxCount == 1
+            var filename = filePathFunctions.NewFilenameFromDuplicate(maxCount == 1
                 ? Path.Combine(outputDirectory, $"{hostname}_Multiple_STIGs.cklb")
-                : Path.Combine(outputDirectory, $"{hostname}_Multiple_STIGs_{fileIndex + 1}.cklb");
+                : Path.Combine(outputDirectory, $"{hostname}_Multiple_STIGs_{fileIndex + 1}.cklb"));
 
             // The title follows the file name so outputs stay distinguishable when opened.
             outputJson["title"] = maxCount == 1
@@ -103,7 +101,7 @@ public static class CombineCKLB
                 : $"{hostname}-Multiple_STIGs_{fileIndex + 1}";
 
             var options = new System.Text.Json.JsonSerializerOptions { WriteIndented = true };
-            // Any existing file with the same name is overwritten.
+            // A name already taken got a copy counter above, so no existing file is overwritten.
             await File.WriteAllTextAsync(filename, outputJson.ToJsonString(options));
 
             createdFiles.Add(filename);

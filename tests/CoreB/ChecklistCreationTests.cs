@@ -137,6 +137,29 @@ public class ChecklistCreationTests
     }
 
     [Fact]
+    public async Task CombineTwoStigChecklist_CklAndCklb_KeepsEveryStig_AndASecondCombineGetsItsOwnFile()
+    {
+        await _stigParser.GenerateCKLMultipleAsync([Alpha, Beta], Out("two.ckl"), Host);
+        await _stigParser.GenerateCKLAsync(Demo, Out("demo.ckl"), Host);
+        await _stigParser.GenerateCKLAsync(Alpha, Out("one.ckl"), Host);
+        foreach (var name in new[] { "two", "demo", "one" })
+            new ConvertChecklistService().ConvertXmlFileToJsonFile(Out(name + ".ckl"), Out(name + ".cklb"));
+        var output = Directory.CreateDirectory(Out("combined")).FullName;
+
+        foreach (var ext in new[] { ".ckl", ".cklb" })
+        {
+            // One row a file: the files grid lets one row of a multi-STIG file through.
+            async Task Combine(params string[] names) => await new CombineChecklistsService().CombineFilesAsync(
+                (await Rows(names.Select(n => Out(n + ext)).ToArray())).DistinctBy(r => r.FilenamePath).ToList(), output);
+            await Combine("two", "demo");
+            await Combine("one", "demo");
+
+            Assert.Equal(["Alpha_STIG", "Beta_STIG", "Demo_STIG"], (await Read(Path.Combine(output, "WEB01_Multiple_STIGs" + ext))).Stigs.Select(s => s.StigId).Order());
+            Assert.Equal(["Alpha_STIG", "Demo_STIG"], (await Read(Path.Combine(output, "WEB01_Multiple_STIGs (1)" + ext))).Stigs.Select(s => s.StigId).Order());
+        }
+    }
+
+    [Fact]
     public async Task SplitTwoStigChecklist_CklAndCklb_OneFilePerStig()
     {
         await _stigParser.GenerateCKLMultipleAsync([Alpha, Beta], Out("two.ckl"), Host);
