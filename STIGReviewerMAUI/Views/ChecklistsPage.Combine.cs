@@ -263,8 +263,10 @@ public partial class ChecklistsPage : ContentPage
 
             // Collected before combining, so the list holds only originals that existed then.
             // Paths are deduplicated case-insensitively, so a file selected twice is counted,
-            // unloaded and deleted once.
+            // unloaded and deleted once. Web/database rows are left out of the combine, so they are
+            // no originals of it.
             var combineOldPaths = selectedItems
+                .Where(f => !f.IsWebOrDatabase)
                 .Select(f => f.FilenamePath)
                 .Where(p => !string.IsNullOrWhiteSpace(p) && File.Exists(p))
                 .Distinct(StringComparer.OrdinalIgnoreCase)
@@ -346,7 +348,7 @@ public partial class ChecklistsPage : ContentPage
             RebuildAndRefreshHighlighting();
             UpdateGridAggregates();
 
-            await DisplayAlertAsync("Combine Complete", $"Successfully combined {selectedItems.Count} files.\n\n{combineResult}", "OK");
+            await DisplayAlertAsync("Combine Complete", $"Successfully combined {combineOldPaths.Count} files.\n\n{combineResult}", "OK");
         }
         catch (Exception ex)
         {

@@ -93,6 +93,25 @@ public class ChecklistsPageTests
     }
 
     [Fact]
+    public void CombineWithAWebChecklist_TakesEveryStigOfTheOthersAndLeavesTheWebOneAlone()
+    {
+        var two = Checklist("in", "two.ckl", "Alpha", second: "Beta");
+        var gamma = Checklist("in", "gamma.ckl", "Gamma");
+        var web = Checklist("in", "web.ckl", "Web");
+        File.WriteAllText(web, File.ReadAllText(web).Replace("<WEB_OR_DATABASE>false", "<WEB_OR_DATABASE>true").Replace("<WEB_DB_SITE>", "<WEB_DB_SITE>site1"));
+        var output = Folder("out");
+
+        var console = Run("tap Load Folder", Path.Combine(_dir, "in"), "select dataGrid two.ckl", "select dataGrid gamma.ckl", "select dataGrid web.ckl",
+            "tap Combine", output, "show", "tap Apply", "OK");
+
+        Assert.Contains("\"Delete 2 original files from disk\"", console);
+        var combined = Path.Combine(output, "HOST1_Multiple_STIGs.ckl");
+        Assert.Equal([("Alpha_STIG", combined), ("Beta_STIG", combined), ("Gamma_STIG", combined), ("Web_STIG", web)],
+            Vm(Page()).GridFiles.Select(f => (f.STIGID, f.FilenamePath)).Order());
+        Assert.True(File.Exists(web) && !File.Exists(two) && !File.Exists(gamma));
+    }
+
+    [Fact]
     public void SplitTwoStigChecklist_LoadsOneFilePerStigAndKeepsTheOriginalOnSkip()
     {
         var two = Checklist("in", "two.ckl", "Alpha", second: "Beta");
