@@ -395,6 +395,7 @@ public partial class ChecklistsPage : ContentPage
                 return;
 
             int copied = 0, skipped = 0;
+            var copiedPaths = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
             foreach (var src in sourcePaths)
             {
@@ -409,8 +410,11 @@ public partial class ChecklistsPage : ContentPage
 
                     var destPath = Path.Combine(destinationFolder, destFileName);
                     // An existing file with the same name in the destination is overwritten. If
-                    // two sources share a file name, the one copied last wins.
+                    // two sources share a file name, the later one gets its own copy name.
+                    if (copiedPaths.Contains(destPath))
+                        destPath = VelriLio.Core.Helpers.filePathFunctions.NewFilenameFromDuplicate(destPath);
                     File.Copy(src, destPath, overwrite: true);
+                    copiedPaths.Add(destPath);
                     copied++;
                 }
                 catch

@@ -111,6 +111,10 @@ public partial class ChecklistsPage : ContentPage
                         continue;
                     }
 
+                    // A second source of a name already moved here gets its own copy name.
+                    if (newMovedPaths.Contains(destinationPath, StringComparer.OrdinalIgnoreCase))
+                        destinationPath = VelriLio.Core.Helpers.filePathFunctions.NewFilenameFromDuplicate(destinationPath);
+
                     // Replace an existing file of the same name
                     if (File.Exists(destinationPath))
                     {

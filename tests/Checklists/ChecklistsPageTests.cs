@@ -143,6 +143,23 @@ public class ChecklistsPageTests
     }
 
     [Fact]
+    public void CopyAndMove_TwoCheckedFilesOfOneName_KeepBoth()
+    {
+        var a = Checklist("siteA", "host1.ckl", "Alpha");
+        var b = Checklist("siteB", "host1.ckl", "Beta");
+        string copies = Folder("copies"), moved = Folder("moved");
+
+        var console = Run("tap Load Folder", Path.GetDirectoryName(a)!, "tap Load Folder", Path.GetDirectoryName(b)!, $"select dataGrid {a}", $"select dataGrid {b}",
+            "tap Copy", copies, "OK", "tap Move", "Move", moved, "OK");
+
+        Assert.Contains("[alert] Copy Complete: Copied 2 file(s)", console);
+        Assert.Equal(2, Directory.GetFiles(copies).Select(File.ReadAllText).Distinct().Count());
+        Assert.Contains("[alert] Move Complete: Moved 2 file(s)", console);
+        Assert.Equal(Directory.GetFiles(moved).Order(), Vm(Page()).GridFiles.Select(f => f.FilenamePath).Order());
+        Assert.Equal(["Alpha_STIG", "Beta_STIG"], Vm(Page()).GridFiles.Select(f => f.STIGID).Order());
+    }
+
+    [Fact]
     public void OpenChecklist_OpensItInAnEditorTabThatFollowsItsFileAndItsCrossCloses()
     {
         Checklist("in", "host1.ckl");
