@@ -321,13 +321,7 @@ public partial class ChecklistsPage : ContentPage
             }
 
             var (unloadOld, deleteOld) = await ShowPostOperationChoicesAsync(combineOldPaths.Count);
-            if (unloadOld)
-            {
-                // Unloading uses the pre-combine paths, so the newly loaded combined file is not
-                // among those removed.
-                await RemoveSpecificFilesFromGridAsync(combineOldPaths);
-            }
-
+            var notDeleted = new List<string>();
             if (deleteOld)
             {
                 foreach (var p in combineOldPaths)
@@ -339,8 +333,16 @@ public partial class ChecklistsPage : ContentPage
                         if (File.Exists(p))
                             File.Delete(p);
                     }
-                    catch { }
+                    // A failed delete (a locked file) keeps the file's row and is named in the summary.
+                    catch { notDeleted.Add(p); }
                 }
+            }
+
+            if (unloadOld)
+            {
+                // Unloading uses the pre-combine paths, so the newly loaded combined file is not
+                // among those removed.
+                await RemoveSpecificFilesFromGridAsync(combineOldPaths.Except(notDeleted).ToList());
             }
 
             // Refreshed after any unload or delete so highlighting and totals match the final grid
@@ -348,7 +350,8 @@ public partial class ChecklistsPage : ContentPage
             RebuildAndRefreshHighlighting();
             UpdateGridAggregates();
 
-            await DisplayAlertAsync("Combine Complete", $"Successfully combined {combineOldPaths.Count} files.\n\n{combineResult}", "OK");
+            await DisplayAlertAsync("Combine Complete", $"Successfully combined {combineOldPaths.Count} files.\n\n{combineResult}" +
+                (notDeleted.Count > 0 ? "\n\nOriginals that could not be deleted: " + string.Join(", ", notDeleted.Select(Path.GetFileName)) : string.Empty), "OK");
         }
         catch (Exception ex)
         {

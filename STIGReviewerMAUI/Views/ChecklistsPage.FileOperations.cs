@@ -136,18 +136,19 @@ public partial class ChecklistsPage : ContentPage
 
             var (unloadFromGrid, deleteOriginals) = await ShowPostOperationChoicesAsync(oldPaths.Count);
 
-            if (unloadFromGrid)
-                await RemoveSpecificFilesFromGridAsync(oldPaths);
-
+            var notDeleted = new List<string>();
             if (deleteOriginals)
             {
                 foreach (var path in oldPaths)
                 {
-                    // Delete failures are ignored, so a locked file stays on disk and the summary
-                    // still reports success.
-                    try { if (File.Exists(path)) File.Delete(path); } catch { }
+                    // A failed delete (a locked file) keeps the file's row and is named in the summary.
+                    try { if (File.Exists(path)) File.Delete(path); }
+                    catch (Exception ex) { notDeleted.Add(path); errors.Add($"✗ {Path.GetFileName(path)}: the original could not be deleted: {ex.Message}"); }
                 }
             }
+
+            if (unloadFromGrid)
+                await RemoveSpecificFilesFromGridAsync(oldPaths.Except(notDeleted).ToList());
 
             RebuildAndRefreshHighlighting();
             UpdateGridAggregates();

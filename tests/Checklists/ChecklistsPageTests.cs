@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using MauiHost;
 using STIGReviewer.Tests.Core;
 using STIGreviewerMAUI;
@@ -109,6 +110,40 @@ public class ChecklistsPageTests
         Assert.Equal([("Alpha_STIG", combined), ("Beta_STIG", combined), ("Gamma_STIG", combined), ("Web_STIG", web)],
             Vm(Page()).GridFiles.Select(f => (f.STIGID, f.FilenamePath)).Order());
         Assert.True(File.Exists(web) && !File.Exists(two) && !File.Exists(gamma));
+    }
+
+    [Fact]
+    public void CombineAndSplit_AnOriginalThatCannotBeDeleted_IsNamedAndKeepsItsRow()
+    {
+        // Locked as the platform locks a file (immutable): the default Delete fails on it.
+        var gamma = Checklist("in", "gamma.ckl", "Gamma");
+        var delta = Checklist("in", "delta.ckl", "Delta");
+        var two = Checklist("in", "two.ckl", "Alpha", second: "Beta");
+        Chattr("+i", gamma, two);
+        string console;
+        try
+        {
+            console = Run("tap Load Folder", Path.Combine(_dir, "in"), "select dataGrid gamma.ckl", "select dataGrid delta.ckl",
+                "tap Combine", Folder("combined"), "tap Apply", "OK", "select dataGrid two.ckl", "tap Split", Folder("split"), "tap Apply", "OK");
+        }
+        finally
+        {
+            Chattr("-i", gamma, two);
+        }
+
+        Assert.Contains("Originals that could not be deleted: gamma.ckl", console);
+        Assert.Contains("[alert] Split Complete (1 error(s))", console);
+        Assert.Contains("✗ two.ckl: the original could not be deleted", console);
+        Assert.Equal([gamma, two, two], Vm(Page()).GridFiles.Select(f => f.FilenamePath).Where(p => p.StartsWith(Path.Combine(_dir, "in"))).Order());
+        Assert.False(File.Exists(delta));
+    }
+
+    /// <summary>Sets (+i) or lifts (-i) the immutable flag on the files: a locked file that not even root deletes.</summary>
+    private static void Chattr(string flag, params string[] files)
+    {
+        using var chattr = Process.Start("chattr", [flag, .. files]);
+        chattr.WaitForExit();
+        Assert.Equal(0, chattr.ExitCode);
     }
 
     [Fact]
