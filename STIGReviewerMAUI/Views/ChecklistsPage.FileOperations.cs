@@ -136,18 +136,19 @@ public partial class ChecklistsPage : ContentPage
 
             var (unloadFromGrid, deleteOriginals) = await ShowPostOperationChoicesAsync(oldPaths.Count);
 
-            if (unloadFromGrid)
-                await RemoveSpecificFilesFromGridAsync(oldPaths);
-
+            var notDeleted = new List<string>();
             if (deleteOriginals)
             {
                 foreach (var path in oldPaths)
                 {
-                    // Delete failures are ignored, so a locked file stays on disk and the summary
-                    // still reports success.
-                    try { if (File.Exists(path)) File.Delete(path); } catch { }
+                    // A failed delete (a locked file) keeps the file's row and is named in the summary.
+                    try { if (File.Exists(path)) File.Delete(path); }
+                    catch (Exception ex) { notDeleted.Add(path); errors.Add($"✗ {Path.GetFileName(path)}: the original could not be deleted: {ex.Message}"); }
                 }
             }
+
+            if (unloadFromGrid)
+                await RemoveSpecificFilesFromGridAsync(oldPaths.Except(notDeleted).ToList());
 
             RebuildAndRefreshHighlighting();
             UpdateGridAggregates();
@@ -395,6 +396,7 @@ public partial class ChecklistsPage : ContentPage
                 return;
 
             int copied = 0, skipped = 0;
+            var copiedPaths = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
             foreach (var src in sourcePaths)
             {
@@ -409,8 +411,11 @@ public partial class ChecklistsPage : ContentPage
 
                     var destPath = Path.Combine(destinationFolder, destFileName);
                     // An existing file with the same name in the destination is overwritten. If
-                    // two sources share a file name, the one copied last wins.
+                    // two sources share a file name, the later one gets its own copy name.
+                    if (copiedPaths.Contains(destPath))
+                        destPath = VelriLio.Core.Helpers.filePathFunctions.NewFilenameFromDuplicate(destPath);
                     File.Copy(src, destPath, overwrite: true);
+                    copiedPaths.Add(destPath);
                     copied++;
                 }
                 catch

@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using MauiHost;
 using STIGReviewer.Tests.Core;
 using STIGreviewerMAUI;
@@ -94,6 +95,59 @@ public class ChecklistsPageTests
     }
 
     [Fact]
+    public void CombineWithAWebChecklist_TakesEveryStigOfTheOthersAndLeavesTheWebOneAlone()
+    {
+        var two = Checklist("in", "two.ckl", "Alpha", second: "Beta");
+        var gamma = Checklist("in", "gamma.ckl", "Gamma");
+        var web = Checklist("in", "web.ckl", "Web");
+        File.WriteAllText(web, File.ReadAllText(web).Replace("<WEB_OR_DATABASE>false", "<WEB_OR_DATABASE>true").Replace("<WEB_DB_SITE>", "<WEB_DB_SITE>site1"));
+        var output = Folder("out");
+
+        var console = Run("tap Load Folder", Path.Combine(_dir, "in"), "select dataGrid two.ckl", "select dataGrid gamma.ckl", "select dataGrid web.ckl",
+            "tap Combine", output, "show", "tap Apply", "OK");
+
+        Assert.Contains("\"Delete 2 original files from disk\"", console);
+        var combined = Path.Combine(output, "HOST1_Multiple_STIGs.ckl");
+        Assert.Equal([("Alpha_STIG", combined), ("Beta_STIG", combined), ("Gamma_STIG", combined), ("Web_STIG", web)],
+            Vm(Page()).GridFiles.Select(f => (f.STIGID, f.FilenamePath)).Order());
+        Assert.True(File.Exists(web) && !File.Exists(two) && !File.Exists(gamma));
+    }
+
+    [Fact]
+    public void CombineAndSplit_AnOriginalThatCannotBeDeleted_IsNamedAndKeepsItsRow()
+    {
+        // Locked as the platform locks a file (immutable): the default Delete fails on it.
+        var gamma = Checklist("in", "gamma.ckl", "Gamma");
+        var delta = Checklist("in", "delta.ckl", "Delta");
+        var two = Checklist("in", "two.ckl", "Alpha", second: "Beta");
+        Chattr("+i", gamma, two);
+        string console;
+        try
+        {
+            console = Run("tap Load Folder", Path.Combine(_dir, "in"), "select dataGrid gamma.ckl", "select dataGrid delta.ckl",
+                "tap Combine", Folder("combined"), "tap Apply", "OK", "select dataGrid two.ckl", "tap Split", Folder("split"), "tap Apply", "OK");
+        }
+        finally
+        {
+            Chattr("-i", gamma, two);
+        }
+
+        Assert.Contains("Originals that could not be deleted: gamma.ckl", console);
+        Assert.Contains("[alert] Split Complete (1 error(s))", console);
+        Assert.Contains("✗ two.ckl: the original could not be deleted", console);
+        Assert.Equal([gamma, two, two], Vm(Page()).GridFiles.Select(f => f.FilenamePath).Where(p => p.StartsWith(Path.Combine(_dir, "in"))).Order());
+        Assert.False(File.Exists(delta));
+    }
+
+    /// <summary>Sets (+i) or lifts (-i) the immutable flag on the files: a locked file that not even root deletes.</summary>
+    private static void Chattr(string flag, params string[] files)
+    {
+        using var chattr = Process.Start("chattr", [flag, .. files]);
+        chattr.WaitForExit();
+        Assert.Equal(0, chattr.ExitCode);
+    }
+
+    [Fact]
     public void SplitTwoStigChecklist_LoadsOneFilePerStigAndKeepsTheOriginalOnSkip()
     {
         var two = Checklist("in", "two.ckl", "Alpha", second: "Beta");
@@ -122,6 +176,23 @@ public class ChecklistsPageTests
         Assert.Contains("[alert] Move Complete: Moved 1 file(s)", console);
         Assert.False(File.Exists(host1));
         Assert.Equal([other, Path.Combine(moved, "host1.ckl")], Vm(Page()).GridFiles.Select(f => f.FilenamePath).Order());
+    }
+
+    [Fact]
+    public void CopyAndMove_TwoCheckedFilesOfOneName_KeepBoth()
+    {
+        var a = Checklist("siteA", "host1.ckl", "Alpha");
+        var b = Checklist("siteB", "host1.ckl", "Beta");
+        string copies = Folder("copies"), moved = Folder("moved");
+
+        var console = Run("tap Load Folder", Path.GetDirectoryName(a)!, "tap Load Folder", Path.GetDirectoryName(b)!, $"select dataGrid {a}", $"select dataGrid {b}",
+            "tap Copy", copies, "OK", "tap Move", "Move", moved, "OK");
+
+        Assert.Contains("[alert] Copy Complete: Copied 2 file(s)", console);
+        Assert.Equal(2, Directory.GetFiles(copies).Select(File.ReadAllText).Distinct().Count());
+        Assert.Contains("[alert] Move Complete: Moved 2 file(s)", console);
+        Assert.Equal(Directory.GetFiles(moved).Order(), Vm(Page()).GridFiles.Select(f => f.FilenamePath).Order());
+        Assert.Equal(["Alpha_STIG", "Beta_STIG"], Vm(Page()).GridFiles.Select(f => f.STIGID).Order());
     }
 
     [Fact]
