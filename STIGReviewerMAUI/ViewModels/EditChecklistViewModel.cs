@@ -152,7 +152,8 @@ namespace STIGreviewerMAUI.ViewModels
         /// <summary>
         /// Fills Finding Details or Comments for the selected grid row from a stored prompt.
         /// The prompt is looked up by <paramref name="promptId"/> (falling back to the first prompt),
-        /// rendered for the row and sent to the LLM; the response is written to the field and the row.
+        /// rendered for the row and sent to the LLM; the response is written to that row's finding, and
+        /// to the field while the row is still selected.
         /// </summary>
         public async Task FillFieldWithPromptAsync(string target, string promptId)
         {
@@ -177,9 +178,14 @@ namespace STIGreviewerMAUI.ViewModels
                 // An early return here still runs the finally, so the buttons are re-enabled.
                 if (string.IsNullOrWhiteSpace(response)) { await ShowAiAlertAsync("The model returned an empty response."); return; }
 
-                // The text is written to both the editor property and the grid row, so the two
-                // stay in step.
-                if (target == AiTargetComments) { Comments = response; item.FindingComments = response; }
+                // The text goes to the finding the prompt was built from. While it is still selected,
+                // the editor property and the grid row are set, so the two stay in step; otherwise
+                // the finding is saved and its row updated without touching the editor.
+                if (!string.Equals(item.VulnID, SelectedVulnID, StringComparison.OrdinalIgnoreCase))
+                    await BulkSaveFindingsAsync([target == AiTargetComments
+                        ? new FindingUpdate(item.VulnID, null, null, response)
+                        : new FindingUpdate(item.VulnID, null, response, null)]);
+                else if (target == AiTargetComments) { Comments = response; item.FindingComments = response; }
                 else { FindingDetails = response; item.FindingDetails = response; }
             }
             catch (Exception ex) { await ShowAiAlertAsync("AI fill failed: " + ex.Message); }

@@ -122,6 +122,35 @@ public sealed class EditorAiTests : IDisposable
     }
 
     [Fact]
+    public async Task Fill_GoesToTheFindingThePromptWasBuiltFrom_WhenAnotherIsSelectedMeanwhile()
+    {
+        await Connect();
+        var vm = await Open("V-1003");
+        var mine = new AiPrompt { Name = "Mine", Template = "Comment on {VulnID}" };
+        vm.AiPrompts.Save(mine);
+        vm.SetLinkedPromptId(EditChecklistViewModel.AiTargetComments, mine.Id);
+        // Another finding is selected as soon as the request starts.
+        var next = "V-1002";
+        vm.PropertyChanged += (_, e) =>
+        {
+            if (e.PropertyName == nameof(vm.IsAiFilling) && vm.IsAiFilling) vm.SelectedEditGridItem = vm.GridItems.Single(i => i.VulnID == next);
+        };
+        vm.FillCommentsWithAiCommand.Execute(null);
+        await Until(() => !vm.IsAiFilling);
+        Assert.Equal(("Summary of 1 line: Comment on V-1003.", ""), ((await OnDisk("V-1003")).Comments, (await OnDisk("V-1002")).Comments));
+        Assert.Equal(("Summary of 1 line: Comment on V-1003.", ""), (vm.GridItems.Single(i => i.VulnID == "V-1003").FindingComments, vm.Comments));
+
+        // Auto-fill on a status change, with V-1001 selected while it runs.
+        next = "V-1001";
+        Preferences.Set(EditChecklistViewModel.AutoFillOnStatusKey, true);
+        await Task.Delay(600); // past the settle time after a new row is selected
+        vm.SelectedStatus = "Not Applicable";
+        await Until(() => !vm.IsAiFilling);
+        Assert.StartsWith("Summary of ", (await OnDisk("V-1002")).FindingDetails);
+        Assert.Equal(("minlen not set", "minlen not set"), ((await OnDisk("V-1001")).FindingDetails, vm.FindingDetails));
+    }
+
+    [Fact]
     public async Task BulkFill_FillsThreeFindings_AndCancelStopsTheRest()
     {
         await Connect();
