@@ -239,27 +239,30 @@ namespace STIGreviewerMAUI.ViewModels
         public string AiTargetField { get => _aiTargetField; set => SetProperty(ref _aiTargetField, value); }
 
         public ObservableCollection<string> AiPromptNames { get; } = [];
-        private readonly Dictionary<string, string> _aiPromptIdsByName = [];
+        private readonly List<string> _aiPromptIds = [];
 
-        private string? _selectedAiPromptName;
-        public string? SelectedAiPromptName { get => _selectedAiPromptName; set => SetProperty(ref _selectedAiPromptName, value); }
+        private int _selectedAiPromptIndex = -1;
+        /// <summary>
+        /// The chosen prompt's position in <see cref="AiPromptNames"/>, since two prompts may share a name.
+        /// </summary>
+        public int SelectedAiPromptIndex { get => _selectedAiPromptIndex; set => SetProperty(ref _selectedAiPromptIndex, value); }
 
         /// <summary>
-        /// The list and map are rebuilt together. A duplicate name appears twice in the list, but
-        /// its last id wins in the map.
+        /// The names and ids are rebuilt together, in the same order. A duplicate name appears twice
+        /// in the list, each with its own id.
         /// </summary>
         public void SetAiPrompts(IEnumerable<(string Id, string Name)> prompts)
         {
             AiPromptNames.Clear();
-            _aiPromptIdsByName.Clear();
+            _aiPromptIds.Clear();
             foreach (var (id, name) in prompts)
             {
                 AiPromptNames.Add(name);
-                _aiPromptIdsByName[name] = id;
+                _aiPromptIds.Add(id);
             }
-            // An existing selection is kept. Only a null selection takes the first name, and it
-            // stays null when no prompts are given.
-            SelectedAiPromptName ??= AiPromptNames.FirstOrDefault();
+            // An existing selection is kept. Only no selection takes the first prompt, and it
+            // stays none when no prompts are given.
+            if (SelectedAiPromptIndex < 0 && AiPromptNames.Count > 0) SelectedAiPromptIndex = 0;
         }
 
         public ObservableCollection<AiContextFieldOption> AiContextFields { get; }
@@ -518,15 +521,15 @@ namespace STIGreviewerMAUI.ViewModels
                     CloseRequested?.Invoke(this, EventArgs.Empty);
                     break;
                 case 3:
-                    // With no selected prompt, or a name missing from the map, nothing is raised
-                    // and the popup stays open.
-                    if (SelectedAiPromptName == null || !_aiPromptIdsByName.TryGetValue(SelectedAiPromptName, out var promptId))
+                    // With no selected prompt, or a position past the list, nothing is raised and the
+                    // popup stays open.
+                    if (SelectedAiPromptIndex < 0 || SelectedAiPromptIndex >= _aiPromptIds.Count)
                         break;
                     AiFillRequested?.Invoke(this, new AiBulkFillEventArgs
                     {
                         ToComments = AiTargetField == "Comments",
                         ToNotes = AiTargetField == "Notes",
-                        PromptId = promptId,
+                        PromptId = _aiPromptIds[SelectedAiPromptIndex],
                         ContextFields = AiContextFields.Where(f => f.IsSelected).Select(f => f.Token).ToList(),
                     });
                     CloseRequested?.Invoke(this, EventArgs.Empty);

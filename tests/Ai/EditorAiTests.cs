@@ -6,6 +6,8 @@ using STIGReviewer.Tests.Core;
 using STIGreviewerMAUI.Models;
 using STIGreviewerMAUI.Services;
 using STIGreviewerMAUI.ViewModels;
+using STIGreviewerMAUI.Views;
+using Telerik.Maui.Controls;
 using VelriLio.Core.DataStores;
 using VelriLio.Core.Helpers;
 using VelriLio.Core.Models;
@@ -149,6 +151,28 @@ public sealed class EditorAiTests : IDisposable
         Assert.StartsWith("Summary of ", (await OnDisk("V-1002")).FindingDetails);
         Assert.Equal(("minlen not set", "minlen not set"), ((await OnDisk("V-1001")).FindingDetails, vm.FindingDetails));
     }
+
+    [Fact]
+    public async Task BulkFill_RunsThePromptChosenInTheList_WhenTwoShareAName()
+    {
+        await Connect();
+        var vm = await Open("V-1004");
+        vm.AiPrompts.Save(new AiPrompt { Name = "Draft", Template = "ALPHA {VulnID}" });
+        vm.AiPrompts.Save(new AiPrompt { Name = "Draft", Template = "BRAVO {VulnID}" });
+        var page = new EditChecklistPage(vm, _alerts);
+        Descendants(page).OfType<Button>().Single(b => b.Text == "Bulk Update").SendClicked();
+        var view = RadPopup.OpenPopups.Select(p => p.Content).OfType<BulkUpdatePopupView>().Last();
+        var prompts = Descendants(view).OfType<RadComboBox>().Single(c => c.ItemsSource == ((BulkUpdatePopupViewModel)view.BindingContext).AiPromptNames);
+        prompts.SelectedIndex = prompts.Items.IndexOf("Draft");
+        Descendants(view).OfType<RadTabView>().Single().SelectedIndex = 3;
+        Descendants(view).OfType<RadButton>().Single(b => b.Text == "Apply").SendClicked();
+        await Until(() => _alerts.Shown.Count == 1);
+        Assert.Equal("AI Fill: Filled 1, failed 0, skipped 0.", _alerts.Shown[0]);
+        Assert.Equal("Summary of 1 line: ALPHA V-1004.", (await OnDisk("V-1004")).FindingDetails);
+    }
+
+    private static IEnumerable<Element> Descendants(Element e) =>
+        new[] { e }.Concat(((IVisualTreeElement)e).GetVisualChildren().OfType<Element>().SelectMany(Descendants));
 
     [Fact]
     public async Task BulkFill_FillsThreeFindings_AndCancelStopsTheRest()
