@@ -409,6 +409,8 @@ namespace STIGreviewerMAUI.ViewModels
                         // when toNotes is set, and that path already threw if no file was found.
                         foreach (var (StigId, Body) in noteUpdates)
                             await _notesService.AddNoteAsync(notesTargetFile!, StigId, Body, prompt.Name);
+                        if (!await _notesService.SaveAsync(notesTargetFile!))
+                            throw new IOException("The notes file could not be written. It may be read-only, locked by another program, or no longer exist.");
                     }
                 }
                 finally
@@ -968,7 +970,11 @@ namespace STIGreviewerMAUI.ViewModels
                 if (path == null) { NotesStatusText = "Open or create a notes file first."; return; }
                 await _notesService.AddNoteAsync(path, SelectedSTIGID, NewNoteText);
             }
-            await _notesService.SaveAsync(path);
+            if (!await _notesService.SaveAsync(path))
+            {
+                await _dialogs.AlertAsync("Couldn't save note", "The notes file could not be written.", "OK");
+                return;
+            }
             _editingNote = null;
             NewNoteText = string.Empty;
             NotesStatusText = "Note saved.";
@@ -989,7 +995,8 @@ namespace STIGreviewerMAUI.ViewModels
             if (note == null || !await _dialogs.ConfirmAsync("Delete note", "Delete this note? This cannot be undone.", "Delete", "Cancel")) return;
             if (_editingNote == note) { _editingNote = null; NewNoteText = string.Empty; }
             await _notesService.DeleteNoteAsync(note.FilePath, note.Note.Id);
-            await _notesService.SaveAsync(note.FilePath);
+            if (!await _notesService.SaveAsync(note.FilePath))
+                await _dialogs.AlertAsync("Couldn't delete note", "The notes file could not be written.", "OK");
             RefreshNotes();
         }
 

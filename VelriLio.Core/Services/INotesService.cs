@@ -57,8 +57,8 @@ public interface INotesService
     /// <summary>Remove the note at the given id.</summary>
     Task<bool> DeleteNoteAsync(string filePath, string noteId);
 
-    /// <summary>Persist mutations to disk.</summary>
-    Task SaveAsync(string filePath);
+    /// <summary>Persist mutations to disk. False when the file is not open or could not be written.</summary>
+    Task<bool> SaveAsync(string filePath);
 
     /// <summary>Most recent open error message, or null if none.</summary>
     string? LastOpenError { get; }

@@ -204,10 +204,10 @@ public sealed class NotesService : INotesService
         return true;
     }
 
-    public async Task SaveAsync(string filePath)
+    public async Task<bool> SaveAsync(string filePath)
     {
         var key = Normalize(filePath);
-        if (!_loaded.TryGetValue(key, out var file)) return;
+        if (!_loaded.TryGetValue(key, out var file)) return false;
 
         await _fileLock.WaitAsync();
         try
@@ -217,11 +217,13 @@ public sealed class NotesService : INotesService
                 await using var stream = File.Create(key);
                 await JsonSerializer.SerializeAsync(stream, file.Document, JsonOptions);
             }
+            return true;
         }
         catch (Exception ex)
         {
-            // Errors are logged and swallowed, as for answer files.
+            // Errors are logged and reported through the false result, as for answer files.
             _logger?.LogError(ex, "Failed to save notes file {FilePath}", key);
+            return false;
         }
         finally { _fileLock.Release(); }
     }

@@ -178,6 +178,12 @@ public class EditorJobsTests(CoreFixture fx)
         _dialogs.Confirm = true;
         await ((CommunityToolkit.Mvvm.Input.IAsyncRelayCommand<VelriLio.Core.Services.NoteView?>)vm.DeleteNoteCommand).ExecuteAsync(vm.SelectedNotes.Single());
         Assert.Empty(vm.SelectedNotes);
+
+        // A notes file that cannot be written is told, not reported as saved.
+        File.Delete(file);
+        Directory.CreateDirectory(file);
+        vm.NewNoteText = "lost";
+        Assert.StartsWith("Couldn't save note: The notes file could not be written", (await Assert.ThrowsAsync<InvalidOperationException>(vm.AddOrSaveNoteAsync)).Message);
     }
 
     [Fact]
