@@ -230,16 +230,17 @@ namespace STIGreviewerMAUI.ViewModels
             if (isEdit)
             {
                 // The old key and index are passed so the service can find and replace the
-                // existing entry, even if the user changed either of them in the drafts.
+                // existing entry, even if the user changed either of them in the drafts. The rule id
+                // is null so that only the answer's own element matches, not another one of the check.
                 ok = await _answerFileService.AddOrUpdateAnswerAsync(
-                    targetFile, _editingAnswer!.VulnId, SelectedRuleID, entry,
+                    targetFile, _editingAnswer!.VulnId, null, entry,
                     _editingAnswer.Answer.AnswerKeyName,
                     _editingAnswer.Answer.Index);
             }
             else
             {
                 // Null for the old key and index marks an add. A failure then means a duplicate
-                // Index in the key, or the file was closed.
+                // Index in the key, the file was closed, or it could not be written.
                 ok = await _answerFileService.AddOrUpdateAnswerAsync(
                     targetFile, SelectedVulnID!, SelectedRuleID, entry,
                     null, null);
@@ -248,7 +249,7 @@ namespace STIGreviewerMAUI.ViewModels
             if (!ok)
             {
                 await _dialogs.AlertAsync("Couldn't save answer",
-                    $"An answer with Index \"{entry.Index}\" already exists in key \"{entry.AnswerKeyName}\", or the file is no longer open.", "OK");
+                    $"The answer file could not be written, or an answer with Index \"{entry.Index}\" already exists in key \"{entry.AnswerKeyName}\", or the file is no longer open.", "OK");
                 return;
             }
 
@@ -484,8 +485,11 @@ namespace STIGreviewerMAUI.ViewModels
             if (_editingAnswer == view)
                 CancelAnswerEdit();
 
-            await _answerFileService.DeleteAnswerAsync(view.FilePath, view.VulnId, SelectedRuleID,
-                view.Answer.AnswerKeyName, view.Answer.Index);
+            // The rule id is null so that only the answer's own element matches, not another one of the check.
+            if (!await _answerFileService.DeleteAnswerAsync(view.FilePath, view.VulnId, null,
+                view.Answer.AnswerKeyName, view.Answer.Index))
+                await _dialogs.AlertAsync("Couldn't delete answer",
+                    "The answer file could not be written, or the answer is no longer in it.", "OK");
         }
 
         public async Task<int> BulkUpdateFindingsAsync(IEnumerable<string> vulnIds, BulkUpdateEventArgs args)

@@ -9,6 +9,7 @@ using STIGreviewerMAUI.ViewModels;
 using Telerik.Maui.Controls;
 using VelriLio.Core.DataStores;
 using VelriLio.Core.Helpers;
+using VelriLio.Core.Models;
 using VelriLio.Core.Services;
 
 namespace STIGReviewer.Tests.Editor;
@@ -225,6 +226,35 @@ public class EditorJobsTests(CoreFixture fx)
         other.DraftAnswerIndex = "1";
         Assert.StartsWith("Couldn't save answer", (await Assert.ThrowsAsync<InvalidOperationException>(() => otherAdd.ExecuteAsync(null))).Message);
         Assert.Equal(["1", "2"], other.SelectedAnswers.Select(a => a.Answer.Index).Order());
+    }
+
+    [Fact]
+    public async Task AnswerFile_EditAndDeleteActOnThePickedAnswer_AndAFailedWriteIsTold()
+    {
+        static string Vuln(string id, string comment) =>
+            $"<Vuln ID=\"{id}\"><AnswerKey Name=\"DEFAULT\"><Answer Index=\"1\" ExpectedStatus=\"NR\"><ValidTrueComment>{comment}</ValidTrueComment></Answer></AnswerKey></Vuln>";
+        var file = _files.Picked = Path.Combine(Path.GetDirectoryName(_path)!, "answers.xml");
+        File.WriteAllText(file, $"<STIGComments Name=\"Demo\">{Vuln("SV-1004r1_rule", "KEEP-ME")}{Vuln("V-1004", "DELETE-ME")}</STIGComments>");
+        var vm = await Open();
+        await ((CommunityToolkit.Mvvm.Input.IAsyncRelayCommand)vm.OpenAnswerFileCommand).ExecuteAsync(null);
+        Select(vm, "V-1004");
+        AnswerFileAnswerView Answer(string elementId) => vm.SelectedAnswers.Single(a => a.VulnId == elementId);
+        var add = (CommunityToolkit.Mvvm.Input.IAsyncRelayCommand)vm.AddOrSaveAnswerCommand;
+        var delete = (CommunityToolkit.Mvvm.Input.IAsyncRelayCommand<AnswerFileAnswerView?>)vm.DeleteAnswerCommand;
+        vm.EditAnswerCommand.Execute(Answer("V-1004"));
+        vm.DraftValidTrueComment = "EDITED";
+        await add.ExecuteAsync(null);
+        Assert.Equal(("KEEP-ME", "EDITED"), (Answer("SV-1004r1_rule").Answer.ValidTrueComment, Answer("V-1004").Answer.ValidTrueComment));
+        _dialogs.Confirm = true;
+        await delete.ExecuteAsync(Answer("V-1004"));
+        Assert.Equal("KEEP-ME", vm.SelectedAnswers.Single().Answer.ValidTrueComment);
+        Assert.Equal(["SV-1004r1_rule"], System.Xml.Linq.XDocument.Load(file).Root!.Elements("Vuln").Select(v => v.Attribute("ID")!.Value));
+
+        // With the file unwritable, delete and add say so.
+        File.Delete(file);
+        Directory.CreateDirectory(file);
+        Assert.Contains("could not be written", (await Assert.ThrowsAsync<InvalidOperationException>(() => delete.ExecuteAsync(Answer("SV-1004r1_rule")))).Message);
+        Assert.Contains("could not be written", (await Assert.ThrowsAsync<InvalidOperationException>(() => add.ExecuteAsync(null))).Message);
     }
 
     [Fact]
