@@ -1151,7 +1151,7 @@ namespace STIGreviewerMAUI.ViewModels
             BusyText = "Loading checklist...";
             try
             {
-                var table = await _checklistParserService.ParseChecklistFileAsync(path, Preferences.Get("DefaultCCI", string.Empty));
+                var table = await _checklistParserService.ParseChecklistFileAsync(path, Preferences.Get("DefaultCCI", "CCI-000366"));
                 await _revisionStatusService.ApplyRevisionStatusAsync(table);
                 _fileData = await _checklistParserService.ReadChecklistFileDataAsync(path);
                 _checklistDataTable = table;

@@ -108,6 +108,8 @@ public class EditorJobsTests(CoreFixture fx)
         Assert.Equal(("CAT I", "DEMO-00-000100", "CM", "CM-6", "CM-06b.", "CM-6.1 (iv)", "Demo Security Technical Implementation Guide V2R3"),
             (v1.Severity, v1.STIGID, v1.ControlFamily, v1.Control, v1.AP, v1.Rev4AP, v1.Source));
         Assert.Equal(("AC", "AC-02(01)", "Not Reviewed"), (v2.ControlFamily, v2.AP, vm.GridItems[3].Status));
+        // A rule without a CCI takes the default CCI the Business Rules page shows.
+        Assert.Equal(("CCI-000366", "CM-6"), (vm.GridItems[2].CCI, vm.GridItems[2].Control));
         Assert.Equal(("Check text updated.", ""), (Cell(page, vm, "Revised?", "V-1001"), Cell(page, vm, "Revised?", "V-1003")));
         Assert.Equal((false, true), (ActionButton(page, "Update STIG").IsVisible, ActionButton(page, "Convert to CKLB").IsVisible));
 
