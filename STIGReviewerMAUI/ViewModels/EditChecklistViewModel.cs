@@ -152,7 +152,8 @@ namespace STIGreviewerMAUI.ViewModels
         /// <summary>
         /// Fills Finding Details or Comments for the selected grid row from a stored prompt.
         /// The prompt is looked up by <paramref name="promptId"/> (falling back to the first prompt),
-        /// rendered for the row and sent to the LLM; the response is written to the field and the row.
+        /// rendered for the row and sent to the LLM; the response is written to that row's finding, and
+        /// to the field while the row is still selected.
         /// </summary>
         public async Task FillFieldWithPromptAsync(string target, string promptId)
         {
@@ -177,9 +178,14 @@ namespace STIGreviewerMAUI.ViewModels
                 // An early return here still runs the finally, so the buttons are re-enabled.
                 if (string.IsNullOrWhiteSpace(response)) { await ShowAiAlertAsync("The model returned an empty response."); return; }
 
-                // The text is written to both the editor property and the grid row, so the two
-                // stay in step.
-                if (target == AiTargetComments) { Comments = response; item.FindingComments = response; }
+                // The text goes to the finding the prompt was built from. While it is still selected,
+                // the editor property and the grid row are set, so the two stay in step; otherwise
+                // the finding is saved and its row updated without touching the editor.
+                if (!string.Equals(item.VulnID, SelectedVulnID, StringComparison.OrdinalIgnoreCase))
+                    await BulkSaveFindingsAsync([target == AiTargetComments
+                        ? new FindingUpdate(item.VulnID, null, null, response)
+                        : new FindingUpdate(item.VulnID, null, response, null)]);
+                else if (target == AiTargetComments) { Comments = response; item.FindingComments = response; }
                 else { FindingDetails = response; item.FindingDetails = response; }
             }
             catch (Exception ex) { await ShowAiAlertAsync("AI fill failed: " + ex.Message); }
@@ -403,6 +409,8 @@ namespace STIGreviewerMAUI.ViewModels
                         // when toNotes is set, and that path already threw if no file was found.
                         foreach (var (StigId, Body) in noteUpdates)
                             await _notesService.AddNoteAsync(notesTargetFile!, StigId, Body, prompt.Name);
+                        if (!await _notesService.SaveAsync(notesTargetFile!))
+                            throw new IOException("The notes file could not be written. It may be read-only, locked by another program, or no longer exist.");
                     }
                 }
                 finally
@@ -962,7 +970,11 @@ namespace STIGreviewerMAUI.ViewModels
                 if (path == null) { NotesStatusText = "Open or create a notes file first."; return; }
                 await _notesService.AddNoteAsync(path, SelectedSTIGID, NewNoteText);
             }
-            await _notesService.SaveAsync(path);
+            if (!await _notesService.SaveAsync(path))
+            {
+                await _dialogs.AlertAsync("Couldn't save note", "The notes file could not be written.", "OK");
+                return;
+            }
             _editingNote = null;
             NewNoteText = string.Empty;
             NotesStatusText = "Note saved.";
@@ -983,7 +995,8 @@ namespace STIGreviewerMAUI.ViewModels
             if (note == null || !await _dialogs.ConfirmAsync("Delete note", "Delete this note? This cannot be undone.", "Delete", "Cancel")) return;
             if (_editingNote == note) { _editingNote = null; NewNoteText = string.Empty; }
             await _notesService.DeleteNoteAsync(note.FilePath, note.Note.Id);
-            await _notesService.SaveAsync(note.FilePath);
+            if (!await _notesService.SaveAsync(note.FilePath))
+                await _dialogs.AlertAsync("Couldn't delete note", "The notes file could not be written.", "OK");
             RefreshNotes();
         }
 
@@ -1138,7 +1151,7 @@ namespace STIGreviewerMAUI.ViewModels
             BusyText = "Loading checklist...";
             try
             {
-                var table = await _checklistParserService.ParseChecklistFileAsync(path, Preferences.Get("DefaultCCI", string.Empty));
+                var table = await _checklistParserService.ParseChecklistFileAsync(path, Preferences.Get("DefaultCCI", "CCI-000366"));
                 await _revisionStatusService.ApplyRevisionStatusAsync(table);
                 _fileData = await _checklistParserService.ReadChecklistFileDataAsync(path);
                 _checklistDataTable = table;

@@ -9,6 +9,7 @@ using STIGreviewerMAUI.ViewModels;
 using Telerik.Maui.Controls;
 using VelriLio.Core.DataStores;
 using VelriLio.Core.Helpers;
+using VelriLio.Core.Models;
 using VelriLio.Core.Services;
 
 namespace STIGReviewer.Tests.Editor;
@@ -107,6 +108,8 @@ public class EditorJobsTests(CoreFixture fx)
         Assert.Equal(("CAT I", "DEMO-00-000100", "CM", "CM-6", "CM-06b.", "CM-6.1 (iv)", "Demo Security Technical Implementation Guide V2R3"),
             (v1.Severity, v1.STIGID, v1.ControlFamily, v1.Control, v1.AP, v1.Rev4AP, v1.Source));
         Assert.Equal(("AC", "AC-02(01)", "Not Reviewed"), (v2.ControlFamily, v2.AP, vm.GridItems[3].Status));
+        // A rule without a CCI takes the default CCI the Business Rules page shows.
+        Assert.Equal(("CCI-000366", "CM-6"), (vm.GridItems[2].CCI, vm.GridItems[2].Control));
         Assert.Equal(("Check text updated.", ""), (Cell(page, vm, "Revised?", "V-1001"), Cell(page, vm, "Revised?", "V-1003")));
         Assert.Equal((false, true), (ActionButton(page, "Update STIG").IsVisible, ActionButton(page, "Convert to CKLB").IsVisible));
 
@@ -178,6 +181,12 @@ public class EditorJobsTests(CoreFixture fx)
         _dialogs.Confirm = true;
         await ((CommunityToolkit.Mvvm.Input.IAsyncRelayCommand<VelriLio.Core.Services.NoteView?>)vm.DeleteNoteCommand).ExecuteAsync(vm.SelectedNotes.Single());
         Assert.Empty(vm.SelectedNotes);
+
+        // A notes file that cannot be written is told, not reported as saved.
+        File.Delete(file);
+        Directory.CreateDirectory(file);
+        vm.NewNoteText = "lost";
+        Assert.StartsWith("Couldn't save note: The notes file could not be written", (await Assert.ThrowsAsync<InvalidOperationException>(vm.AddOrSaveNoteAsync)).Message);
     }
 
     [Fact]
@@ -219,6 +228,35 @@ public class EditorJobsTests(CoreFixture fx)
         other.DraftAnswerIndex = "1";
         Assert.StartsWith("Couldn't save answer", (await Assert.ThrowsAsync<InvalidOperationException>(() => otherAdd.ExecuteAsync(null))).Message);
         Assert.Equal(["1", "2"], other.SelectedAnswers.Select(a => a.Answer.Index).Order());
+    }
+
+    [Fact]
+    public async Task AnswerFile_EditAndDeleteActOnThePickedAnswer_AndAFailedWriteIsTold()
+    {
+        static string Vuln(string id, string comment) =>
+            $"<Vuln ID=\"{id}\"><AnswerKey Name=\"DEFAULT\"><Answer Index=\"1\" ExpectedStatus=\"NR\"><ValidTrueComment>{comment}</ValidTrueComment></Answer></AnswerKey></Vuln>";
+        var file = _files.Picked = Path.Combine(Path.GetDirectoryName(_path)!, "answers.xml");
+        File.WriteAllText(file, $"<STIGComments Name=\"Demo\">{Vuln("SV-1004r1_rule", "KEEP-ME")}{Vuln("V-1004", "DELETE-ME")}</STIGComments>");
+        var vm = await Open();
+        await ((CommunityToolkit.Mvvm.Input.IAsyncRelayCommand)vm.OpenAnswerFileCommand).ExecuteAsync(null);
+        Select(vm, "V-1004");
+        AnswerFileAnswerView Answer(string elementId) => vm.SelectedAnswers.Single(a => a.VulnId == elementId);
+        var add = (CommunityToolkit.Mvvm.Input.IAsyncRelayCommand)vm.AddOrSaveAnswerCommand;
+        var delete = (CommunityToolkit.Mvvm.Input.IAsyncRelayCommand<AnswerFileAnswerView?>)vm.DeleteAnswerCommand;
+        vm.EditAnswerCommand.Execute(Answer("V-1004"));
+        vm.DraftValidTrueComment = "EDITED";
+        await add.ExecuteAsync(null);
+        Assert.Equal(("KEEP-ME", "EDITED"), (Answer("SV-1004r1_rule").Answer.ValidTrueComment, Answer("V-1004").Answer.ValidTrueComment));
+        _dialogs.Confirm = true;
+        await delete.ExecuteAsync(Answer("V-1004"));
+        Assert.Equal("KEEP-ME", vm.SelectedAnswers.Single().Answer.ValidTrueComment);
+        Assert.Equal(["SV-1004r1_rule"], System.Xml.Linq.XDocument.Load(file).Root!.Elements("Vuln").Select(v => v.Attribute("ID")!.Value));
+
+        // With the file unwritable, delete and add say so.
+        File.Delete(file);
+        Directory.CreateDirectory(file);
+        Assert.Contains("could not be written", (await Assert.ThrowsAsync<InvalidOperationException>(() => delete.ExecuteAsync(Answer("SV-1004r1_rule")))).Message);
+        Assert.Contains("could not be written", (await Assert.ThrowsAsync<InvalidOperationException>(() => add.ExecuteAsync(null))).Message);
     }
 
     [Fact]
