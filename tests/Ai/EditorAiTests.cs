@@ -110,8 +110,11 @@ public sealed class EditorAiTests : IDisposable
         await Connect();
         var vm = await Open("V-1004");
         await Task.Delay(600); // past the settle time after a new row is selected
+        // Recorded as it starts: the local server may answer before the next line runs.
+        var filling = false;
+        vm.PropertyChanged += (_, e) => filling |= e.PropertyName == nameof(vm.IsAiFilling) && vm.IsAiFilling;
         vm.SelectedStatus = "Open";
-        Assert.False(vm.IsAiFilling);
+        Assert.False(filling);
 
         var mine = new AiPrompt { Name = "NA", Template = "{VulnID} does not apply" };
         vm.AiPrompts.Save(mine);
@@ -119,7 +122,7 @@ public sealed class EditorAiTests : IDisposable
         Preferences.Set(EditChecklistViewModel.AutoFillOnStatusKey, true);
         vm.SelectedStatus = "Not Applicable";
 
-        Assert.True(vm.IsAiFilling);
+        Assert.True(filling);
         await Until(() => vm.FindingDetails == "Summary of 1 line: V-1004 does not apply.");
     }
 
