@@ -102,6 +102,14 @@ public sealed class EditorAiTests : IDisposable
 
         await Until(() => vm.Comments == "Summary of 1 line: Comment on V-1003.");
         Assert.Equal("builtin-not-a-finding", vm.GetLinkedPromptId(EditChecklistViewModel.AiTargetFindingDetails));
+
+        // With V-1002 selected as the request starts, the text still goes to V-1004, the finding the prompt was built from.
+        vm.SelectedEditGridItem = vm.GridItems.Single(i => i.VulnID == "V-1004");
+        SelectOnStart(vm, "V-1002");
+        vm.FillCommentsWithAiCommand.Execute(null);
+        await Until(() => !vm.IsAiFilling);
+        Assert.Equal(("Summary of 1 line: Comment on V-1004.", ""), ((await OnDisk("V-1004")).Comments, (await OnDisk("V-1002")).Comments));
+        Assert.Equal(("Summary of 1 line: Comment on V-1004.", ""), (vm.GridItems.Single(i => i.VulnID == "V-1004").FindingComments, vm.Comments));
     }
 
     [Fact]
@@ -124,36 +132,22 @@ public sealed class EditorAiTests : IDisposable
 
         Assert.True(filling);
         await Until(() => vm.FindingDetails == "Summary of 1 line: V-1004 does not apply.");
-    }
 
-    [Fact]
-    public async Task Fill_GoesToTheFindingThePromptWasBuiltFrom_WhenAnotherIsSelectedMeanwhile()
-    {
-        await Connect();
-        var vm = await Open("V-1003");
-        var mine = new AiPrompt { Name = "Mine", Template = "Comment on {VulnID}" };
-        vm.AiPrompts.Save(mine);
-        vm.SetLinkedPromptId(EditChecklistViewModel.AiTargetComments, mine.Id);
-        // Another finding is selected as soon as the request starts.
-        var next = "V-1002";
-        vm.PropertyChanged += (_, e) =>
-        {
-            if (e.PropertyName == nameof(vm.IsAiFilling) && vm.IsAiFilling) vm.SelectedEditGridItem = vm.GridItems.Single(i => i.VulnID == next);
-        };
-        vm.FillCommentsWithAiCommand.Execute(null);
-        await Until(() => !vm.IsAiFilling);
-        Assert.Equal(("Summary of 1 line: Comment on V-1003.", ""), ((await OnDisk("V-1003")).Comments, (await OnDisk("V-1002")).Comments));
-        Assert.Equal(("Summary of 1 line: Comment on V-1003.", ""), (vm.GridItems.Single(i => i.VulnID == "V-1003").FindingComments, vm.Comments));
-
-        // Auto-fill on a status change, with V-1001 selected while it runs.
-        next = "V-1001";
-        Preferences.Set(EditChecklistViewModel.AutoFillOnStatusKey, true);
-        await Task.Delay(600); // past the settle time after a new row is selected
+        // With V-1001 selected as the request starts, the text still goes to V-1003.
+        vm.SelectedEditGridItem = vm.GridItems.Single(i => i.VulnID == "V-1003");
+        await Task.Delay(600);
+        SelectOnStart(vm, "V-1001");
         vm.SelectedStatus = "Not Applicable";
         await Until(() => !vm.IsAiFilling);
-        Assert.StartsWith("Summary of ", (await OnDisk("V-1002")).FindingDetails);
+        Assert.Equal("Summary of 1 line: V-1003 does not apply.", (await OnDisk("V-1003")).FindingDetails);
         Assert.Equal(("minlen not set", "minlen not set"), ((await OnDisk("V-1001")).FindingDetails, vm.FindingDetails));
     }
+
+    /// <summary>Selects another finding as soon as an AI fill starts.</summary>
+    private static void SelectOnStart(EditChecklistViewModel vm, string vulnId) => vm.PropertyChanged += (_, e) =>
+    {
+        if (e.PropertyName == nameof(vm.IsAiFilling) && vm.IsAiFilling) vm.SelectedEditGridItem = vm.GridItems.Single(i => i.VulnID == vulnId);
+    };
 
     [Fact]
     public async Task BulkFill_RunsThePromptChosenInTheList_WhenTwoShareAName()
