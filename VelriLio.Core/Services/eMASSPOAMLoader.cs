@@ -22,12 +22,12 @@ namespace VelriLio.Core.Services
         private static System.Data.DataTable _dtpoamimport = new System.Data.DataTable();
 
         // Optional: set this to show a UI confirmation
-        // No UI here; when no handler is set, confirmations are treated as Yes
+        // No UI here; when no handler is set, the unblock is declined and other confirmations are treated as Yes
         public static Func<string, string, string, string, Task<bool>>? ConfirmHandler { get; set; }
 
         /// <summary>
-        /// When no handler is registered, every confirmation is treated as accepted, so blocked or
-        /// protected files are opened without asking.
+        /// When no handler is registered, every confirmation is treated as accepted, so protected
+        /// workbooks are opened without asking; a blocked file is never unblocked without one.
         /// </summary>
         private static Task<bool> ConfirmAsync(string title, string message, string accept, string cancel)
             => ConfirmHandler is null ? Task.FromResult(true) : ConfirmHandler(title, message, accept, cancel);
@@ -82,7 +82,7 @@ namespace VelriLio.Core.Services
                         $"Only proceed if you trust the source of this file.\n\n" +
                         $"Unblock and continue?";
 
-                    if (!await ConfirmAsync("Unblock File", msg, accept: "Yes, unblock", cancel: "Cancel"))
+                    if (ConfirmHandler is null || !await ConfirmAsync("Unblock File", msg, accept: "Yes, unblock", cancel: "Cancel"))
                     {
                         return new POAMLoadResult { Success = false, ErrorMessage = "File is blocked and user chose not to unblock." };
                     }

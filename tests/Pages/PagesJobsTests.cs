@@ -224,7 +224,7 @@ public class PagesJobsTests
     }
 
     [Fact]
-    public async Task ReferenceFiles_WorkbookWithoutPOAMSheet_IsNotListed()
+    public async Task ReferenceFiles_WorkbookWithoutPOAMSheetOrBlocked_IsNotListed()
     {
         Listen<ReferenceFilesChangedMessage>();
         var vm = new ReferenceFilesViewModel(new ReferenceFileStateService(), new eMASSPOAMLoader(), new PathPicker(Workbook("Findings")));
@@ -232,6 +232,17 @@ public class PagesJobsTests
         await vm.LoadPOAMFileCommand.ExecuteAsync(null);
 
         Assert.StartsWith("No 'POA&M' worksheet found", vm.StatusMessage);
+        Assert.True(vm.HasNoFiles);
+
+        // A file marked as downloaded is not unblocked when there is no handler to ask the user.
+        var blocked = Workbook("POA&M");
+        File.WriteAllText($"{blocked}:Zone.Identifier", "[ZoneTransfer]\nZoneId=3");
+        var handler = eMASSPOAMLoader.ConfirmHandler;
+        eMASSPOAMLoader.ConfirmHandler = null;
+        vm = new ReferenceFilesViewModel(new ReferenceFileStateService(), new eMASSPOAMLoader(), new PathPicker(blocked));
+        try { await vm.LoadPOAMFileCommand.ExecuteAsync(null); }
+        finally { eMASSPOAMLoader.ConfirmHandler = handler; }
+        Assert.Equal("File is blocked and user chose not to unblock.", vm.StatusMessage);
         Assert.True(vm.HasNoFiles);
         Assert.Empty(_messages);
         WeakReferenceMessenger.Default.UnregisterAll(this);
