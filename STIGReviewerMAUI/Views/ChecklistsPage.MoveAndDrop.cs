@@ -115,15 +115,9 @@ public partial class ChecklistsPage : ContentPage
                     if (newMovedPaths.Contains(destinationPath, StringComparer.OrdinalIgnoreCase))
                         destinationPath = VelriLio.Core.Helpers.filePathFunctions.NewFilenameFromDuplicate(destinationPath);
 
-                    // Replace an existing file of the same name
-                    if (File.Exists(destinationPath))
-                    {
-                        // File.Move without the overwrite flag throws when the target exists, so
-                        // the old file is deleted first.
-                        File.Delete(destinationPath);
-                    }
-
-                    File.Move(sourcePath, destinationPath);
+                    // Replace an existing file of the same name. The overwrite flag replaces it
+                    // only when the move succeeds, so a failed move leaves it in place.
+                    File.Move(sourcePath, destinationPath, overwrite: true);
 
                     // Both lists are added to together, so a moved source and its new path share
                     // the same index.

@@ -167,15 +167,27 @@ public class ChecklistsPageTests
         var host1 = Checklist("in", "host1.ckl");
         var other = Checklist("in", "other.ckl", "Other");
         string copies = Folder("copies"), moved = Folder("moved");
-
-        var console = Run("tap Load Folder", Path.Combine(_dir, "in"), "select dataGrid host1.ckl", "tap Copy", copies, "OK",
-            "tap Move", "Move", moved, "OK");
+        // A file of other.ckl's name waits in the destination; other.ckl itself is locked, so its move fails.
+        File.WriteAllText(Path.Combine(moved, "other.ckl"), "kept");
+        Chattr("+i", other);
+        string console;
+        try
+        {
+            console = Run("tap Load Folder", Path.Combine(_dir, "in"), "select dataGrid host1.ckl", "tap Copy", copies, "OK",
+                "tap Move", "Move", moved, "OK", "select dataGrid other.ckl", "tap Move", "Move", moved, "OK");
+        }
+        finally
+        {
+            Chattr("-i", other);
+        }
 
         Assert.Contains("[alert] Copy Complete: Copied 1 file(s)", console);
         Assert.True(File.Exists(Path.Combine(copies, "host1.ckl")) && File.Exists(other));
         Assert.Contains("[alert] Move Complete: Moved 1 file(s)", console);
         Assert.False(File.Exists(host1));
         Assert.Equal([other, Path.Combine(moved, "host1.ckl")], Vm(Page()).GridFiles.Select(f => f.FilenamePath).Order());
+        Assert.Contains("[alert] Move Complete: Moved 0 file(s)", console);
+        Assert.Equal("kept", File.ReadAllText(Path.Combine(moved, "other.ckl")));
     }
 
     [Fact]
