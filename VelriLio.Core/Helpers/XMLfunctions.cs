@@ -69,22 +69,22 @@ namespace VelriLio.Core.Helpers
             // unchanged.
             if (extension == ".ckl")
             {
-                byte[] fileBytes = File.ReadAllBytes(fitem);
-                string content;
-                if (detectBOM(fileBytes))
-                {
-                    // Decoding skips the three BOM bytes. The repaired text is parsed from memory;
-                    // the file on disk is left as it is.
-                    content = new UTF8Encoding(true).GetString(fileBytes, 3, fileBytes.Length - 3);
-                    content = correctBOM(content);
-                }
-                else
-                {
-                    content = new UTF8Encoding(false).GetString(fileBytes);
-                }
-
                 try
                 {
+                    byte[] fileBytes = File.ReadAllBytes(fitem);
+                    string content;
+                    if (detectBOM(fileBytes))
+                    {
+                        // Decoding skips the three BOM bytes. The repaired text is parsed from memory;
+                        // the file on disk is left as it is.
+                        content = new UTF8Encoding(true).GetString(fileBytes, 3, fileBytes.Length - 3);
+                        content = correctBOM(content);
+                    }
+                    else
+                    {
+                        content = new UTF8Encoding(false).GetString(fileBytes);
+                    }
+
                     xdoc = SafeXml.ParseXDocument(content);
                     return new XDocumentResult() { XDocument = xdoc, Exception = null };
                 }

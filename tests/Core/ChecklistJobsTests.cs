@@ -98,16 +98,18 @@ public class ChecklistJobsTests(CoreFixture fx)
     [Fact]
     public async Task LoadFiles_ReadsBomChecklistsWithoutWritingThem()
     {
-        // One that loads and one that fails to parse: neither file is changed.
+        // One that loads, one that fails to parse and one that is gone: neither file is changed.
         var path = CoreFixture.Copy("Demo_HOST1.ckl");
         var broken = Path.Combine(Path.GetDirectoryName(path)!, "broken.ckl");
         byte[] bytes = [0xEF, 0xBB, 0xBF, .. File.ReadAllBytes(path)], brokenBytes = bytes[..^20];
         File.WriteAllBytes(path, bytes);
         File.WriteAllBytes(broken, brokenBytes);
 
-        var result = await Parser().ParseAndLoadFilesAsync([path, broken], new ChecklistDataStore());
+        var result = await Parser().ParseAndLoadFilesAsync([path, broken, path + ".gone.ckl"], new ChecklistDataStore());
 
-        Assert.Equal((1, 1), (result.LoadedFiles.Count, result.FailedFiles.Count));
+        Assert.Equal((1, 2), (result.LoadedFiles.Count, result.FailedFiles.Count));
+        // A file that can't be read fails through the loader's result, as one that can't be parsed.
+        Assert.StartsWith($"{Path.GetFileName(path)}.gone.ckl: Error loading CKL file:", result.FailedFiles[1]);
         Assert.Equal(bytes, File.ReadAllBytes(path));
         Assert.Equal(brokenBytes, File.ReadAllBytes(broken));
     }
