@@ -10,8 +10,8 @@ namespace VelriLio.Maui.DataGridKit.Behaviors;
 /// <code>behaviors:GridColumnSizing.DefaultWidth="120"</code>
 ///
 /// When set to a positive value, column resizing is enabled and every column whose
-/// SizeMode is not already Auto is switched to Auto; such columns that declare no Width
-/// get DefaultWidth.
+/// SizeMode is not already Fixed is switched to Fixed (the only mode in which the grid
+/// uses Width); such columns that declare no Width get DefaultWidth.
 ///
 /// Where it is applied:
 ///  - When the property is set.
@@ -74,7 +74,7 @@ public static class GridColumnSizing
         if (sender is not RadDataGrid grid) return;
 
         // Columns bound as a child property sometimes land just after Loaded. Re-apply once
-        // they are there; Apply is idempotent (it no-ops once SizeMode is Auto).
+        // they are there; Apply is idempotent (it no-ops once SizeMode is Fixed).
         for (var i = 0; i < 40 && grid.Columns.Count == 0; i++)
             await Task.Delay(25);
 
@@ -102,11 +102,11 @@ public static class GridColumnSizing
     private static void Apply(DataGridColumn column, double width)
     {
         if (width <= 0) return;
-        // Columns already in Auto are left alone, so user resizing and repeat passes do not reset
+        // Columns already in Fixed are left alone, so user resizing and repeat passes do not reset
         // their widths.
-        if (column.SizeMode == DataGridColumnSizeMode.Auto) return;
+        if (column.SizeMode == DataGridColumnSizeMode.Fixed) return;
 
-        column.SizeMode = DataGridColumnSizeMode.Auto;
+        column.SizeMode = DataGridColumnSizeMode.Fixed;
 
         // A Width declared on the column is kept; only columns with no Width set get the default.
         if (!column.IsSet(DataGridColumn.WidthProperty))

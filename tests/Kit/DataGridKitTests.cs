@@ -166,6 +166,17 @@ public class DataGridKitTests
     }
 
     [Fact]
+    public void Default_width_is_given_in_the_fixed_size_mode_the_grid_reads_width_in()
+    {
+        var grid = NewGrid();
+        Col(grid, "Score").Width = 48;
+
+        GridColumnSizing.SetDefaultWidth(grid, 120);
+
+        Assert.Equal([(DataGridColumnSizeMode.Fixed, 120d), (DataGridColumnSizeMode.Fixed, 48d)], new[] { Col(grid, "Host"), Col(grid, "Score") }.Select(c => (c.SizeMode, c.Width)));
+    }
+
+    [Fact]
     public async Task Column_and_freeze_choosers_toggle_columns()
     {
         var grid = NewGrid();
